@@ -1,0 +1,210 @@
+using System.Collections;
+using UnityEngine;
+
+public class WaterJet : PropBase
+{
+	private BoxCollider m_Collider;
+
+	private MinigameCharacter character;
+
+	private float timer;
+
+	public ParticleSystem m_ParticleSystem;
+
+	private float m_MaxCollideTime;
+
+	private bool m_PushPlayer;
+
+	[SerializeField]
+	private float jetStrength = 1f;
+
+	[SerializeField]
+	private float maximumHeight = 1f;
+
+	private float m_TimerMoveSound = 0.2f;
+
+	[HandleProp]
+	public float JetStrength
+	{
+		get
+		{
+			bool flag = this.timelineObject != null;
+			if (flag)
+			{
+				object obj = this.timelineObject.RetrieveValue("JetStrength");
+				bool flag2 = obj != null && obj.GetType() == typeof(float);
+				if (flag2)
+				{
+					return (float)obj;
+				}
+			}
+			return this.jetStrength;
+		}
+		set
+		{
+			this.jetStrength = value;
+		}
+	}
+
+	[HandleProp]
+	public float MaximumHeight
+	{
+		get
+		{
+			bool flag = this.timelineObject != null;
+			if (flag)
+			{
+				object obj = this.timelineObject.RetrieveValue("MaximumHeight");
+				bool flag2 = obj != null && obj.GetType() == typeof(float);
+				if (flag2)
+				{
+					return (float)obj;
+				}
+			}
+			return this.maximumHeight;
+		}
+		set
+		{
+			this.maximumHeight = value;
+		}
+	}
+
+	public override void Start()
+	{
+		base.Start();
+		this.m_Collider = base.GetComponent<BoxCollider>();
+		float num = (4f + this.MaximumHeight - this.m_Collider.size.y) / 2f;
+		Vector3 size = this.m_Collider.size;
+		size.y = 4f + this.MaximumHeight;
+		this.m_Collider.size = size;
+		Vector3 center = this.m_Collider.center;
+		center.y += num;
+		this.m_Collider.center = center;
+		this.m_ParticleSystem.startSpeed = -10f + (4f + this.MaximumHeight) * 9f;
+	}
+
+	public void OnDisable()
+	{
+		bool flag = this.character != null;
+		if (flag)
+		{
+			this.character.EnableGravity(true);
+			this.character = null;
+		}
+	}
+
+	public override void WaveCompleted()
+	{
+		base.WaveCompleted();
+		bool pushPlayer = this.m_PushPlayer;
+		if (pushPlayer)
+		{
+			this.character = Singleton<PropsManager>.Instance.m_CurrentCharacter;
+			this.character.EnableGravity(true);
+			this.character = null;
+			this.m_PushPlayer = false;
+		}
+	}
+
+	public override void SpawnCompleted()
+	{
+		base.SpawnCompleted();
+	}
+
+	public override IEnumerator ScaleAndDestroy(float timeDestroy, bool pool = false)
+	{
+		base.StartCoroutine(base.ScaleAndDestroy(timeDestroy, false));
+		this.m_ParticleSystem.Stop();
+		yield return null;
+		yield break;
+	}
+
+	public override void Update()
+	{
+		this.timerStartWater -= Time.deltaTime;
+		bool flag = this.InSpawningPhase && this.m_SpawnCurve != null;
+		if (flag)
+		{
+			Vector3 position = base.transform.position;
+			position.y = this.m_StartSpawnPosition.y + this.m_SpawnCurve.Evaluate(this.m_CurveTimer) * 10f;
+			base.transform.position = position;
+			bool flag2 = this.m_SpawnCurve.Evaluate(this.m_CurveTimer) == this.m_SpawnCurve.keys[this.m_SpawnCurve.keys.Length - 1].value;
+			if (flag2)
+			{
+				bool flag3 = this.m_RigidBody != null && !this.m_IsAlwaysKinematic;
+				if (flag3)
+				{
+					this.m_RigidBody.isKinematic = false;
+				}
+				this.InSpawningPhase = false;
+				this.m_ObjectWantedPosition = base.transform.position;
+			}
+		}
+		this.m_CurveTimer += Time.deltaTime;
+	}
+
+	public override void FixedUpdate()
+	{
+		base.FixedUpdate();
+		bool flag = !this.InSpawningPhase && this.m_ParticleSystem.isPlaying && this.character != null;
+		if (flag)
+		{
+			this.character.EnableGravity(false);
+			this.character.AddForce(this.JetStrength * base.transform.up, ForceMode.Force, false, 1f);
+			bool flag2 = this.m_TimerMoveSound <= 0f;
+			if (flag2)
+			{
+				Singleton<RenneVan.AudioManager>.Instance.Stop(RenneVan.AudioID_Global.sw_water_canon);
+				Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.sw_water_canon, null);
+				this.m_TimerMoveSound = 0.2f;
+			}
+		}
+		bool flag3 = this.character == null && this.m_PushPlayer;
+		if (flag3)
+		{
+			this.character = Singleton<PropsManager>.Instance.m_CurrentCharacter;
+			this.character.EnableGravity(true);
+			this.character = null;
+			this.m_PushPlayer = false;
+		}
+		bool flag4 = this.m_MaxCollideTime > 0f;
+		if (flag4)
+		{
+			this.m_MaxCollideTime -= Time.deltaTime;
+			bool flag5 = this.m_MaxCollideTime <= 0f && this.m_PushPlayer;
+			if (flag5)
+			{
+				this.character = Singleton<PropsManager>.Instance.m_CurrentCharacter;
+				this.character.EnableGravity(true);
+				this.character = null;
+				this.m_PushPlayer = false;
+			}
+		}
+		this.m_TimerMoveSound -= Time.deltaTime;
+	}
+
+	public override void OnTriggerEnter(Collider collider)
+	{
+		base.OnTriggerEnter(collider);
+		MinigameCharacter componentInParent = collider.gameObject.GetComponentInParent<MinigameCharacter>();
+		bool flag = componentInParent != null;
+		if (flag)
+		{
+			this.m_MaxCollideTime = 1.5f;
+			this.character = componentInParent;
+			this.m_PushPlayer = true;
+		}
+	}
+
+	public override void OnTriggerExit(Collider collider)
+	{
+		base.OnTriggerExit(collider);
+		bool flag = this.character == null;
+		if (!flag)
+		{
+			this.character.EnableGravity(true);
+			this.character = null;
+			this.m_PushPlayer = false;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class TimelineContainer : MonoBehaviour
+{
+    [SerializeField]
+    public ShowTimeline m_Timeline;
+}

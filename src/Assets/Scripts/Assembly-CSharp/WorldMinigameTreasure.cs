@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class WorldMinigameTreasure : MonoBehaviour
+{
+
+    void Start()
+    {
+        
+    }
+
+    void Update()
+    {
+        
+    }
+}

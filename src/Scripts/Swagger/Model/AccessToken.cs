@@ -1,0 +1,10 @@
+namespace IO.Swagger.Model
+{
+	public class AccessToken
+	{
+		/// <summary>
+		/// Get or Sets token
+		/// </summary>
+		public string token;
+	}
+}

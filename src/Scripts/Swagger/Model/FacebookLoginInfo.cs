@@ -1,0 +1,10 @@
+namespace IO.Swagger.Model
+{
+	public class FacebookLoginInfo
+	{
+		/// <summary>
+		/// Get or Sets facebookAccessToken
+		/// </summary>
+		public string facebookAccessToken;
+	}
+}

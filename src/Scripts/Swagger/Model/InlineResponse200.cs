@@ -1,0 +1,7 @@
+namespace IO.Swagger.Model
+{
+	public class InlineResponse200
+	{
+		public AccessToken accessToken;
+	}
+}

@@ -1,0 +1,6 @@
+namespace QuaneVex {
+    using UnityEngine;
+
+    public class DebugMemory : MonoBehaviour {
+    }
+}
