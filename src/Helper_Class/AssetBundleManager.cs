@@ -79,7 +79,7 @@ using System.Collections.Generic;
 
 		public override void Awake()
 		{
-			base.m_DontDestroyOnLoad = true;
+			m_DontDestroyOnLoad = true;
 			base.Awake();
 			platform = "android";
 			

@@ -1,5 +1,5 @@
 using BE;
-using SBK_StateMachine;
+using DRAVATRO_StateMachine;
 using UnityEngine;
 using UnityEngine.UI;
 
