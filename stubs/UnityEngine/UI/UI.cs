@@ -1,5 +1,5 @@
 // Stand-in of Unity's UI (UnityEngine.RectTransform, CanvasGroup, Canvas and UnityEngine.UI: Graphic, Image, Slider, ScrollRect):
-// state only; ScrollRect moves its content by the drags it is sent.
+// state only; ScrollRect moves its content by the drags it is sent. Anchors sit at the parent's pivot.
 using System;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -8,7 +8,8 @@ namespace UnityEngine
 {
 	public class RectTransform : Transform
 	{
-		public Vector2 anchoredPosition;
+		/// <summary>The stand-in keeps the anchors at the parent's pivot: the anchored position is the local position's x and y.</summary>
+		public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
 		public Vector2 sizeDelta = new Vector2(100f, 100f);
 		public Vector2 anchorMin = new Vector2(0.5f, 0.5f);
 		public Vector2 anchorMax = new Vector2(0.5f, 0.5f);
