@@ -31,11 +31,18 @@ namespace UnityEngine
 		bool m_Playing, m_Paused;
 		float m_Time, m_Delay;
 
-		public bool isPlaying { get { return m_Playing && !m_Paused; } }
+		/// <summary>A disabled source plays nothing, as on a device.</summary>
+		public bool isPlaying { get { return m_Playing && !m_Paused && isActiveAndEnabled; } }
 		public float time { get { return m_Time; } set { m_Time = clip != null ? Mathf.Clamp(value, 0f, clip.length) : 0f; } }
 		public int timeSamples { get { return clip != null ? (int)(m_Time * clip.frequency) : 0; } set { time = clip != null ? (float)value / clip.frequency : 0f; } }
 
-		public void Play() { if (clip == null) return; m_Playing = true; m_Paused = false; m_Time = 0f; m_Delay = 0f; }
+		/// <summary>Plays from the start; a paused source goes on from where it was.</summary>
+		public void Play()
+		{
+			if (clip == null || !isActiveAndEnabled) return;
+			if (m_Playing && m_Paused) { m_Paused = false; return; }
+			m_Playing = true; m_Paused = false; m_Time = 0f; m_Delay = 0f;
+		}
 		public void Play(ulong delay) { Play(); m_Delay = clip != null ? (float)delay / clip.frequency : 0f; }
 		public void PlayDelayed(float delay) { Play(); m_Delay = delay; }
 		public void PlayOneShot(AudioClip c, float volumeScale = 1f) { }

@@ -91,7 +91,16 @@ namespace UnityEngine
 			if (f.IsStatic || f.IsDefined(typeof(NonSerializedAttribute), false) || f.IsInitOnly && !i_EngineType) return false;
 			if (typeof(Delegate).IsAssignableFrom(f.FieldType)) return false;
 			if (i_EngineType) return true;
-			return f.IsPublic || f.IsDefined(typeof(SerializeField), true);
+			return (f.IsPublic || f.IsDefined(typeof(SerializeField), true)) && SerializableType(f.FieldType);
+		}
+
+		/// <summary>What Unity serializes in a script: primitives, enums, strings, objects, engine values, [Serializable] types, and arrays and lists of those.</summary>
+		static bool SerializableType(Type t)
+		{
+			if (t.IsArray) return t.GetArrayRank() == 1 && SerializableType(t.GetElementType());
+			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
+			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Assembly == ms_Engine) return true;
+			return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsGenericType && t.Assembly != typeof(object).Assembly;
 		}
 
 		internal static void CopyFields(object i_From, object i_To, Dictionary<object, object> map, int i_Depth = 0)

@@ -22,8 +22,10 @@ namespace Game.Tests
 
 		public virtual void Dispose()
 		{
+			Exception[] thrown = Engine.Exceptions.ToArray();
 			Engine.Reset();
 			try { Directory.Delete(m_DataPath, true); } catch (IOException) { }
+			Assert.Empty(thrown);
 		}
 
 		protected static T Make<T>(string i_Name = null) where T : Component
