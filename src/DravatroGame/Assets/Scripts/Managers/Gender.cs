@@ -1,0 +1,8 @@
+/// <summary>
+/// The player's trainer.
+/// </summary>
+public enum Gender
+{
+	Boy,
+	Girl,
+}

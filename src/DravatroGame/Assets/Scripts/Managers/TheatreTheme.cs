@@ -1,0 +1,8 @@
+/// <summary>
+/// The theme of a show level, which names its scene.
+/// </summary>
+public enum TheatreTheme
+{
+	None,
+	Tropical,
+}
