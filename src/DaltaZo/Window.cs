@@ -203,9 +203,9 @@ namespace DaltaZo
 		 * Close the current window playing the out animation if has one, otherwise it closes the window.
 		 * @param bool i_Instant -	The window closes without playing an out animation. Default is false.
 		 */
-		public virtual void Close(bool i_Instant = false)
+		public virtual void Close(bool closeAll = false)
 		{
-			if(i_Instant)
+			if(closeAll)
 			{
 				m_Animator = null;
 			}

@@ -35,7 +35,7 @@ namespace UnityEngine
 			GameObject clone = CopyTree(source, map);
 			clone.name = source.name + "(Clone)";
 			foreach (KeyValuePair<object, object> kv in new List<KeyValuePair<object, object>>(map))
-				if (kv.Key is Component c && !(c is Transform)) CopyFields(c, kv.Value, map);
+				if (kv.Key is Component c && !(c is Transform)) { CopyFields(c, kv.Value, map); InitSerialized(kv.Value); }
 			Transform t = clone.m_Transform;
 			if (i_Parent != null)
 			{
@@ -101,6 +101,34 @@ namespace UnityEngine
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return SerializableType(t.GetGenericArguments()[0]);
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t) || t.Assembly == ms_Engine) return true;
 			return t.IsDefined(typeof(SerializableAttribute), false) && !t.IsGenericType && t.Assembly != typeof(object).Assembly;
+		}
+
+		/// <summary>As Unity's serializer leaves them: a script's serialized strings, arrays, lists and [Serializable] classes are never null.</summary>
+		internal static void InitSerialized(object i_Target, int i_Depth = 0)
+		{
+			if (i_Depth > 7) return;
+			for (Type t = i_Target.GetType(); t != null && t.Assembly != ms_Engine && t != typeof(object); t = t.BaseType)
+			{
+				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				{
+					Type ft = f.FieldType;
+					if (!IsSerialized(f, false) || typeof(Object).IsAssignableFrom(ft) || ft.IsPrimitive || ft.IsEnum) continue;
+					object v = f.GetValue(i_Target);
+					if (v == null)
+					{
+						if (ft == typeof(string)) v = "";
+						else if (ft.IsArray) v = Array.CreateInstance(ft.GetElementType(), 0);
+						else if (!ft.IsValueType && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null) v = Activator.CreateInstance(ft, true);
+						else continue;
+						f.SetValue(i_Target, v);
+					}
+					if (!ft.IsArray && !(v is string) && !(v is System.Collections.IList) && ft.Assembly != ms_Engine)
+					{
+						InitSerialized(v, i_Depth + 1);
+						if (ft.IsValueType) f.SetValue(i_Target, v);
+					}
+				}
+			}
 		}
 
 		internal static void CopyFields(object i_From, object i_To, Dictionary<object, object> map, int i_Depth = 0)

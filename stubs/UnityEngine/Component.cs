@@ -133,6 +133,7 @@ namespace UnityEngine
 		public static ScriptableObject CreateInstance(Type type)
 		{
 			ScriptableObject o = (ScriptableObject)Activator.CreateInstance(type, true);
+			Cloner.InitSerialized(o);
 			Engine.CallMessage(o, "Awake", null, out bool found);
 			Engine.CallMessage(o, "OnEnable", null, out found);
 			return o;

@@ -153,7 +153,8 @@ namespace UnityEngine
 		internal static void LevelLoaded() { ms_LevelLoadTime = time; }
 		internal static void Reset()
 		{
-			timeScale = 1f; fixedDeltaTime = 0.02f; time = 0f; unscaledTime = 0f; fixedTime = 0f;
+			// The real-time clock (unscaledTime) goes on across worlds, as it does since the start of the process.
+			timeScale = 1f; fixedDeltaTime = 0.02f; time = 0f; fixedTime = 0f;
 			frameCount = 0; ms_DeltaTime = 0f; ms_UnscaledDeltaTime = 0f; m_Accumulator = 0f; ms_LevelLoadTime = 0f;
 		}
 	}

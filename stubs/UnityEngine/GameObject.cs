@@ -74,6 +74,7 @@ namespace UnityEngine
 				foreach (Type req in new[] { r.m_Type0, r.m_Type1, r.m_Type2 })
 					if (req != null && GetComponent(req) == null) AddComponent(req);
 			Component c = (Component)Activator.CreateInstance(componentType, true);
+			Cloner.InitSerialized(c);
 			AttachComponent(c);
 			Engine.OnComponentAdded(c);
 			return c;

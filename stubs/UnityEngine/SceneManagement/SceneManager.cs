@@ -66,16 +66,16 @@ namespace UnityEngine.SceneManagement
 		static string NameOf(int i_BuildIndex) { return i_BuildIndex >= 0 && i_BuildIndex < BuildScenes.Count ? BuildScenes[i_BuildIndex] : "Scene" + i_BuildIndex; }
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
-		public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadSceneAsync(sceneName, mode); }
+		public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.AtEndOfFrame(() => Load(sceneName, mode)); }
 		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
+			// The scene reads over two frames (progress 0.45, then 0.9) and activates at the end of the next one, once allowed.
 			AsyncOperation op = new AsyncOperation();
-			op.m_Progress = 0.9f;
 			void TryFinish()
 			{
-				if (!op.allowSceneActivation) { Engine.AtEndOfFrame(TryFinish); return; }
+				if (op.m_Progress < 0.9f || !op.allowSceneActivation) { op.m_Progress = Mathf.Min(0.9f, op.m_Progress + 0.45f); Engine.AtEndOfFrame(TryFinish); return; }
 				Load(sceneName, mode);
 				op.Complete();
 			}

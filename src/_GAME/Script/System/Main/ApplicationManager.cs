@@ -1,6 +1,5 @@
 using UnityEngine;
 using RenneVan;
-using DRAVATRO_Graphic;
 using DaltaZo;
 using System;
 using UnityEngine.UI;

@@ -152,7 +152,7 @@ public class LoadingWindow : Window
     {
         if (m_RemoveWindow != WindowID.ID.None)
         {
-            WindowManager.Instance.RemoveWindows(m_RemoveWindow);
+            WindowManager.Instance.RemoveWindow(m_RemoveWindow);
             m_RemoveWindow = WindowID.ID.None;
         }
     }
