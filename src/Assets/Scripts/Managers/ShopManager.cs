@@ -141,7 +141,7 @@ public class ShopManager : Singleton<ShopManager>
 		Singleton<DaltaZo.WindowManager>.Instance.RemoveWindow( DaltaZo.WindowID.ID.WaitPopup );
 		var purchase							= Singleton<PurchaseManager>.Instance.GetPurchaseInformation(ao_Information);
 		PurchaseManager.ProductInformation product	= null;
-		if( ao_State == PurchaseManager.OPERATION_STATE.SUCCESSFULL )
+		if( ao_State == PurchaseManager.OPERATION_STATE.SUCCESS )
 		{
 			product								= purchase.GetAssociatedProduct();
 		}
@@ -150,7 +150,7 @@ public class ShopManager : Singleton<ShopManager>
 			product								= Singleton<PurchaseManager>.Instance.GetProductInformationByName(m_LatestItem);
 		}
 
-		if( ao_State == PurchaseManager.OPERATION_STATE.SUCCESSFULL )
+		if( ao_State == PurchaseManager.OPERATION_STATE.SUCCESS )
 		{
 			var transactionIdentifier = purchase.GetDeviceTransactionID();
             if (ApplicationSettings.GetPlatformType() == ApplicationSettings.PlatformType.Type_Android_Google)
@@ -423,7 +423,7 @@ public class ShopManager : Singleton<ShopManager>
 			Singleton<DaltaZo.WindowManager>.Instance.RemoveWindow( DaltaZo.WindowID.ID.WaitPopup );
 		}
 
-		if( _state == PurchaseManager.OPERATION_STATE.SUCCESSFULL )
+		if( _state == PurchaseManager.OPERATION_STATE.SUCCESS )
 		{
 			if( m_TotalRestoreItems != m_RestoreItems || m_TotalRestoreItems == 0 )
 			{

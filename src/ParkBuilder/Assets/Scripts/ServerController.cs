@@ -415,7 +415,7 @@ public class ServerController : Singleton<ServerController>
 
 		void FetchPlayer(FacebookManager.CBRESULT i_Result, string i_Error)
 		{
-			if(i_Result == FacebookManager.CBRESULT.SUCCESS)
+			if(i_Result == FacebookManager.CBRESULT.CB_SUCCESS)
 			{
 				Success();
 			}
@@ -427,7 +427,7 @@ public class ServerController : Singleton<ServerController>
 
 		void FetchFriends(FacebookManager.CBRESULT i_Result, string i_Error)
 		{
-			if(i_Result == FacebookManager.CBRESULT.SUCCESS)
+			if(i_Result == FacebookManager.CBRESULT.CB_SUCCESS)
 			{
 				Success();
 			}
