@@ -461,12 +461,12 @@ public class ProgressionManager : Singleton<ProgressionManager>
 		{
 				LevelProgressionDatas.Data curLevelData = Singleton<DataManager>.Instance.LevelProgressionDatas.GetLevelData( ui );
 				Gate newGate = GetGateLevel (ui);
-				if ( curLevelData.DataGateType == Data.GateCondition.None )
+				if ( curLevelData.DataGateType == LevelProgressionDatas.GateType.None )
 				{
 					if(newGate != null)
 						m_Gates.Remove( GetGateLevel(ui) );
 				}
-				else if ( curLevelData.DataGateType != Data.GateCondition.None )
+				else if ( curLevelData.DataGateType != LevelProgressionDatas.GateType.None )
 				{
 					if ( GetGateLevel( ui ) == null )
 					{
@@ -491,7 +491,7 @@ public class ProgressionManager : Singleton<ProgressionManager>
 			if ( !m_Gates[ui].m_ConditionDone )
 			{
 				LevelProgressionDatas.Data curLevelData = Singleton<DataManager>.Instance.LevelProgressionDatas.GetLevelData( m_Gates[ui].m_Level );
-				if ( curLevelData.DataGateType != Data.GateCondition.None )
+				if ( curLevelData.DataGateType != LevelProgressionDatas.GateType.None )
 				{
 					m_Gates[ui].m_ConditionDone = true;
 				}
