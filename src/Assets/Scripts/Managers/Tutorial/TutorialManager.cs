@@ -42,6 +42,13 @@ public class TutorialManager : Singleton<TutorialManager>
 	{
 	}
 
+	/// <summary>
+	/// The player has entered the level map.
+	/// </summary>
+	public void EnterGame()
+	{
+	}
+
 	public bool IsTutorialCompleted(TutorialState i_State)
 	{
 		return m_Completed.Contains((int)i_State);
