@@ -1,6 +1,6 @@
-// The host example: it does Unity's part for the game. It makes the boot objects (the ApplicationManager with its startup
-// window, the sound bank), fills each scene's roots when the scene loads, runs the frames, and reads commands standing in
-// for the screen and the finger. Commands: press NAME, release NAME, click NAME (NAME is an object or a path ending in it,
+// The host example: it does Unity's part for the game. It puts the boot scene in place (the ApplicationManager with its
+// startup window, the managers kept for the whole game), fills each scene when it loads, runs the frames, and reads commands
+// standing in for the screen and the finger. The save server's address comes from GAME_SERVER_URL (the stand-in's, see README). Commands: press NAME, release NAME, click NAME (NAME is an object or a path ending in it,
 // e.g. ConfirmationPopup/BtnAccept), drag NAME DX DY, tap X Y, swipe X1 Y1 X2 Y2 (screen points), key KEYCODE,
 // wait SECONDS, screen, quit.
 using System;
@@ -17,31 +17,24 @@ public static class Host
 {
 	const float Frame = 1f / 30f;
 
-	/// <summary>What each scene holds: the Resources prefabs put at its root when it loads.</summary>
-	public static readonly Dictionary<string, string[]> SceneRoots = new Dictionary<string, string[]>();
-
-	/// <summary>The boot scene: the start object with its startup window, and the objects kept for the whole game.</summary>
-	public static ApplicationManager Boot(WindowID.ID i_StartupWindow)
+	/// <summary>Unity's part at start: the boot scene (Scenes/Boot: the start object with its startup window, and the objects
+	/// kept for the whole game), and each scene's objects (Scenes/&lt;name&gt;) put in place when the scene loads.</summary>
+	public static GameObject Boot()
 	{
 		SceneManager.sceneLoaded += (scene, mode) => FillScene(scene.name);
-		GameObject audio = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Audio/AudioHandler"));
-		UnityEngine.Object.DontDestroyOnLoad(audio);
-		_ = Singleton<OptionsManager>.Instance;
-		GameObject start = new GameObject("ApplicationManager");
-		start.SetActive(false);
-		ApplicationManager app = start.AddComponent<ApplicationManager>();
-		app.m_StartupWindowID = i_StartupWindow;
-		start.SetActive(true);
-		return app;
+		GameObject boot = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/Boot"));
+		boot.name = "Boot";
+		UnityEngine.Object.DontDestroyOnLoad(boot);
+		return boot;
 	}
 
 	public static void FillScene(string i_Scene)
 	{
-		if (!SceneRoots.TryGetValue(i_Scene, out string[] roots)) return;
-		foreach (string root in roots) UnityEngine.Object.Instantiate(Resources.Load<GameObject>(root)).name = Path.GetFileName(root);
+		GameObject scene = Resources.Load<GameObject>("Scenes/" + i_Scene);
+		if (scene != null) UnityEngine.Object.Instantiate(scene).name = i_Scene;
 	}
 
-	/// <summary>The newest active object whose name, or path of names, ends as given.</summary>
+	/// <summary>The newest active object whose name, or path of names, ends as given ("(Clone)" left out).</summary>
 	public static GameObject FindObject(string i_Path)
 	{
 		string[] parts = i_Path.Split('/');
@@ -50,7 +43,7 @@ public static class Host
 		{
 			Transform t = go.transform;
 			int i = parts.Length - 1;
-			while (i >= 0 && t != null && t.name == parts[i]) { t = t.parent; i--; }
+			while (i >= 0 && t != null && t.name.Replace("(Clone)", "") == parts[i]) { t = t.parent; i--; }
 			if (i < 0) found = go;
 		}
 		return found;
@@ -81,8 +74,10 @@ public static class Host
 	{
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH")))
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Directory.GetCurrentDirectory(), "host-data"));
+		foreach (string[] setting in new[] { new[] { "GAME_SERVER_HMAC_CLIENT", "standin-client" }, new[] { "GAME_SERVER_HMAC_KEY", "standin-key" } })
+			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(setting[0]))) Environment.SetEnvironmentVariable(setting[0], setting[1]);
 		Debug.PrintLevel = LogType.Warning;
-		Boot(WindowID.ID.TitleWindow);
+		Boot();
 		Engine.Run(1f, Frame);
 
 		string line;

@@ -40,7 +40,8 @@ public class LevelProgressionDatas : ScriptableObject
 	/// <summary>The level's LevelData, null when the level has no design.</summary>
 	public ResourcesAsset GetLevel(int i_Level)
 	{
-		return GetLevelData(i_Level).m_Level;
+		ResourcesAsset l_Level = GetLevelData(i_Level).m_Level;
+		return (l_Level != null && !string.IsNullOrEmpty(l_Level.m_Path)) ? l_Level : null;
 	}
 
 	/// <summary>The nearest gate level before the level, -1 when none.</summary>

@@ -49,6 +49,7 @@ public class LevelSelectorWindow : Window
         m_CanSelectLevel = true;
 
         int currentLevel = 0;
+        ProgressionManager.Instance.CheckGatesStates();
         int currentHighestUnlockedLevel = ProgressionManager.Instance.GetCurrentLevel();
 
         for (currentLevel = 0; currentLevel < m_Levels.Length; currentLevel++)
