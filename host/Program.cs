@@ -16,12 +16,14 @@ using UnityEngine.SceneManagement;
 public static class Host
 {
 	const float Frame = 1f / 30f;
+	static bool ms_Hooked;
 
 	/// <summary>Unity's part at start: the boot scene (Scenes/Boot: the start object with its startup window, and the objects
 	/// kept for the whole game), and each scene's objects (Scenes/&lt;name&gt;) put in place when the scene loads.</summary>
 	public static GameObject Boot()
 	{
-		SceneManager.sceneLoaded += (scene, mode) => FillScene(scene.name);
+		if (!ms_Hooked) SceneManager.sceneLoaded += (scene, mode) => FillScene(scene.name);
+		ms_Hooked = true;
 		GameObject boot = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/Boot"));
 		boot.name = "Boot";
 		UnityEngine.Object.DontDestroyOnLoad(boot);

@@ -69,6 +69,7 @@ namespace UnityEngine
 		public static readonly List<string> OpenedURLs = new List<string>();
 		public static void OpenURL(string url) { OpenedURLs.Add(url); }
 		public static bool IsQuitting { get; private set; }
+		static Application() { Engine.ResetHooks += () => IsQuitting = false; }
 		public static void Quit()
 		{
 			IsQuitting = true;

@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using DaltaZo;
+using GameServer;
 using UnityEngine;
 using Xunit;
 
@@ -20,10 +22,41 @@ namespace Game.Tests
 			Engine.Reset();
 		}
 
+		/// <summary>The save server stand-in, started by StartServer on a free port and pointed at by the game's setting.</summary>
+		protected SaveServer m_Server;
+
+		protected void StartServer()
+		{
+			m_Server = new SaveServer();
+			m_Server.Start();
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", m_Server.BaseUrl);
+			Environment.SetEnvironmentVariable("GAME_SERVER_HMAC_CLIENT", "standin-client");
+			Environment.SetEnvironmentVariable("GAME_SERVER_HMAC_KEY", "standin-key");
+		}
+
+		/// <summary>Starts the game as the host does, and runs it until it is logged in and its save is loaded.</summary>
+		protected static void BootGame()
+		{
+			Host.Boot();
+			Assert.True(Engine.RunUntil(() => Singleton<LoginManager>.Instance.m_IsLoggedIn && Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.ServerLoadingWindow) == null, 10f));
+		}
+
+		/// <summary>The game restarted, with its local data or as on a new install.</summary>
+		protected void NewSession(bool i_KeepLocalData)
+		{
+			Engine.Reset();
+			if (!i_KeepLocalData) foreach (string f in Directory.GetFiles(m_DataPath)) File.Delete(f);
+			BootGame();
+		}
+
+		protected string UserID { get { return m_Server.FindUserByDeviceId(SystemInfo.deviceUniqueIdentifier); } }
+
 		public virtual void Dispose()
 		{
 			Exception[] thrown = Engine.Exceptions.ToArray();
 			Engine.Reset();
+			m_Server?.Dispose();
+			Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 			try { Directory.Delete(m_DataPath, true); } catch (IOException) { }
 			Assert.Empty(thrown);
 		}

@@ -17,7 +17,7 @@ public class LoginManager : Singleton<LoginManager>
 	public bool m_IsLoggedIn = false;
 
 	private const string FACEBOOK_CONNECTED = "LoginManager_FacebookConnected";
-	private string m_Authorization = null;
+	private string m_Authorization = string.Empty;
 	#endregion
 
 	#region Unity
@@ -76,7 +76,7 @@ public class LoginManager : Singleton<LoginManager>
 		{
 			Singleton<ServerManager>.Instance.UsersAPI.Logout(m_Authorization, null, null);
 			m_IsLoggedIn = false;
-			m_Authorization = null;
+			m_Authorization = string.Empty;
 			if (m_LoggedOut != null)
 			{
 				m_LoggedOut();

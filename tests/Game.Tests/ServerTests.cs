@@ -1,0 +1,137 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using DaltaZo;
+using DravatroSerialization;
+using Facebook.Unity;
+using UnityEngine;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class ServerTests : GameTest
+	{
+		public ServerTests() { StartServer(); FB.LogOut(); }
+
+		const string PROFILE = "ProfileManager";
+		static ProfileManager Profile { get { return Singleton<ProfileManager>.Instance; } }
+
+		[Fact]
+		public void GuestLogin_GivesATokenAndRaisesLoggedIn()
+		{
+			int raised = 0;
+			Action counter = () => raised++;
+			LoginManager.m_LoggedIn += counter;
+			try { BootGame(); } finally { LoginManager.m_LoggedIn -= counter; }
+
+			Assert.Equal(1, raised);
+			Assert.False(string.IsNullOrEmpty(Singleton<LoginManager>.Instance.GetAuthorization()));
+			Assert.NotNull(UserID);
+			Assert.InRange((ServerTime.UtcNow - DateTime.UtcNow).TotalSeconds, -2, 2);
+		}
+
+		[Fact]
+		public void CloudSave_ComesBackFromTheServer_OrFromTheNewerLocalCopyOfThisDevice()
+		{
+			BootGame();
+			Profile.Gold = 1234;
+			Assert.True(Engine.RunUntil(() => m_Server.GetSave(UserID).ContainsKey(PROFILE), 5f));
+			string sent = m_Server.GetSave(UserID)[PROFILE];
+
+			NewSession(false);
+			Assert.Equal(1234, Profile.Gold);
+
+			Profile.Gold = 777;
+			Run(3f);
+			m_Server.SetSaveValue(UserID, PROFILE, sent);
+			m_Server.SetSaveValue(UserID, "sent_save", DateTime.UtcNow.AddHours(-1).Ticks.ToString());
+			NewSession(true);
+			Assert.Equal(777, Profile.Gold);
+		}
+
+		[Fact]
+		public void ASaveWithAWrongChecksumIsRefusedAndTheModuleReset()
+		{
+			BootGame();
+			Profile.Gold = 1234;
+			Assert.True(Engine.RunUntil(() => m_Server.GetSave(UserID).ContainsKey(PROFILE), 5f));
+			byte[] blob = Convert.FromBase64String(m_Server.GetSave(UserID)[PROFILE]);
+			blob[blob.Length - 5] ^= 0x5A;
+			m_Server.SetSaveValue(UserID, PROFILE, Convert.ToBase64String(blob));
+
+			NewSession(false);
+			Assert.Equal(Profile.m_StartingGold, Profile.Gold);
+		}
+
+		[Fact]
+		public void Facebook_LinksTheGuestAccountOnce_ThenLogsInWithIt()
+		{
+			BootGame();
+			string guest = UserID;
+			int gold = Profile.Gold;
+			Singleton<LoginManager>.Instance.ConnectFacebook();
+			Assert.True(Engine.RunUntil(() => Singleton<LoginManager>.Instance.IsFacebookConnected(), 5f));
+			Assert.Equal(guest, m_Server.FindUserByFacebookId(FB.StandInUserId));
+			Assert.Equal(gold + Singleton<GameplayValues>.Instance.m_RewardConnected, Profile.Gold);
+			Run(2f);
+
+			NewSession(true);
+			Assert.True(FB.IsLoggedIn);
+			Assert.Equal(gold + Singleton<GameplayValues>.Instance.m_RewardConnected, Profile.Gold);
+			Singleton<LoginManager>.Instance.DisconnectFacebook();
+			Assert.True(Engine.RunUntil(() => Singleton<LoginManager>.Instance.m_IsLoggedIn, 5f));
+			Assert.False(Singleton<LoginManager>.Instance.IsFacebookConnected());
+		}
+
+		[Fact]
+		public void VisitingAnotherSave_ReloadsTheModulesThatFollowIt_AndReturningRestoresThem()
+		{
+			BootGame();
+			SaveServerManager saves = Singleton<SaveServerManager>.Instance;
+			int value = 1;
+			saves.Register("Visited", r => DravatroSerializer<int>.Read(r, ref value), w => DravatroSerializer<int>.Write(w, value), () => value = 0, SaveServerManager.SwitchReaction.ReloadSave);
+			value = 42;
+			saves.SaveAll();
+
+			int other = 7;
+			Dictionary<string, object> visited = new Dictionary<string, object> { { "Visited", saves.WriteSpecificData(w => DravatroSerializer<int>.Write(w, other)) } };
+			saves.SwitchSave(visited);
+			Assert.Equal(SaveServerManager.DataType.Visit, saves.GetCurrentMode());
+			Assert.Equal(7, value);
+			saves.RestorePersonalSave();
+			Assert.Equal(SaveServerManager.DataType.User, saves.GetCurrentMode());
+			Assert.Equal(42, value);
+		}
+
+		[Fact]
+		public void AServerThatCannotBeReached_ShowsTheErrorAndQuitsOnceItIsRead()
+		{
+			m_Server.Stop();
+			Host.Boot();
+			Assert.True(Engine.RunUntil(() => Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.MessagePopup) != null, 20f));
+			Run(0.5f);
+			MessagePopup popup = (MessagePopup)Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.MessagePopup);
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString("id_ServerError_Generic"), popup.m_MessageLabel.text);
+			Engine.Click(popup.transform.Find("NoOption/BtnResume").gameObject);
+			Run(0.5f);
+			Assert.True(Application.IsQuitting);
+		}
+
+		[Fact]
+		public void TheServerRefusesARequestWhoseBodyChangedAfterItWasSigned()
+		{
+			int Send(bool i_Tamper)
+			{
+				ValnorexHttp request = ValnorexHttp.Request(m_Server.BaseUrl + "/guest-login", "POST").Body(Encoding.UTF8.GetBytes("{\"deviceId\":\"other\"}"));
+				ValnorexHttpReqHmac.Hmac(request, "standin-client", "standin-key", DateTime.UtcNow);
+				if (i_Tamper) request.Body(Encoding.UTF8.GetBytes("{\"deviceId\":\"thief\"}"));
+				WWW www = request.ToWWW();
+				www.Wait();
+				return int.Parse(www.responseHeaders["STATUS"].Split(' ')[1]);
+			}
+			Assert.Equal(200, Send(false));
+			Assert.Equal(401, Send(true));
+		}
+	}
+}
