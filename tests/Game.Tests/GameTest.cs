@@ -41,9 +41,10 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Singleton<LoginManager>.Instance.m_IsLoggedIn && Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.ServerLoadingWindow) == null, 10f));
 		}
 
-		/// <summary>The game restarted, with its local data or as on a new install.</summary>
-		protected void NewSession(bool i_KeepLocalData)
+		/// <summary>The game quit (or killed) and started again, with its local data or as on a new install.</summary>
+		protected void NewSession(bool i_KeepLocalData, bool i_Quit = true)
 		{
+			if (i_Quit) Application.Quit();
 			Engine.Reset();
 			if (!i_KeepLocalData) foreach (string f in Directory.GetFiles(m_DataPath)) File.Delete(f);
 			BootGame();

@@ -46,7 +46,7 @@ namespace Game.Tests
 			Run(3f);
 			m_Server.SetSaveValue(UserID, PROFILE, sent);
 			m_Server.SetSaveValue(UserID, "sent_save", DateTime.UtcNow.AddHours(-1).Ticks.ToString());
-			NewSession(true);
+			NewSession(true, false);
 			Assert.Equal(777, Profile.Gold);
 		}
 
@@ -60,7 +60,7 @@ namespace Game.Tests
 			blob[blob.Length - 5] ^= 0x5A;
 			m_Server.SetSaveValue(UserID, PROFILE, Convert.ToBase64String(blob));
 
-			NewSession(false);
+			NewSession(false, false);
 			Assert.Equal(Profile.m_StartingGold, Profile.Gold);
 		}
 

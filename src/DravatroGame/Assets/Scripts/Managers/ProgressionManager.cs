@@ -561,6 +561,7 @@ public class ProgressionManager : Singleton<ProgressionManager>
 		m_LevelDoneSince = 0;
         m_CustomDecorUnlocked = new List<string>();
 		m_CurrentGate = null;
+		CheckGatesStates();
 	}
 
 	//----------------------------
