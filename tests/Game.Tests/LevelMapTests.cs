@@ -1,0 +1,160 @@
+using System.Collections.Generic;
+using DaltaZo;
+using Galdavo.Plugins;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class LevelMapTests : GameTest
+	{
+		public LevelMapTests() { StartServer(); Facebook.Unity.FB.LogOut(); PurchasesManager.StandInClear(); }
+
+		static WindowManager Windows { get { return Singleton<WindowManager>.Instance; } }
+		static ProgressionManager Progression { get { return Singleton<ProgressionManager>.Instance; } }
+		static T Open<T>(WindowID.ID i_ID) where T : Window { return Windows.GetWindow(i_ID) as T; }
+
+		static void Click(Window i_Window, string i_Path)
+		{
+			Engine.Click(i_Window.transform.Find(i_Path).gameObject);
+			Engine.Run(0.2f);
+		}
+
+		static LevelSelectorWindow ReopenMap()
+		{
+			Windows.RemoveWindow(WindowID.ID.LevelSelectorWindow);
+			Engine.Run(0.2f);
+			Windows.AddWindow(WindowID.ID.LevelSelectorWindow);
+			Engine.Run(0.2f);
+			return Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
+		}
+
+		[Fact]
+		public void LevelMap_ShowsEachLevelsStateAndStars_AndTheCoins()
+		{
+			LevelSelectorWindow.m_LastLevelPlayed = -1;
+			BootGame();
+			Progression.SaveStarsForLevel(0, 3);
+			Progression.SaveStarsForLevel(1, 2);
+			Progression.SaveStarsForLevel(2, 1);
+			Singleton<ProfileManager>.Instance.Gold = 4321;
+			LevelSelectorWindow map = ReopenMap();
+			Run(1.5f);
+
+			List<LevelScrollPanel> panels = map.m_LevelsScrollPanels;
+			Assert.Equal(6, panels.Count);
+			string[] expected = { "level_allstars", "level_unlocked", "level_unlocked", "level_gate_unlocked", "level_locked_by_gate", "level_locked" };
+			for (int i = 0; i < 6; i++) Assert.Equal(expected[i], panels[i].m_BgImg.sprite.name);
+			Assert.Equal(new[] { "star_on", "star_on", "star_off" }, System.Array.ConvertAll(panels[1].m_Stars, s => s.sprite.name));
+			Assert.Equal("X", panels[5].m_Level.text);
+			Assert.Equal("4321", map.m_CoinCount.text);
+			Assert.True(map.m_ScrollRect.content.anchoredPosition.y < 0f);
+		}
+
+		[Fact]
+		public void LevelMap_ALockedLevelSaysSo_APlayedLevelGoesThroughTheAnimalSelectorToTheShow()
+		{
+			BootGame();
+			LevelSelectorWindow map = Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
+			Engine.Click(map.m_LevelsScrollPanels[1].gameObject);
+			Run(0.5f);
+			Assert.NotNull(Open<StageLockedPopup>(WindowID.ID.StageLockedPopup));
+			Engine.TapKey(KeyCode.Escape);
+			Run(0.5f);
+
+			Engine.Click(map.m_LevelsScrollPanels[0].gameObject);
+			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
+			Assert.Equal("AnimalSelector", SceneManager.GetActiveScene().name);
+			Assert.Equal(Gameflow.GameState.AnimalSelector, Singleton<Gameflow>.Instance.CurrentState);
+			Assert.True(map == null);
+
+			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnContinue");
+			Assert.True(Engine.RunUntil(() => Open<LoadingWindow>(WindowID.ID.TransitionScreen_Stage) == null && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.Minigame, 5f));
+			Assert.Equal(TheatreThemeScenes.GetScene(TheatreTheme.Tropical).ToString(), SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
+		public void LevelMap_NurtureLeadsToTheSelectorTowardTheNurtureArea_BackAsksToQuit()
+		{
+			BootGame();
+			LevelSelectorWindow map = Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
+			Engine.TapKey(KeyCode.Escape);
+			Run(0.5f);
+			ConfirmationPopup quit = Open<ConfirmationPopup>(WindowID.ID.ConfirmationPopup);
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_ExitAppPopup_Title), quit.m_TitleLabel.text);
+			Click(quit, "BtnCancel");
+			Run(0.5f);
+
+			Click(map, "BtnNurture");
+			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
+			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnContinue");
+			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "NurtureArea" && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.Nurture, 5f));
+		}
+
+		[Fact]
+		public void AnimalSelector_TakesTheEnergyOfTheChosenAnimal_NotALockedOrTiredOne()
+		{
+			BootGame();
+			SelectAnimalWindow.m_EnergyLost = Singleton<GameplayValues>.Instance.m_EnergyLost_Standard;
+			SelectAnimalWindow.SetNext(WindowID.ID.CreditsWindow, SceneID.ID.Gameplay, Gameflow.GameState.Park);
+			SelectAnimalWindow selector = (SelectAnimalWindow)Windows.AddWindow(WindowID.ID.SelectAnimalWindow);
+			Run(0.5f);
+
+			Click(selector, "Panels/Shark");
+			Assert.Equal(AnimalType.Shark, selector.CurrentAnimal);
+			Assert.True(selector.m_BtnContinue.disabled);
+			PurchaseItemPopup buy = Open<PurchaseItemPopup>(WindowID.ID.PurchaseItemPopup);
+			Assert.Equal("$1.99", buy.m_Price.text);
+			Click(buy, "BtnCancel");
+
+			Progression.GetSeaAnimal(AnimalType.Dolphin).m_Energy = 0.1f;
+			Click(selector, "Panels/Dolphin");
+			Assert.True(selector.m_BtnContinue.disabled);
+			Progression.GetSeaAnimal(AnimalType.Dolphin).m_Energy = 1f;
+			Click(selector, "Panels/Dolphin");
+			Assert.False(selector.m_BtnContinue.disabled);
+			Click(selector, "BtnContinue");
+			Assert.Equal(1f - SelectAnimalWindow.m_EnergyLost, Progression.GetSeaAnimal(AnimalType.Dolphin).m_Energy, 2);
+			Assert.Equal(AnimalType.Dolphin, ProgressionManager.m_CurrentAnimalType);
+			Assert.True(Engine.RunUntil(() => Open<Window>(WindowID.ID.CreditsWindow) != null, 5f));
+		}
+
+		[Fact]
+		public void Store_ListsPricesAndUnlocksOnlyWhatThePlayerPaidFor_RestoresAndPendingPurchases()
+		{
+			BootGame();
+			PurchasesManager.StandInAddPending("com.galdavo.seaanimalshow.mermaid");
+			ReopenMap();
+			Run(1f);
+			Assert.True(Progression.GetSeaAnimal(AnimalType.Mermaid).m_Unlock);
+
+			ShopPopup shop = (ShopPopup)Windows.AddWindow(WindowID.ID.ShopPopup);
+			Run(0.5f);
+			ShopPanel[] panels = shop.GetComponentsInChildren<ShopPanel>();
+			Assert.Equal(7, panels.Length);
+			Assert.Equal("$1.99", panels[0].m_PriceLabel.text);
+
+			Click(shop, "Panels/ShopPanel(Clone)/BtnBuy");
+			Run(0.5f);
+			MessagePopup failed = Open<MessagePopup>(WindowID.ID.MessagePopup);
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_ShopPopup_PurchaseFail), failed.m_TitleLabel.text);
+			Assert.False(Progression.GetSeaAnimal(AnimalType.OrcaWhale).m_Unlock);
+			Click(failed, "NoOption/BtnResume");
+
+			PurchasesManager.StandInPayNext("com.galdavo.seaanimalshow.orca");
+			Click(shop, "Panels/ShopPanel(Clone)/BtnBuy");
+			Run(0.5f);
+			Assert.True(Progression.GetSeaAnimal(AnimalType.OrcaWhale).m_Unlock);
+			Assert.False(panels[0].m_BtnBuy.activeSelf);
+
+			PurchasesManager.StandInAddRestorable("com.galdavo.seaanimalshow.shark");
+			Click(shop, "BtnRestore");
+			Run(0.5f);
+			Assert.True(Progression.GetSeaAnimal(AnimalType.Shark).m_Unlock);
+
+			NewSession(true);
+			Assert.True(Progression.GetSeaAnimal(AnimalType.OrcaWhale).m_Unlock);
+		}
+	}
+}
