@@ -44,6 +44,7 @@ namespace DaltaZo
 			TransitionScreen_Stage,
 			TravelPopup,
 			TutorialPopup,
+			UnlockByVideoPopup,
 			VisitorHUDWindow,
 			WaitPopup,
 		}

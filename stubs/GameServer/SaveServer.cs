@@ -32,6 +32,10 @@ namespace GameServer
 		/// <summary>HMAC client names and their private keys (change before Start).</summary>
 		public Dictionary<string, string> HmacClients = new Dictionary<string, string> { { "standin-client", "standin-key" } };
 		public static readonly TimeSpan MaxClockSkew = TimeSpan.FromMinutes(15);
+		/// <summary>How far the server's clock is ahead of this machine's (a test moves it; the game learns the time from /server-info,
+		/// which is why that request alone may come from a device whose clock is off).</summary>
+		public TimeSpan ClockOffset = TimeSpan.Zero;
+		DateTime Now { get { return DateTime.UtcNow + ClockOffset; } }
 		const string DATE_FORMAT = "yyyy-MM-dd'T'HH:mm:ss'Z'";
 		const string FB_TOKEN_PREFIX = "fbtoken-";
 		#endregion
@@ -185,7 +189,7 @@ namespace GameServer
 			}
 			if(!DateTime.TryParseExact(l_Date, DATE_FORMAT, CultureInfo.InvariantCulture,
 					DateTimeStyles.AssumeUniversal | DateTimeStyles.AdjustToUniversal, out DateTime l_When)
-				|| (DateTime.UtcNow - l_When).Duration() > MaxClockSkew)
+				|| (Now - l_When).Duration() > MaxClockSkew && i_Request.RawUrl != "/server-info")
 				return false;
 
 			string l_Message = i_Request.HttpMethod.ToUpperInvariant() + "\n" + i_Request.RawUrl + "\n" + l_Date + "\n"
@@ -202,7 +206,7 @@ namespace GameServer
 				switch(i_Request)
 				{
 					case "GET /server-info":
-						return Ok(new { version = "1.0.0", env = "standin", ts = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds(), minClientVersion = 1 });
+						return Ok(new { version = "1.0.0", env = "standin", ts = new DateTimeOffset(Now).ToUnixTimeMilliseconds(), minClientVersion = 1 });
 
 					case "POST /guest-login":
 					{

@@ -80,27 +80,33 @@ namespace SpilGames.Unity.Implementations
 			m_AvailableAds.Add(i_Type);
 		}
 
-		public void RequestMoreApps()
+		public void RequestMoreApps() { Request(enumAdType.MoreApps); }
+		public void PlayMoreApps() { Play(enumAdType.MoreApps); }
+		public void RequestRewardVideo() { Request(enumAdType.RewardVideo); }
+		public void PlayVideo() { Play(enumAdType.RewardVideo); }
+
+		private void Request(enumAdType i_Type)
 		{
-			if (m_AvailableAds.Contains(enumAdType.MoreApps))
+			if (m_AvailableAds.Contains(i_Type))
 			{
-				OnAdAvailable?.Invoke(enumAdType.MoreApps);
+				OnAdAvailable?.Invoke(i_Type);
 			}
 			else
 			{
-				OnAdNotAvailable?.Invoke(enumAdType.MoreApps);
+				OnAdNotAvailable?.Invoke(i_Type);
 			}
 		}
 
-		public void PlayMoreApps()
+		/// <summary>An ad that is there plays to its end (the response says it was watched: reason "close").</summary>
+		private void Play(enumAdType i_Type)
 		{
-			if (!m_AvailableAds.Remove(enumAdType.MoreApps))
+			if (!m_AvailableAds.Remove(i_Type))
 			{
-				OnAdNotAvailable?.Invoke(enumAdType.MoreApps);
+				OnAdNotAvailable?.Invoke(i_Type);
 				return;
 			}
 			OnAdStarted?.Invoke();
-			OnAdFinished?.Invoke(new SpilAdFinishedResponse());
+			OnAdFinished?.Invoke(new SpilAdFinishedResponse { type = i_Type, reason = "close" });
 		}
 		#endregion
 	}

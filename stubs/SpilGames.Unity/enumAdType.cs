@@ -3,6 +3,7 @@ namespace SpilGames.Unity.Utils
 {
 	public enum enumAdType
 	{
-		MoreApps
+		MoreApps,
+		RewardVideo,
 	}
 }

@@ -334,7 +334,7 @@ public class DailyRewardPopup : Window {
 		m_Wheel.WheelEnabled = true;
 		DailyRewardElement[] elements = m_Elements;
 		foreach (DailyRewardElement _e in elements) {
-			_e.Follow(_follow: true);
+			_e.Follow(follow: true);
 		}
 	}
 

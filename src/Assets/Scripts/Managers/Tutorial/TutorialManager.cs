@@ -49,6 +49,20 @@ public class TutorialManager : Singleton<TutorialManager>
 	{
 	}
 
+	/// <summary>
+	/// The daily reward wheel is shown.
+	/// </summary>
+	public void ShowDailySpin()
+	{
+	}
+
+	/// <summary>
+	/// An animal has gained a level.
+	/// </summary>
+	public void AnimalLevelUp()
+	{
+	}
+
 	public bool IsTutorialCompleted(TutorialState i_State)
 	{
 		return m_Completed.Contains((int)i_State);

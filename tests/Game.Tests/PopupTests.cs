@@ -1,0 +1,148 @@
+using System;
+using DaltaZo;
+using SpilGames.Unity;
+using SpilGames.Unity.Utils;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class PopupTests : GameTest
+	{
+		public PopupTests() { StartServer(); Facebook.Unity.FB.LogOut(); }
+
+		static WindowManager Windows { get { return Singleton<WindowManager>.Instance; } }
+		static T Open<T>(WindowID.ID i_ID) where T : Window { return Windows.GetWindow(i_ID) as T; }
+		static void Click(Component i_Root, string i_Path) { Engine.Click(i_Root.transform.Find(i_Path).gameObject); Engine.Run(0.3f); }
+
+		[Fact]
+		public void DailyReward_OpensOnceADay_SpinsToThePickedSlot_CollectsAndOffersAVideoSpin()
+		{
+			BootGame();
+			Singleton<TutorialManager>.Instance.CompleteTutorial(TutorialState.Stage1);
+			Run(1f);
+			Assert.Null(Open<DailyRewardPopup>(WindowID.ID.DailyRewardPopup));
+			Application.Quit();
+			Engine.Step(Frame);
+			m_Server.ClockOffset = TimeSpan.FromDays(1);
+			NewSession(true, false);
+			Assert.True(Engine.RunUntil(() => Open<DailyRewardPopup>(WindowID.ID.DailyRewardPopup) != null, 5f));
+			DailyRewardPopup daily = Open<DailyRewardPopup>(WindowID.ID.DailyRewardPopup);
+
+			Engine.TapKey(KeyCode.Escape);
+			Run(0.5f);
+			ConfirmationPopup ask = Open<ConfirmationPopup>(WindowID.ID.ConfirmationPopup);
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_ExitDailyPopup_Title), ask.m_TitleLabel.text);
+			Click(ask, "BtnCancel");
+			Assert.True(daily != null);
+
+			Run(2f);
+			Engine.PointerDown(daily.m_Wheel.gameObject);
+			Engine.PointerUp(daily.m_Wheel.gameObject);
+			Run(4f);
+			Assert.True(daily.m_RewardObj.activeSelf);
+			int slot = Array.FindIndex(daily.m_SelectObjs, s => s.activeSelf);
+			Assert.Equal(daily.m_Positions[slot].position.x, daily.m_Top.position.x, 1);
+			DailyRewardElement won = Array.Find(daily.m_Elements, e => e.FollowObj == daily.m_Positions[slot]);
+			Assert.Equal(won.m_Count.text, daily.m_CountReward.text);
+
+			int gold = Singleton<ProfileManager>.Instance.Gold;
+			Click(daily, "Reward/BtnCollect");
+			Assert.Equal(gold + won.Option.m_Count, Singleton<ProfileManager>.Instance.Gold);
+			Assert.Equal("Daily Reward", Spil.Instance.StandInTracked.FindLast(e => e.name == "walletInventory").parameters["reason"]);
+			Assert.Equal(1, PlayerPrefs.GetInt("Achievement_SpinWheelConsecutive"));
+			Assert.True(daily.m_SpinAgainObj.activeSelf);
+
+			Click(daily, "SpinAgain/BtnVideo");
+			Run(0.5f);
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_AdsPopup_Unavailable_Title), Open<MessagePopup>(WindowID.ID.MessagePopup).m_TitleLabel.text);
+			Assert.True(daily.m_BtnSpinAgain.gameObject.activeSelf);
+			Assert.True(daily.m_BtnSpinAgain.disabled);
+		}
+
+		[Fact]
+		public void UnlockByVideo_UnlocksWhenAVideoPlaysToTheEnd_ElseSaysNoneIsThere()
+		{
+			BootGame();
+			string result = null;
+			foreach (bool ad in new[] { false, true })
+			{
+				if (ad) Spil.Instance.StandInMakeAdAvailable(enumAdType.RewardVideo);
+				UnlockByVideoPopup.LoadPopup(p => { p.callback_Unlocked = () => result = "unlocked"; p.callback_NotAvailable = () => result = "none"; });
+				Run(0.5f);
+				Assert.Equal(ad ? "unlocked" : "none", result);
+				Assert.Null(Open<UnlockByVideoPopup>(WindowID.ID.UnlockByVideoPopup));
+			}
+		}
+
+		[Fact]
+		public void Options_ShowThePlayerAndDriveSoundMusicFacebookLinksAndMoreGames()
+		{
+			BootGame();
+			OptionPopup options = (OptionPopup)Windows.AddWindow(WindowID.ID.OptionPopup);
+			Run(0.5f);
+			Assert.Equal(UserID, options.m_UserID.text);
+			Assert.True(options.m_BtnMoreApps.disabled);
+
+			options.m_MusicSlider.value = 0f;
+			options.OnSliderChange_Music(0f);
+			Assert.Equal(0f, Singleton<OptionsManager>.Instance.MusicActive);
+			Assert.Equal(1f, Singleton<OptionsManager>.Instance.SoundsActive);
+
+			Click(options, "BtnPrivacy");
+			Click(options, "BtnTerms");
+			Run(1f);
+			Assert.Equal(new[] { "http://www.publisher.example/privacy-policy/", "http://www.publisher.example/terms-of-use/" }, Application.OpenedURLs.GetRange(Application.OpenedURLs.Count - 2, 2));
+
+			Spil.Instance.StandInMakeAdAvailable(enumAdType.MoreApps);
+			Spil.Instance.RequestMoreApps();
+			Assert.False(options.m_BtnMoreApps.disabled);
+			Click(options, "BtnMoreGames");
+			Assert.True(options.m_BtnMoreApps.disabled);
+
+			Click(options, "BtnFacebook");
+			Assert.True(Engine.RunUntil(() => Singleton<LoginManager>.Instance.IsFacebookConnected(), 5f));
+			options = (OptionPopup)Windows.AddWindow(WindowID.ID.OptionPopup);
+			Run(0.5f);
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_OptionsPopup_Disconnect), options.m_FacebookLabel.text);
+			Click(options, "BtnFacebook");
+			Assert.True(Engine.RunUntil(() => !Singleton<LoginManager>.Instance.IsFacebookConnected() && Singleton<LoginManager>.Instance.m_IsLoggedIn, 5f));
+		}
+
+		[Fact]
+		public void ChooseAnimal_PicksARestedAnimal_StartsTheLevelOrGoesToThePark()
+		{
+			BootGame();
+			Assert.Equal(Gameflow.GameState.None, Singleton<Gameflow>.Instance.CurrentState);
+			Singleton<Gameflow>.Instance.FinishLoading(Gameflow.GameState.LevelSelector);
+			ProgressionManager.SeaAnimal dolphin = Singleton<ProgressionManager>.Instance.GetSeaAnimal(AnimalType.Dolphin);
+			dolphin.m_Energy = 0.1f;
+			ChooseAnimalPopup choose = (ChooseAnimalPopup)Windows.AddWindow(WindowID.ID.ChooseAnimalPopup);
+			Run(0.5f);
+			Assert.False(choose.transform.Find("Animals/Shark").gameObject.activeSelf);
+			Click(choose, "Animals/Dolphin");
+			Run(0.5f);
+			Assert.Equal(AnimalType.None, choose.CurrentAnimal);
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_NoEnergy_Title), Open<MessagePopup>(WindowID.ID.MessagePopup).m_TitleLabel.text);
+			Click(Open<MessagePopup>(WindowID.ID.MessagePopup), "WithNurturing/BtnResume");
+
+			dolphin.m_Energy = 1f;
+			Windows.RemoveWindow(WindowID.ID.ChooseAnimalPopup);
+			Run(0.5f);
+			choose = (ChooseAnimalPopup)Windows.AddWindow(WindowID.ID.ChooseAnimalPopup);
+			Run(0.5f);
+			Click(choose, "Animals/Dolphin");
+			Assert.Equal(AnimalType.Dolphin, choose.CurrentAnimal);
+			Assert.False(choose.m_BtnStart.disabled);
+			Click(choose, "BtnStart");
+			Assert.Equal(1f - Singleton<GameplayValues>.Instance.m_EnergyLost_Standard, dolphin.m_Energy, 2);
+			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == TheatreThemeScenes.GetScene(TheatreTheme.Tropical).ToString() && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.Minigame, 5f));
+
+			choose = (ChooseAnimalPopup)Windows.AddWindow(WindowID.ID.ChooseAnimalPopup);
+			Run(0.5f);
+			Click(choose, "BtnPark");
+			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "Gameplay" && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.Park, 5f));
+		}
+	}
+}
