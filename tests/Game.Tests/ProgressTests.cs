@@ -70,7 +70,8 @@ namespace Game.Tests
 			Assert.InRange(dolphin.m_Energy, 0.45f, 0.55f);
 			Progression.GiveOfflineEnergy(3600f * 0.02f / 4f);
 			Assert.InRange(dolphin.m_Energy, 0.7f, 0.8f);
-			Singleton<SaveServerManager>.Instance.SaveAll();
+			Singleton<SaveServerManager>.Instance.SendSaveToServer();
+			Assert.True(Engine.RunUntil(() => m_Server.GetSave(UserID).ContainsKey("ProgressionManager"), 5f));
 
 			NewSession(true);
 			dolphin = Progression.GetSeaAnimal(AnimalType.Dolphin);
