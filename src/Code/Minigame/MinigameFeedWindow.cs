@@ -1,5 +1,4 @@
 using Nurture;
-using Common;
 using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;

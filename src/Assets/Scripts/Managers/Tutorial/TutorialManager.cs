@@ -63,6 +63,20 @@ public class TutorialManager : Singleton<TutorialManager>
 	{
 	}
 
+	/// <summary>
+	/// The nurture area is shown.
+	/// </summary>
+	public void ShowNurturing()
+	{
+	}
+
+	/// <summary>
+	/// The fashion window is shown.
+	/// </summary>
+	public void ShowCustomizeAnimal()
+	{
+	}
+
 	public bool IsTutorialCompleted(TutorialState i_State)
 	{
 		return m_Completed.Contains((int)i_State);

@@ -38,7 +38,7 @@ namespace Nurture
             SeaAnimal = currentAnimal;
             ShopPopup m_ShopAnim = Singleton<DaltaZo.WindowManager>.Instance.GetWindow(DaltaZo.WindowID.ID.ShopPopup) as ShopPopup;
             if (m_AutoEquip && m_ShopAnim == null)
-                Singleton<FashionManager>.Instance.EquipAnimal(this, m_AutoSeaAnimal);
+                Singleton<FashionManager>.Instance.EquipAnimal(this, currentAnimal.m_AnimalType);
         }
 
         public void EquipItem(FashionDatas.Data i_Data)

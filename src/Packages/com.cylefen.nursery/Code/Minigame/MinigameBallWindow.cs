@@ -1,6 +1,5 @@
 #region Using Directives
 
-using Common;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

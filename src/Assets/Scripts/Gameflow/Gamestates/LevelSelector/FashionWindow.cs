@@ -260,7 +260,7 @@ namespace Nurture
         {
             for (int nPanel = 0; nPanel < m_Panels.Count; ++nPanel)
             {
-                if (m_Panels[nPanel].FashionType == FashionItem.TypeFashion.common)
+                if (m_Panels[nPanel].FashionType == FashionDatas.ItemType.Hat)
                     return m_Panels[nPanel];
             }
 

@@ -151,7 +151,7 @@ namespace Nurture
                 case ((int)State.Minigame_Ball):
                     {
                         if (m_MinigameBallState == null)
-                            m_MinigameBallState = (CharacterMinigameBallState)m_System.m_Context.m_Character.GetState((int)Nurture.CharacterController.State.Minigame_Ball);
+                            m_MinigameBallState = (CharacterMinigameBallState)m_System.m_Context.m_Character.GetState((int)NurtureCharacter.States.MINIGAME_BALL);
 
                         m_MinigameBallState.OnStartMove(i_Data);
 
@@ -163,10 +163,10 @@ namespace Nurture
                             return;
 
                         if (m_MinigameHuntState == null)
-                            m_MinigameHuntState = (CharacterMinigameHuntState)m_System.m_Context.m_Character.GetState((int)Nurture.CharacterController.State.Minigame_Hunt);
+                            m_MinigameHuntState = (CharacterMinigameHuntState)m_System.m_Context.m_Character.GetState((int)NurtureCharacter.States.MINIGAME_HUNT);
 
                         Vector3 position = GetGoalPosition(i_Data);
-                        if (m_System.m_Camera.InOffset(position) && m_MinigameHuntState.CurrentState == (int)CharacterMinigameHuntState.State.Idle)
+                        if (m_System.m_Camera.InOffset(position) && m_MinigameHuntState.CurrentState == (int)CharacterMinigameHuntState.State.Freeroam)
                         {
                             m_IsMoving = true;
                             m_LastData = i_Data;
@@ -199,9 +199,9 @@ namespace Nurture
                     {
                         Vector3 position = GetGoalPosition(i_Data);
                         if (m_MinigameHuntState == null)
-                            m_MinigameHuntState = (CharacterMinigameHuntState)m_System.m_Context.m_Character.GetState((int)Nurture.CharacterController.State.Minigame_Hunt);
+                            m_MinigameHuntState = (CharacterMinigameHuntState)m_System.m_Context.m_Character.GetState((int)NurtureCharacter.States.MINIGAME_HUNT);
 
-                        if (m_System.m_Camera.InOffset(position) && m_MinigameHuntState.CurrentState == (int)CharacterMinigameHuntState.State.Idle)
+                        if (m_System.m_Camera.InOffset(position) && m_MinigameHuntState.CurrentState == (int)CharacterMinigameHuntState.State.Freeroam)
                             m_System.m_Context.m_Character.OnMoveExecute(position);
 
                         break;
@@ -251,7 +251,7 @@ namespace Nurture
 
                 ((NurtureFeedingState)m_System.GetState((int)NurtureSystem.States.FEED)).PointerPosition = newPos;
 
-                if (m_System.m_Context.m_Character.m_SM.CurrentState == (int)Nurture.CharacterController.State.IDLE)
+                if (m_System.m_Context.m_Character.m_SM.CurrentState == (int)NurtureCharacter.States.IDLE)
                     m_System.m_Context.m_Character.m_Animator.SetBool("Eager", true);
 
                 m_System.m_SM.SetState((int)NurtureSystem.States.FEED);

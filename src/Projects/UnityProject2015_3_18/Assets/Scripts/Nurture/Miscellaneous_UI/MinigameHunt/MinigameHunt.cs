@@ -225,7 +225,7 @@ namespace Nurture
 		{
 			if (m_MinigameHuntState == null)
 			{
-				m_MinigameHuntState = (CharacterMinigameHuntState)Singleton<NurtureSystem>.Instance.m_Context.m_Character.GetState(NURTURE_CHARACTER_STATE.MINIGAME_00_HUNT);
+				m_MinigameHuntState = (CharacterMinigameHuntState)Singleton<NurtureSystem>.Instance.m_Context.m_Character.GetState((int)NurtureCharacter.States.MINIGAME_HUNT);
 			}
 
 			if (m_MinigameHuntState.CurrentState == (int)CharacterMinigameHuntState.State.Freeroam)
@@ -291,7 +291,7 @@ namespace Nurture
 			{
 				if (m_MinigameHuntState == null)
 				{
-					m_MinigameHuntState = (CharacterMinigameHuntState)Singleton<NurtureSystem>.Instance.m_Context.m_Character.GetState(NURTURE_CHARACTER_STATE.MINIGAME_00_HUNT);
+					m_MinigameHuntState = (CharacterMinigameHuntState)Singleton<NurtureSystem>.Instance.m_Context.m_Character.GetState((int)NurtureCharacter.States.MINIGAME_HUNT);
 				}
 				m_MinigameHuntState.OnSetState(CharacterMinigameHuntState.State.Freeroam);
 			}
@@ -339,7 +339,7 @@ namespace Nurture
 
 			if (m_MinigameHuntState == null)
 			{
-				m_MinigameHuntState = (CharacterMinigameHuntState)Singleton<NurtureSystem>.Instance.m_Context.m_Character.GetState(NURTURE_CHARACTER_STATE.MINIGAME_00_HUNT);
+				m_MinigameHuntState = (CharacterMinigameHuntState)Singleton<NurtureSystem>.Instance.m_Context.m_Character.GetState((int)NurtureCharacter.States.MINIGAME_HUNT);
 			}
 			m_MinigameHuntState.OnSetState(CharacterMinigameHuntState.State.SelectTreasure);
 			SetTreasureHunt();
@@ -593,7 +593,7 @@ namespace Nurture
 				offset = ((-(m_TreasureList.Count - 1) / 2) + (i)) * OffSetBetweenTreasure + UnityEngine.Random.Range(-distance / 2.0f, distance / 2.0f);
 				if (m_MinigameHuntState == null)
 				{
-					m_MinigameHuntState = (CharacterMinigameHuntState)Singleton<NurtureSystem>.Instance.m_Context.m_Character.GetState(NURTURE_CHARACTER_STATE.MINIGAME_00_HUNT);
+					m_MinigameHuntState = (CharacterMinigameHuntState)Singleton<NurtureSystem>.Instance.m_Context.m_Character.GetState((int)NurtureCharacter.States.MINIGAME_HUNT);
 				}
 				Vector3 Pos = new Vector3(startPosition.x + offset, m_MinigameHuntState.Character.transform.position.y - m_WaterFX_Y_Offset, m_MinigameHuntState.Character.transform.position.z);
 				m_WorldTreasurePos.Add(Pos);
@@ -607,7 +607,7 @@ namespace Nurture
 
 		public void OnClick_Dive(int _Diveindex)
 		{
-			if (Singleton<NurtureSystem>.Instance.m_Controller.CurrentState == (int)NurtureController.NurtureControllerState.Input && m_MinigameHuntState.CurrentState == (int)CharacterMinigameHuntState.State.Freeroam)
+			if (Singleton<NurtureSystem>.Instance.m_Controller.CurrentState == (int)NurtureController.State.Minigame_Hunt && m_MinigameHuntState.CurrentState == (int)CharacterMinigameHuntState.State.Freeroam)
 			{
 				bool Success = false;
 				if (UnityEngine.Random.Range(0.0f, 1.0f) <= m_SuccessChance[mCurrentTry])
