@@ -126,5 +126,6 @@ namespace UnityEngine
 		public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
 		public Hash128 GetAssetBundleHash(string assetBundleName) { return Hash128.Parse(assetBundleName); }
 		public string[] GetAllAssetBundles() { return new string[0]; }
+		public string[] GetAllAssetBundlesWithVariant() { return new string[0]; }
 	}
 }
