@@ -237,7 +237,7 @@ public class MinigameCharacter : MonoBehaviour
 
         if (m_StateMachine.CurrentState == (int)States.Water)
         {
-            m_RigidBody.drag = PropsManager.constants.DRAG_IN_WATER_STOP_MOVING;
+            m_RigidBody.drag = PropsManager.m_Constants.DRAG_IN_WATER_STOP_MOVING;
         }
 
         RemoveLastPosition(m_PointerInfo.m_IdRelease);
@@ -529,7 +529,7 @@ public class MinigameCharacter : MonoBehaviour
         // FAIT POUR EMPECHER LES SANGLIERS MARINS DE FAIRE DES DOUBLE-JUMP APRES UNE REORIENTATION
         if (m_TimerFingerHolding > 0.2f && m_StateMachine.CurrentState == (int)States.Water)
         {
-            if (m_MovementState != MovementStates.MoveToStartPosition && m_MovementState != MovementStates.MoveToSplashPosition) m_RigidBody.drag = PropsManager.constants.DRAG_IN_WATER_STOP_MOVING;
+            if (m_MovementState != MovementStates.MoveToStartPosition && m_MovementState != MovementStates.MoveToSplashPosition) m_RigidBody.drag = PropsManager.m_Constants.DRAG_IN_WATER_STOP_MOVING;
         }
     }
 

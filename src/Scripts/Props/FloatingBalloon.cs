@@ -1,5 +1,4 @@
 using UnityEngine;
-using DRAVATRO_Utils;
 
 public class FloatingBalloon : PropBase
 {

@@ -43,6 +43,20 @@ public class TutorialManager : Singleton<TutorialManager>
 	}
 
 	/// <summary>
+	/// The show scene loads the tutorial popup.
+	/// </summary>
+	public void PreloadPopup()
+	{
+	}
+
+	/// <summary>
+	/// The first show's intro is over.
+	/// </summary>
+	public void EnterStage1()
+	{
+	}
+
+	/// <summary>
 	/// The player has entered the level map.
 	/// </summary>
 	public void EnterGame()

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using RenneVan;
 using DaltaZo;
-using ShowTimeline;
 using SpilGames.Unity;
 using SpilGames.Unity.Implementations;
 using UnityEngine;
@@ -394,7 +393,7 @@ public class PropsManager : Singleton<PropsManager>
         //Libera o personagem para andar pela fase.
         m_CurrentCharacter.FreezeControls = false;
 
-        if (ProgressionManager.m_CurrentLevel == 0 && ProgressionManager.m_CurrentTheme == Theme.Beach && Gameflow.Instance.CurrentState == Gameflow.GameState.Minigame)
+        if (ProgressionManager.m_CurrentLevel == 0 && ProgressionManager.m_CurrentTheme == TheatreTheme.Tropical && Gameflow.Instance.CurrentState == Gameflow.GameState.Minigame)
         {
             TutorialManager.Instance.EnterStage1();
 
