@@ -325,8 +325,10 @@ namespace UnityEngine
 		/// <summary>Destroys every object and clears time, input, scenes and settings, for a new run in the same process.</summary>
 		public static void Reset()
 		{
-			foreach (GameObject go in ms_Objects.ToArray())
-				if (go.m_Transform.m_Parent == null) DestroyNow(go);
+			// What an OnDestroy makes while the world goes (a Singleton's Instance) goes too.
+			for (int pass = 0; pass < 10 && ms_Objects.Count > 0; pass++)
+				foreach (GameObject go in ms_Objects.ToArray())
+					if (!go.m_Destroyed && go.m_Transform.m_Parent == null) DestroyNow(go);
 			ms_Objects.Clear(); ms_Behaviours.Clear(); ms_EngineComponents.Clear(); ms_PendingStart.Clear();
 			ms_Invokers.Clear(); ms_DestroyQueue.Clear(); ms_EndOfFrame.Clear(); Exceptions.Clear();
 			Time.Reset();
