@@ -325,6 +325,7 @@ namespace UnityEngine
 		/// <summary>Destroys every object and clears time, input, scenes and settings, for a new run in the same process.</summary>
 		public static void Reset()
 		{
+			WWW.WaitPending(); // requests already sent reach the server before the world goes
 			// What an OnDestroy makes while the world goes (a Singleton's Instance) goes too.
 			for (int pass = 0; pass < 10 && ms_Objects.Count > 0; pass++)
 				foreach (GameObject go in ms_Objects.ToArray())

@@ -1,6 +1,6 @@
 // Stand-in of Unity (UnityEngine.WWW, AssetBundle, AssetBundleManifest, Hash128): WWW makes real HTTP requests through HttpClient
 // for http(s) URLs and reads local files for file paths, in the background. The network of the stand-in is fast: each frame
-// first waits (10 s at most) for the requests made before it, so a request made in one frame is done in the next.
+// first waits (10 s at most) for the requests made before it, so a request made in one frame is done in the next, never sooner.
 // Asset bundles cannot be built here: a downloaded bundle is loaded from Resources under its file name, if there.
 using System;
 using System.Collections.Generic;
@@ -14,6 +14,7 @@ namespace UnityEngine
 	{
 		static readonly HttpClient ms_Client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
 		readonly Task m_Task;
+		bool m_Done;
 		byte[] m_Bytes;
 		string m_Error;
 		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
@@ -26,15 +27,16 @@ namespace UnityEngine
 		{
 			this.url = url;
 			m_Task = Task.Run(() => Fetch(url, postData, headers));
-			lock (ms_Pending) ms_Pending.Add(m_Task);
+			lock (ms_Pending) ms_Pending.Add(this);
 		}
 
-		static readonly List<Task> ms_Pending = new List<Task>();
+		static readonly List<WWW> ms_Pending = new List<WWW>();
 		internal static void WaitPending()
 		{
-			Task[] pending;
+			WWW[] pending;
 			lock (ms_Pending) { pending = ms_Pending.ToArray(); ms_Pending.Clear(); }
-			if (pending.Length > 0) try { Task.WaitAll(pending, TimeSpan.FromSeconds(10)); } catch (AggregateException) { }
+			if (pending.Length > 0) try { Task.WaitAll(Array.ConvertAll(pending, w => w.m_Task), TimeSpan.FromSeconds(10)); } catch (AggregateException) { }
+			foreach (WWW w in pending) if (w.m_Task.IsCompleted) w.m_Done = true; else lock (ms_Pending) ms_Pending.Add(w);
 		}
 
 		async Task Fetch(string i_Url, byte[] i_Post, Dictionary<string, string> i_Headers)
@@ -64,7 +66,7 @@ namespace UnityEngine
 			catch (Exception e) { m_Error = e.GetBaseException().Message; }
 		}
 
-		public bool isDone { get { return m_Task.IsCompleted; } }
+		public bool isDone { get { return m_Done; } }
 		public override bool keepWaiting { get { return !isDone; } }
 		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? m_Error : null; } }
@@ -75,7 +77,7 @@ namespace UnityEngine
 		public AssetBundle assetBundle { get { return isDone && m_Error == null ? new AssetBundle { name = Path.GetFileNameWithoutExtension(url) } : null; } }
 		public void Dispose() { }
 		/// <summary>Waits (blocking) until the request is done: for code outside the frame loop.</summary>
-		public void Wait() { try { m_Task.Wait(); } catch (AggregateException) { } }
+		public void Wait() { try { m_Task.Wait(); } catch (AggregateException) { } m_Done = true; }
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }

@@ -24,7 +24,7 @@ namespace Game.Tests
 			Run(1f);
 			Assert.Null(Open<DailyRewardPopup>(WindowID.ID.DailyRewardPopup));
 			Application.Quit();
-			Engine.Step(Frame);
+			Assert.True(Engine.RunUntil(() => m_Server.GetSave(UserID) != null && m_Server.GetSave(UserID).ContainsKey("sent_save"), 2f));
 			m_Server.ClockOffset = TimeSpan.FromDays(1);
 			NewSession(true, false);
 			Assert.True(Engine.RunUntil(() => Open<DailyRewardPopup>(WindowID.ID.DailyRewardPopup) != null, 5f));

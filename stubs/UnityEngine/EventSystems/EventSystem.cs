@@ -101,7 +101,7 @@ namespace UnityEngine.EventSystems
 			PointerEventData data = new PointerEventData(ms_Current)
 			{
 				pointerId = i_PointerId, position = screen, pressPosition = screen, eligibleForClick = true, clickCount = 1, clickTime = Time.unscaledTime,
-				pointerEnter = i_Target, pointerPress = i_Target, rawPointerPress = i_Target, pointerDrag = i_Target,
+				pointerEnter = i_Target, pointerPress = i_Target, rawPointerPress = i_Target, pointerDrag = i_Target.GetComponent<IDragHandler>() != null ? i_Target : null,
 				pointerCurrentRaycast = new RaycastResult { gameObject = i_Target, worldPosition = world, screenPosition = screen },
 			};
 			data.pointerPressRaycast = data.pointerCurrentRaycast;
@@ -124,6 +124,7 @@ namespace UnityEngine.EventSystems
 			r.screenPosition = data.position;
 			data.pointerCurrentRaycast = r;
 			Engine.Touch(TouchPhase.Moved, data.position, i_PointerId);
+			if (data.pointerDrag == null) return;
 			if (!data.dragging)
 			{
 				data.dragging = true;
@@ -138,6 +139,9 @@ namespace UnityEngine.EventSystems
 			if (!ms_Pointers.TryGetValue(i_PointerId, out PointerEventData data)) return;
 			ms_Pointers.Remove(i_PointerId);
 			data.delta = Vector2.zero;
+			RaycastResult over = data.pointerCurrentRaycast;
+			over.gameObject = i_Target;
+			data.pointerCurrentRaycast = over;
 			Engine.Touch(TouchPhase.Ended, data.position, i_PointerId);
 			Send<IPointerUpHandler>(data.pointerPress, data, (h, d) => h.OnPointerUp(d));
 			if (data.eligibleForClick && i_Target == data.pointerPress) Send<IPointerClickHandler>(i_Target, data, (h, d) => h.OnPointerClick(d));

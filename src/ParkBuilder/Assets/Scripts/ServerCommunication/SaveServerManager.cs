@@ -118,7 +118,7 @@ public class SaveServerManager : Singleton<SaveServerManager>
 	{
 		foreach(var data in m_RegisteredSaves)
 		{
-			if(id == data.Key)
+			if(id.Replace(".", "_") == data.Key)
 			{
 				WriteData(data.Value);
 				break;

@@ -127,7 +127,6 @@ namespace Nurture
 			m_SM.AddCallback((int)WindowState.ProgressionState, StateMachine.CallbackType.UPDATE, OnProgressionStateUpdate);
 			m_SM.AddCallback((int)WindowState.ResultState, StateMachine.CallbackType.LOAD, OnResultStateEnter);
 			m_SM.AddCallback((int)WindowState.ResultState, StateMachine.CallbackType.UPDATE, OnResultStateUpdate);
-			m_SM.SetState((int)WindowState.SelectionState);
 
 			m_SM_Selection.AddState((int)SelectionState.selection);
 			m_SM_Selection.AddState((int)SelectionState.shuffle);
@@ -138,6 +137,7 @@ namespace Nurture
 			m_SM_Selection.AddCallback((int)SelectionState.shuffle, StateMachine.CallbackType.UPDATE, OnShuffleUpdate);
 			m_SM_Selection.AddCallback((int)SelectionState.tween, StateMachine.CallbackType.LOAD, OnTweenEnter);
 			m_SM_Selection.AddCallback((int)SelectionState.tween, StateMachine.CallbackType.UPDATE, OnTweenUpdate);
+			m_SM.SetState((int)WindowState.SelectionState);
 		}
         protected override void Start()
         {

@@ -1,0 +1,222 @@
+using System;
+using DaltaZo;
+using Nurture;
+using RenneVan;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	public class NurtureTests : GameTest
+	{
+		public NurtureTests() { StartServer(); Facebook.Unity.FB.LogOut(); SelectAnimalWindow.m_EnergyLost = 0f; }
+
+		static WindowManager Windows { get { return Singleton<WindowManager>.Instance; } }
+		static T Open<T>(WindowID.ID i_ID) where T : Window { return Windows.GetWindow(i_ID) as T; }
+		static void Click(Component i_Root, string i_Path) { Engine.Click(i_Root.transform.Find(i_Path).gameObject); Engine.Run(0.3f); }
+		static void Tap(Component i_Target) { Engine.Click(i_Target.gameObject); Engine.Run(0.3f); }
+		static NurtureSystem Area { get { return Singleton<NurtureSystem>.Instance; } }
+		static NurtureCharacter Animal { get { return Area.m_Context.m_Character; } }
+		static ProgressionManager.SeaAnimal Dolphin { get { return Singleton<ProgressionManager>.Instance.GetSeaAnimal(AnimalType.Dolphin); } }
+		static FashionManager Fashion { get { return Singleton<FashionManager>.Instance; } }
+
+		/// <summary>The level map's nurture button, the animal selector, then the nurture area, its tutorials done.</summary>
+		static void EnterNurture()
+		{
+			Singleton<TutorialManager>.Instance.CompleteTutorial(TutorialState.Nurturing);
+			Singleton<TutorialManager>.Instance.CompleteTutorial(TutorialState.CustomizeAnimal);
+			Click(Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow), "BtnNurture");
+			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
+			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "Panels/Dolphin");
+			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnContinue");
+			Assert.True(Engine.RunUntil(() => Open<NurtureWindow>(WindowID.ID.NurtureWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
+			Run(1f);
+		}
+
+		static FashionItem Item(FashionWindow i_Window, string i_ID) { return Array.Find(i_Window.GetComponentsInChildren<FashionItem>(true), x => x.ID == i_ID); }
+
+		[Fact]
+		public void Enter_ShowsTheCurrentAnimalWithItsHudAndMusic_LeaveGoesBackToTheLevelMap()
+		{
+			BootGame();
+			Dolphin.m_Energy = 0.5f;
+			EnterNurture();
+			Assert.Equal("NurtureArea", SceneManager.GetActiveScene().name);
+			Assert.Equal(Gameflow.GameState.Nurture, Singleton<Gameflow>.Instance.CurrentState);
+			Assert.StartsWith("Dolphin", Animal.name);
+			NurtureWindow hud = Open<NurtureWindow>(WindowID.ID.NurtureWindow);
+			Assert.Equal(Dolphin.m_Level.ToString(), hud.m_AnimalLevelText.text);
+			Assert.Equal(0.5f, hud.m_EnergyFill.fillAmount, 2);
+			Assert.True(Singleton<AudioManager>.Instance.IsPlaying(AudioID_Global.mus_nurturing));
+
+			Click(hud, "BtnExit");
+			Assert.True(Engine.RunUntil(() => Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
+			Assert.Equal(Gameflow.GameState.LevelSelector, Singleton<Gameflow>.Instance.CurrentState);
+			Assert.Equal("Navigation", SceneManager.GetActiveScene().name);
+		}
+
+		[Fact]
+		public void Swim_ATapToTheSideMovesTheAnimalThere_AndTheCameraFollows()
+		{
+			BootGame();
+			EnterNurture();
+			Transform camera = Area.m_Camera.transform;
+			float cameraX = camera.position.x;
+			Engine.PointerDown(Area.m_Controller.m_CameraInput.gameObject, Animal.transform.position + new Vector3(3f, 0f, 0f));
+			Run(1f);
+			Engine.PointerUp(Area.m_Controller.m_CameraInput.gameObject);
+			Run(1f);
+			Assert.True(Animal.transform.position.x > 2f);
+			Assert.True(camera.position.x > cameraX + 1f);
+		}
+
+		[Fact]
+		public void PokeAndRub_PlayTheirStates_AndRubbingLongEnoughMakesTheAnimalHappy()
+		{
+			BootGame();
+			EnterNurture();
+			Engine.Click(Animal.m_Input.gameObject);
+			Assert.Equal((int)NurtureCharacter.States.POKE, Animal.m_SM.CurrentState);
+			Run(2f);
+			Assert.Equal((int)NurtureCharacter.States.IDLE, Animal.m_SM.CurrentState);
+
+			Engine.PointerDown(Animal.m_Input.gameObject);
+			Engine.PointerDrag(Animal.m_Input.gameObject, new Vector2(10f, 0f));
+			Assert.Equal((int)NurtureCharacter.States.RUB, Animal.m_SM.CurrentState);
+			Assert.True(Singleton<AudioManager>.Instance.IsPlaying(AudioID_Global.nu_gratify_animals_prog));
+			for (int i = 0; i < 60 && Animal.m_SM.CurrentState == (int)NurtureCharacter.States.RUB; i++)
+			{
+				Engine.PointerDrag(Animal.m_Input.gameObject, new Vector2(i % 20 < 10 ? -10f : 10f, 0f));
+				Engine.Step(Frame);
+			}
+			Engine.PointerUp(Animal.m_Input.gameObject);
+			Assert.Equal((int)NurtureCharacter.States.HAPPY, Animal.m_SM.CurrentState);
+			Run(3f);
+			Assert.Equal((int)NurtureCharacter.States.IDLE, Animal.m_SM.CurrentState);
+		}
+
+		[Fact]
+		public void Feed_AFishDroppedOnTheAnimalGivesEnergy_DroppedElsewhereItIsDisappointed()
+		{
+			BootGame();
+			EnterNurture();
+			Dolphin.m_Energy = 0.5f;
+			Click(Open<NurtureWindow>(WindowID.ID.NurtureWindow), "BtnFeed");
+			MinigameFeedWindow feed = Open<MinigameFeedWindow>(WindowID.ID.MinigameFeedWindow);
+
+			Engine.PointerDown(feed.m_FeedBtn.gameObject);
+			Engine.Step(Frame);
+			Assert.True(Area.m_Fish.activeSelf);
+			Engine.PointerUp(Animal.m_Input.gameObject);
+			Assert.Equal(0.5f + Singleton<GameplayValues>.Instance.m_EnergyGain_DolphinFood, Dolphin.m_Energy, 2);
+			Assert.True(Engine.RunUntil(() => Animal.m_SM.CurrentState == (int)NurtureCharacter.States.FEED, 1f));
+			Assert.True(Engine.RunUntil(() => Animal.m_SM.CurrentState == (int)NurtureCharacter.States.IDLE, 5f));
+
+			Engine.PointerDown(feed.m_FeedBtn.gameObject);
+			Engine.PointerDrag(feed.m_FeedBtn.gameObject, new Vector2(5f, 5f));
+			Engine.Step(Frame);
+			Assert.True(Area.m_Fish.activeSelf);
+			Engine.PointerUp(feed.m_FeedBtn.gameObject);
+			Run(1f);
+			Assert.False(Area.m_Fish.activeSelf);
+			Assert.Equal(0.5f + Singleton<GameplayValues>.Instance.m_EnergyGain_DolphinFood, Dolphin.m_Energy, 2);
+			Assert.NotEqual((int)NurtureCharacter.States.FEED, Animal.m_SM.CurrentState);
+		}
+
+		[Fact]
+		public void TreasureHunt_AMissUsesATry_AFindGives100ExperienceAndTheLevelUpPopup()
+		{
+			BootGame();
+			EnterNurture();
+			Dolphin.m_Exp = 100;
+			UnityEngine.Random.InitState(1);
+			Click(Open<NurtureWindow>(WindowID.ID.NurtureWindow), "BtnHunt");
+			MinigameHuntWindow hunt = Open<MinigameHuntWindow>(WindowID.ID.MinigameHuntWindow);
+			Assert.Null(Open<NurtureWindow>(WindowID.ID.NurtureWindow));
+			Run(1f);
+			Click(hunt, "TreasureSelection/Treasure0/Btn");
+			Run(6f);
+			int tries = 0;
+			for (; ; tries++)
+			{
+				Assert.True(tries < 3);
+				Click(hunt, "TreasureSelection/Treasure" + tries + "/Btn");
+				Run(12f);
+				if (hunt.transform.Find("Progression/Try" + tries + "/Success").gameObject.activeSelf) break;
+				Assert.True(hunt.transform.Find("Progression/Try" + tries + "/Fail").gameObject.activeSelf);
+				Assert.Equal(100, Dolphin.m_Exp);
+				Run(2f);
+				Click(hunt, "TreasureSelection/Treasure0/Btn");
+				Run(6f);
+			}
+			Assert.True(tries > 0);
+			Assert.True(Engine.RunUntil(() => Dolphin.m_Exp == 200, 10f));
+			Assert.Equal(2, Dolphin.m_Level);
+			Assert.True(Engine.RunUntil(() => Open<AnimalLevelUpPopup>(WindowID.ID.AnimalLevelUpPopup) != null, 10f));
+			Run(0.3f);
+			AnimalLevelUpPopup levelUp = Open<AnimalLevelUpPopup>(WindowID.ID.AnimalLevelUpPopup);
+			Assert.Equal("2", levelUp.m_LevelAnimal.text);
+			Assert.Equal(string.Format(Singleton<LocalizationManager>.Instance.GetString(LocID.id_AnimalLevelUpPopup_Info), levelUp.m_NameAnimal.text, "2"), levelUp.m_Title.text);
+			Engine.TapKey(KeyCode.Escape);
+			Run(0.5f);
+			Assert.Null(Open<AnimalLevelUpPopup>(WindowID.ID.AnimalLevelUpPopup));
+			Assert.Null(Windows.GetWindow(WindowID.ID.ResultPopup));
+		}
+
+		[Fact]
+		public void Ball_BouncingTheBallFillsTheProgressionAndGivesExperience_HomeLeavesIt()
+		{
+			BootGame();
+			EnterNurture();
+			Click(Open<NurtureWindow>(WindowID.ID.NurtureWindow), "BtnBall");
+			MinigameBallWindow ball = Open<MinigameBallWindow>(WindowID.ID.MinigameBallWindow);
+			Assert.Null(Open<NurtureWindow>(WindowID.ID.NurtureWindow));
+			Assert.True(Engine.RunUntil(() => Dolphin.m_Exp == 100, 15f));
+			Assert.True(ball.m_LevelDisplay.activeSelf);
+			Assert.False(ball.m_Progression.activeSelf);
+
+			Click(ball, "BtnHome");
+			Run(0.5f);
+			Assert.Null(Open<MinigameBallWindow>(WindowID.ID.MinigameBallWindow));
+			Assert.NotNull(Open<NurtureWindow>(WindowID.ID.NurtureWindow));
+			Assert.Equal((int)NurtureCharacter.States.IDLE, Animal.m_SM.CurrentState);
+		}
+
+		[Fact]
+		public void Fashion_EquipsByTab_BuysWithCoins_VideoItemsSayNoneIsThere_AndTheAnimalComesBackDressed()
+		{
+			BootGame();
+			Singleton<ProfileManager>.Instance.Gold = 1000;
+			EnterNurture();
+			Click(Open<NurtureWindow>(WindowID.ID.NurtureWindow), "BtnFashion");
+			FashionWindow window = Open<FashionWindow>(WindowID.ID.FashionWindow);
+			Assert.True(Item(window, "hat_cap").gameObject.activeInHierarchy);
+			Assert.False(Item(window, "upper_necklace").gameObject.activeInHierarchy);
+			Tap(Item(window, "hat_cap"));
+			Assert.True(Fashion.ItemEquipped(AnimalType.Dolphin, "hat_cap"));
+			Tap(Item(window, "hat_cap"));
+			Assert.False(Fashion.ItemEquipped(AnimalType.Dolphin, "hat_cap"));
+
+			Click(window, "BtnUpper");
+			Tap(Item(window, "upper_necklace"));
+			Click(Open<FashionConfirmationPopup>(WindowID.ID.FashionConfirmationPopup), "BtnConfirm");
+			Assert.Equal(800, Singleton<ProfileManager>.Instance.Gold);
+			Assert.True(Fashion.IsItemUnlocked("upper_necklace"));
+
+			Click(window, "BtnHats");
+			Tap(Item(window, "hat_pirate"));
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_AdsPopup_Unavailable_Title), Open<MessagePopup>(WindowID.ID.MessagePopup).m_TitleLabel.text);
+			Assert.False(Fashion.IsItemUnlocked("hat_pirate"));
+			Windows.RemoveWindow(WindowID.ID.MessagePopup);
+			Click(window, "BtnExit");
+			Run(1f);
+
+			NewSession(true);
+			EnterNurture();
+			Assert.Equal(800, Singleton<ProfileManager>.Instance.Gold);
+			Assert.True(Fashion.ItemEquipped(AnimalType.Dolphin, "upper_necklace"));
+			Assert.Contains(Animal.GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("upper_necklace"));
+		}
+	}
+}
