@@ -157,6 +157,8 @@ namespace Game.Tests
 			Run(0.3f);
 			AnimalLevelUpPopup levelUp = Open<AnimalLevelUpPopup>(WindowID.ID.AnimalLevelUpPopup);
 			Assert.Equal("2", levelUp.m_LevelAnimal.text);
+			Assert.Equal(Dolphin.Data.GetSpeedValue(2), Array.FindAll(levelUp.m_StatSpeed, g => g.activeSelf).Length);
+			Assert.Equal(Dolphin.Data.GetJumpValue(2), Array.FindAll(levelUp.m_StatJump, g => g.activeSelf).Length);
 			Assert.Equal(string.Format(Singleton<LocalizationManager>.Instance.GetString(LocID.id_AnimalLevelUpPopup_Info), levelUp.m_NameAnimal.text, "2"), levelUp.m_Title.text);
 			Engine.TapKey(KeyCode.Escape);
 			Run(0.5f);
