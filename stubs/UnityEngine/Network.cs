@@ -1,6 +1,7 @@
 // Stand-in of Unity (UnityEngine.WWW, AssetBundle, AssetBundleManifest, Hash128): WWW makes real HTTP requests through HttpClient
 // for http(s) URLs and reads local files for file paths, in the background. The network of the stand-in is fast: each frame
-// first waits (10 s at most) for the requests made before it, so a request made in one frame is done in the next, never sooner.
+// first waits (10 s at most) for the requests made before it, so a request made in one frame is done in the next, never sooner;
+// requests reach the server one at a time, in the order they were made.
 // Asset bundles cannot be built here: a downloaded bundle is loaded from Resources under its file name, if there.
 using System;
 using System.Collections.Generic;
@@ -26,11 +27,16 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			m_Task = Task.Run(() => Fetch(url, postData, headers));
-			lock (ms_Pending) ms_Pending.Add(this);
+			lock (ms_Pending)
+			{
+				m_Task = ms_Last.ContinueWith(_ => Fetch(url, postData, headers)).Unwrap();
+				ms_Last = m_Task;
+				ms_Pending.Add(this);
+			}
 		}
 
 		static readonly List<WWW> ms_Pending = new List<WWW>();
+		static Task ms_Last = Task.CompletedTask;
 		internal static void WaitPending()
 		{
 			WWW[] pending;
