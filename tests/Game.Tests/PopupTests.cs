@@ -48,7 +48,9 @@ namespace Game.Tests
 			Assert.Equal(won.m_Count.text, daily.m_CountReward.text);
 
 			int gold = Singleton<ProfileManager>.Instance.Gold;
+			string sent = m_Server.GetSave(UserID)["sent_save"];
 			Click(daily, "Reward/BtnCollect");
+			Assert.True(Engine.RunUntil(() => m_Server.GetSave(UserID)["sent_save"] != sent, 2f));
 			Assert.Equal(gold + won.Option.m_Count, Singleton<ProfileManager>.Instance.Gold);
 			Assert.Equal("Daily Reward", Spil.Instance.StandInTracked.FindLast(e => e.name == "walletInventory").parameters["reason"]);
 			Assert.Equal(1, PlayerPrefs.GetInt("Achievement_SpinWheelConsecutive"));
