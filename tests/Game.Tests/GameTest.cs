@@ -68,5 +68,10 @@ namespace Game.Tests
 		}
 
 		protected static void Run(float i_Seconds) { Engine.Run(i_Seconds, Frame); }
+
+		protected static WindowManager Windows { get { return Singleton<WindowManager>.Instance; } }
+		protected static T Open<T>(WindowID.ID i_ID) where T : Window { return Windows.GetWindow(i_ID) as T; }
+		/// <summary>A tap on the object at that path under the root, then 0.3 s of frames.</summary>
+		protected static void Click(Component i_Root, string i_Path) { Engine.Click(i_Root.transform.Find(i_Path).gameObject); Engine.Run(0.3f); }
 	}
 }

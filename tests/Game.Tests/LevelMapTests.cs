@@ -11,9 +11,7 @@ namespace Game.Tests
 	{
 		public LevelMapTests() { StartServer(); Facebook.Unity.FB.LogOut(); PurchasesManager.StandInClear(); }
 
-		static WindowManager Windows { get { return Singleton<WindowManager>.Instance; } }
 		static ProgressionManager Progression { get { return Singleton<ProgressionManager>.Instance; } }
-		static T Open<T>(WindowID.ID i_ID) where T : Window { return Windows.GetWindow(i_ID) as T; }
 
 		static void Click(Window i_Window, string i_Path)
 		{

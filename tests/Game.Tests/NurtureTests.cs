@@ -12,9 +12,6 @@ namespace Game.Tests
 	{
 		public NurtureTests() { StartServer(); Facebook.Unity.FB.LogOut(); SelectAnimalWindow.m_EnergyLost = 0f; }
 
-		static WindowManager Windows { get { return Singleton<WindowManager>.Instance; } }
-		static T Open<T>(WindowID.ID i_ID) where T : Window { return Windows.GetWindow(i_ID) as T; }
-		static void Click(Component i_Root, string i_Path) { Engine.Click(i_Root.transform.Find(i_Path).gameObject); Engine.Run(0.3f); }
 		static void Tap(Component i_Target) { Engine.Click(i_Target.gameObject); Engine.Run(0.3f); }
 		static NurtureSystem Area { get { return Singleton<NurtureSystem>.Instance; } }
 		static NurtureCharacter Animal { get { return Area.m_Context.m_Character; } }

@@ -12,9 +12,6 @@ namespace Game.Tests
 	{
 		public PopupTests() { StartServer(); Facebook.Unity.FB.LogOut(); }
 
-		static WindowManager Windows { get { return Singleton<WindowManager>.Instance; } }
-		static T Open<T>(WindowID.ID i_ID) where T : Window { return Windows.GetWindow(i_ID) as T; }
-		static void Click(Component i_Root, string i_Path) { Engine.Click(i_Root.transform.Find(i_Path).gameObject); Engine.Run(0.3f); }
 
 		[Fact]
 		public void DailyReward_OpensOnceADay_SpinsToThePickedSlot_CollectsAndOffersAVideoSpin()

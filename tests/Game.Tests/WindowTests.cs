@@ -8,7 +8,6 @@ namespace Game.Tests
 {
 	public class WindowTests : GameTest
 	{
-		static WindowManager Windows { get { return Singleton<WindowManager>.Instance; } }
 
 		static void Press(Window i_Window, string i_Button)
 		{
