@@ -12,9 +12,6 @@ namespace Game.Tests
 	{
 		public PopupTests() { StartServer(); Facebook.Unity.FB.LogOut(); }
 
-		static WindowManager Windows { get { return Singleton<WindowManager>.Instance; } }
-		static T Open<T>(WindowID.ID i_ID) where T : Window { return Windows.GetWindow(i_ID) as T; }
-		static void Click(Component i_Root, string i_Path) { Engine.Click(i_Root.transform.Find(i_Path).gameObject); Engine.Run(0.3f); }
 
 		[Fact]
 		public void DailyReward_OpensOnceADay_SpinsToThePickedSlot_CollectsAndOffersAVideoSpin()
@@ -48,7 +45,9 @@ namespace Game.Tests
 			Assert.Equal(won.m_Count.text, daily.m_CountReward.text);
 
 			int gold = Singleton<ProfileManager>.Instance.Gold;
+			string sent = m_Server.GetSave(UserID)["sent_save"];
 			Click(daily, "Reward/BtnCollect");
+			Assert.True(Engine.RunUntil(() => m_Server.GetSave(UserID)["sent_save"] != sent, 2f));
 			Assert.Equal(gold + won.Option.m_Count, Singleton<ProfileManager>.Instance.Gold);
 			Assert.Equal("Daily Reward", Spil.Instance.StandInTracked.FindLast(e => e.name == "walletInventory").parameters["reason"]);
 			Assert.Equal(1, PlayerPrefs.GetInt("Achievement_SpinWheelConsecutive"));
