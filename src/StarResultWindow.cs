@@ -3,13 +3,15 @@ using DaltaZo;
 using TMPro;
 
 /// <summary>
-/// The end of a show: the stars the crowd gives (its share of the largest crowd the level allows, against m_StarRatios),
+/// The end of a show: the stars the crowd gives (its share of the largest crowd the level's waves allow, against m_StarRatios),
 /// kept for the level; a first success gives the level's prop and opens the next level; the animal gains the show's
 /// experience. Continue shows the level up, then the ResultPopup (back to the level map, or on to nurture).
 /// </summary>
 public class StarResultWindow : Window
 {
 	#region Members
+	private const int MAX_WAVE_SPECTATORS = 10;
+
 	[Header("Star Result Window")]
 	public TextMeshProUGUI m_LabelTitle;
 	public GameObject[] m_Stars;
@@ -61,7 +63,10 @@ public class StarResultWindow : Window
 	private int GetStars()
 	{
 		SpectatorHandler l_Crowd = Singleton<PropsManager>.Instance.m_SpectatorHandler;
-		float l_Ratio = (float)l_Crowd.CurrentSpectators / Mathf.Max(1, l_Crowd.mMaxSpectator);
+		ShowTimeline l_Timeline = FindObjectOfType<TimelineContainer>().m_Timeline;
+		// Each wave brings at most MAX_WAVE_SPECTATORS more (PropsManager.CompleteWaveTransition).
+		int l_Largest = Mathf.Min(l_Crowd.mMaxSpectator, l_Timeline.m_InitialNumberOfSpectators + MAX_WAVE_SPECTATORS * l_Timeline.m_Sequences.Count);
+		float l_Ratio = (float)l_Crowd.CurrentSpectators / Mathf.Max(1, l_Largest);
 
 		int l_Stars = 0;
 		while (l_Stars < m_StarRatios.Length && l_Ratio >= m_StarRatios[l_Stars])

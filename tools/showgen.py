@@ -24,7 +24,7 @@ w('Minigame/MinigameConstants', {'type': 'MinigameConstants', 'fields': {}})
 # sea animals
 for a in ['Dolphin', 'Mermaid', 'Mermaid2', 'OrcaWhale', 'Shark', 'Unicorn']:
     w('Minigame/SeaAnimals/' + a, go(a, [
-        c('Rigidbody', useGravity=False), c('SphereCollider', radius=1), anim(),
+        c('Rigidbody', useGravity=False, mass=20), c('SphereCollider', radius=1), anim(),
         c('Nurture.FashionCharacter', m_Renderer='Mesh:SkinnedMeshRenderer', m_RootBone='Armature'),
         c('MinigameCharacter', m_Animator='.:Animator', m_WaterTrailPrefab='@Minigame/FX/WaterTrail', m_WaterTrailParent='WaterTrail',
           m_TrailSpecialAnimationPrefab='@Minigame/FX/TrailSpecial', m_TrailSpecialAnimationParent='WaterTrail', m_SpecialAnimationTransformPosition='WaterTrail')],
@@ -40,7 +40,7 @@ w('Minigame/PropPrefabs/Coin', go('Coin', [c('Rigidbody', useGravity=False), c('
 w('Minigame/PropPrefabs/FloatingBalloon', go('FloatingBalloon', [c('Rigidbody', useGravity=False), c('SphereCollider', isTrigger=True, radius=1.5),
     c('FloatingBalloon', visualList=['Red', 'Blue'])], [go('Red', ['MeshRenderer']), go('Blue', ['MeshRenderer'])]))
 w('Minigame/PropPrefabs/Fish', go('Fish', [c('Rigidbody', useGravity=False), anim(),
-    c('FishProp', m_SpawningCurve=curve, m_TrajectoryRotationRef='Trajectory', m_Trigger='Trigger:PropsGenericTrigger', m_FishObject='Mesh')],
+    c('FishProp', m_SpawningCurve={'keys': [{'time': 0, 'value': 0}, {'time': 0.5, 'value': 1}, {'time': 1.5, 'value': -2}]}, m_TrajectoryRotationRef='Trajectory', m_Trigger='Trigger:PropsGenericTrigger', m_FishObject='Mesh')],
     [go('Trajectory'), trig(), go('Mesh', ['MeshRenderer'])]))
 
 # gesture
@@ -74,7 +74,8 @@ fx = {k: FX for k in ['fx_Goal_Left', 'fx_Goal_Right', 'fx_In_Splash_Small', 'fx
     'fx_Spectator_Pop', 'fx_Spectator_DePop', 'fx_TrainerKiss', 'fx_Pinata_Hit1', 'fx_Pinata_Hit2', 'fx_Chest', 'fx_BaloonHit', 'fx_DoubleJump']}
 node = lambda i, x, y: go('Node%d' % i, [c('AcrobaticsNode', m_Speed=20)], position=[x, y, 0])
 scene = go('TropicalTheatre', children=[
-    go('MinigameCamera', [c('Camera', fieldOfView=60), anim(('IntroStart', 3, 'EndOfIntro')),
+    go('MinigameCamera', [c('Camera', fieldOfView=60), c('Animator', m_Events=[{'m_On': 'IntroStart', 'm_Delay': 3, 'm_Message': 'EndOfIntro'},
+        {'m_On': 'LevelEndingStart', 'm_Delay': 1, 'm_Property': 'm_WaitForFadeOut', 'm_Argument': 'false'}]),
         c('MinigameCamera', m_TrailCam='MinigameCamera/TrailCam', m_CenterPosition=[0, -4, 0]),
         c('PropsManager', m_CharacterReturnPosition=[0, 0, 0], m_SplashPosition=[0, 2, 0], m_ReturnPositionGesture=[0, -4, 0], m_GesturePosition=[0, -4, 0],
           m_EndPosition=[0, 0, 0], m_SpectatorHandler='SpectatorHandler:SpectatorHandler', m_SpawningCurve=curve, m_DespawnCurve=dcurve,
@@ -92,7 +93,7 @@ scene = go('TropicalTheatre', children=[
     go('SpectatorHandler', [c('SpectatorHandler', spectatorPrefab='@Minigame/Spectator', floatingText='SpectatorHandler/FloatingText:TMPro.TextMeshPro',
         m_TrainerPosition='Trainer', m_PermanentSpectators='SpectatorHandler/Permanent', m_SpawnCurve=curve, m_DeSpawnCurve=dcurve)],
        [go('FloatingText', [c('TMPro.TextMeshPro', m_text='')]), go('Permanent')] + seats),
-    go('Trainer', position=[0, 4, 6]),
+    go('Trainer', position=[0, 6, 15]),
     go('ConfettiL', position=[-10, 8, 0]), go('ConfettiR', position=[10, 8, 0]),
     go('Seat', [c('MeshRenderer', m_Materials=['a', 'b', 'c', 'd'])]),
     go('Acrobatics', ['AcrobaticsHandler'], [go('Line', [c('AcrobaticsContainer', m_GestureType='Line', m_ScoreValue=20, m_Text='id_Minigame_Gesture',

@@ -1,6 +1,7 @@
 // Stand-in of Unity (UnityEngine.Animator): keeps its parameters and plays no animation. It fires the animation events listed
 // in its data (m_Events: a trigger, bool or state name, a delay, a message name) with SendMessage, so flows that wait on an
-// animation event complete.
+// animation event complete. An event may instead set a script field of the object as an animation curve on it would
+// (m_Property, to the value m_Argument).
 using System;
 using System.Collections.Generic;
 
@@ -18,6 +19,8 @@ namespace UnityEngine
 		/// <summary>Optional argument: a string, or an int when m_IntArgument is set.</summary>
 		public string m_Argument;
 		public bool m_IntArgument;
+		/// <summary>Optional: the field of a script on the Animator's object that the clip sets to m_Argument at that time.</summary>
+		public string m_Property;
 	}
 
 	public struct AnimatorStateInfo
@@ -82,6 +85,15 @@ namespace UnityEngine
 		public bool isInitialized { get { return true; } }
 		public int layerCount { get { return 1; } }
 
+		void SetProperty(string i_Field, string i_Value)
+		{
+			foreach (MonoBehaviour mb in GetComponents<MonoBehaviour>())
+			{
+				System.Reflection.FieldInfo f = mb.GetType().GetField(i_Field);
+				if (f != null) f.SetValue(mb, Convert.ChangeType(i_Value, f.FieldType, System.Globalization.CultureInfo.InvariantCulture));
+			}
+		}
+
 		void Fire(string i_On)
 		{
 			foreach (AnimatorEvent e in m_Events)
@@ -100,6 +112,7 @@ namespace UnityEngine
 				m_Running.RemoveAt(i--);
 				m_Triggers.Remove(kv.Key.m_On);
 				AnimatorEvent e = kv.Key;
+				if (!string.IsNullOrEmpty(e.m_Property)) SetProperty(e.m_Property, e.m_Argument);
 				if (string.IsNullOrEmpty(e.m_Message)) continue;
 				object arg = e.m_Argument == null ? null : (e.m_IntArgument ? (object)int.Parse(e.m_Argument) : e.m_Argument);
 				gameObject.SendMessage(e.m_Message, arg, SendMessageOptions.DontRequireReceiver);

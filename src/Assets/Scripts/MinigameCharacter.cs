@@ -400,8 +400,6 @@ public class MinigameCharacter : MonoBehaviour
         m_StateMachine.AddCallback((int)States.Air, StateMachine.CallbackType.UPDATE, UpdateAir);
         m_StateMachine.AddCallback((int)States.Air, StateMachine.CallbackType.LOAD, Jump);
 
-        m_StateMachine.SetState((int)States.Water);
-
         FreezeUpdate = false;
     }
 
@@ -433,6 +431,7 @@ public class MinigameCharacter : MonoBehaviour
         m_TrailSpecialAnimation.SetActive(false);
         m_TrailSpecialAnimation.transform.parent = null;
         m_TrailSpecialAnimation.transform.position = new Vector3(0, PropsManager.m_SurfacePosition - 1.15f, transform.position.z);
+        m_StateMachine.SetState((int)States.Water);
 
     }
 

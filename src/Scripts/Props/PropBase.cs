@@ -27,7 +27,7 @@ public class PropBase : MonoBehaviour
 	[Enum(typeof(AudioID_Global), true, "")]
 	public string m_CollisionSound = string.Empty;
 
-	[HideInInspector]
+	[System.NonSerialized]
 	public Prop timelineObject = null;
 	[HideInInspector]
 	public bool m_IsPartOfAnotherProp = false;

@@ -857,7 +857,7 @@ public class PropsManager : Singleton<PropsManager>
         //Seta a câmera pra ver a plateia.
         MinigameCamera.Instance.ChangeState(MinigameCamera.States.Global, 0.5f, -1f, false);
 
-        while (m_CurrentCharacter.MovementState != MinigameCharacter.MovementStates.MoveToStartPosition
+        while (m_CurrentCharacter.MovementState == MinigameCharacter.MovementStates.MoveToStartPosition
             && m_CurrentCharacter.m_FacingReorientation == false)
         {
             yield return null;

@@ -1,0 +1,81 @@
+using System.Linq;
+using DaltaZo;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+namespace Game.Tests
+{
+	/// <summary>The show: a level of the level map played in the theme's show scene, reached through the animal selector.</summary>
+	public class ShowTests : GameTest
+	{
+		public ShowTests() { StartServer(); Facebook.Unity.FB.LogOut(); Random.InitState(3); }
+
+		static PropsManager Show { get { return Singleton<PropsManager>.Instance; } }
+		static MinigameCharacter Animal { get { return Show.m_CurrentCharacter; } }
+		static ProgressionManager Progression { get { return Singleton<ProgressionManager>.Instance; } }
+
+		/// <summary>From the level map, the level's panel, the animal selector's Continue, then the show's intro.</summary>
+		static void EnterShow(int i_Level)
+		{
+			LevelSelectorWindow map = Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
+			Engine.Click(map.m_LevelsScrollPanels[i_Level].gameObject);
+			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
+			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnContinue");
+			Assert.True(Engine.RunUntil(() => Open<LoadingWindow>(WindowID.ID.TransitionScreen_Stage) == null && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.Minigame, 5f));
+			Assert.Equal(TheatreThemeScenes.GetScene(TheatreTheme.Tropical).ToString(), SceneManager.GetActiveScene().name);
+			Assert.True(Engine.RunUntil(() => !MinigameCamera.Instance.m_InIntro, 5f));
+		}
+
+		/// <summary>The props in play (shown, not done).</summary>
+		static PropBase[] Props { get { return Object.FindObjectsOfType<PropBase>().Where(p => p.gameObject.activeInHierarchy && p.transform.localScale.x > 0.99f).ToArray(); } }
+
+		/// <summary>The animal swims onto each prop in play in turn and back down into the pool, for that time.</summary>
+		static void SwimOntoProps(float i_Seconds)
+		{
+			for (float t = 0f; t < i_Seconds; t += 0.2f)
+			{
+				PropBase prop = Props.FirstOrDefault();
+				if (prop != null) Animal.transform.position = prop.transform.position;
+				Engine.Run(0.1f, Frame);
+				Animal.transform.position = new Vector3(0f, -8f, 0f);
+				Engine.Run(0.1f, Frame);
+			}
+		}
+
+		[Fact]
+		public void Show_WavesOfPropsThenTheCrowdsStars_SavedAndTheNextLevelOpens_BackToTheLevelMap()
+		{
+			BootGame();
+			int gold = Singleton<ProfileManager>.Instance.Gold;
+			EnterShow(0);
+			Assert.False(Animal.FreezeControls);
+			int crowd = Show.m_SpectatorHandler.CurrentSpectators;
+
+			Assert.True(Engine.RunUntil(() => Props.Length == 2, 5f));
+			Assert.True(Props.All(p => p is Coin));
+			SwimOntoProps(2f);
+			Assert.True(Engine.RunUntil(() => Show.m_SpectatorHandler.CurrentSpectators > crowd, 5f));
+			Assert.True(Engine.RunUntil(() => Props.Any(p => p is FishProp), 10f));
+			Singleton<TutorialManager>.Instance.CompleteTutorial(TutorialState.Nurturing);
+			Progression.GetSeaAnimal(AnimalType.Dolphin).m_Energy = 0.5f;
+			SwimOntoProps(3f);
+			Assert.True(Progression.GetSeaAnimal(AnimalType.Dolphin).m_Energy > 0.5f);
+
+			Assert.True(Engine.RunUntil(() => Props.Any(p => p is FloatingBalloon), 10f));
+			SwimOntoProps(2f);
+			Assert.True(Engine.RunUntil(() => Open<StarResultWindow>(WindowID.ID.StarResultWindow) != null, 15f));
+			Run(0.5f);
+			Assert.True(Show.m_Trainer.m_Animator.IsTriggerSet("Win"));
+			Assert.Equal(3, Progression.GetStarsForLevel(0));
+			Assert.Equal(1, ProgressionManager.m_CurrentLevel);
+			Assert.True(Singleton<ProfileManager>.Instance.Gold > gold);
+
+			Click(Open<StarResultWindow>(WindowID.ID.StarResultWindow), "BtnContinue");
+			Assert.True(Engine.RunUntil(() => Open<ResultPopup>(WindowID.ID.ResultPopup) != null, 5f));
+			Click(Open<ResultPopup>(WindowID.ID.ResultPopup), "BtnContinue");
+			Assert.True(Engine.RunUntil(() => Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow) != null && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.LevelSelector, 5f));
+			Assert.Equal("level_current", Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow).m_LevelsScrollPanels[1].m_BgImg.sprite.name);
+		}
+	}
+}
