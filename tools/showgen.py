@@ -109,7 +109,7 @@ def win(n, group, fields, kids, popup=True):
     f = {'m_Layer': {'m_Group': group}}
     if popup: f.update(m_AnimIn='In', m_AnimOut='Out')
     f.update(fields)
-    comps = ['CanvasGroup'] + ([popanim] if popup else []) + [c(n, **f)]
+    comps = ['CanvasGroup'] + ([dict(popanim, fields=dict(popanim['fields'], updateMode='UnscaledTime')) if n == 'PausePopup' else popanim] if popup else []) + [c(n, **f)]
     w('Windows/' + n, go(n, comps, kids, rect={}))
 win('ShowHudWindow', 'Menu', {'m_BtnPause': 'BtnPause', 'm_IconsParent': 'Icons'},
     [btn('BtnPause', 'OnClick_Pause'), go('Icons', rect={})], popup=False)

@@ -33,6 +33,8 @@ namespace UnityEngine
 		public int fullPathHash { get { return shortNameHash; } }
 	}
 
+	public enum AnimatorUpdateMode { Normal, AnimatePhysics, UnscaledTime }
+
 	public class RuntimeAnimatorController : Object { }
 
 	public class Animator : Behaviour
@@ -41,6 +43,7 @@ namespace UnityEngine
 		public List<AnimatorEvent> m_Events = new List<AnimatorEvent>();
 		public float speed = 1f;
 		public bool applyRootMotion;
+		public AnimatorUpdateMode updateMode;
 		readonly Dictionary<string, float> m_Floats = new Dictionary<string, float>();
 		readonly Dictionary<string, int> m_Ints = new Dictionary<string, int>();
 		readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
@@ -102,7 +105,7 @@ namespace UnityEngine
 
 		internal override void EngineTick(float i_DeltaTime, float i_Unscaled)
 		{
-			float dt = i_DeltaTime * speed;
+			float dt = (updateMode == AnimatorUpdateMode.UnscaledTime ? i_Unscaled : i_DeltaTime) * speed;
 			m_StateTime += dt;
 			for (int i = 0; i < m_Running.Count; i++)
 			{

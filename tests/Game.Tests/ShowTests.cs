@@ -77,5 +77,54 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow) != null && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.LevelSelector, 5f));
 			Assert.Equal("level_current", Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow).m_LevelsScrollPanels[1].m_BgImg.sprite.name);
 		}
+
+		/// <summary>The HUD's pause button, then a button of the pause popup (Quit and Restart ask first: accepted).</summary>
+		static void Pause(string i_Button)
+		{
+			Click(Open<ShowHudWindow>(WindowID.ID.ShowHudWindow), "BtnPause");
+			PausePopup pause = Open<PausePopup>(WindowID.ID.PausePopup);
+			Assert.Equal(0f, Time.timeScale);
+			Assert.True(Show.m_IsPaused);
+			Click(pause, i_Button);
+			if (i_Button != "BtnResume") Click(Open<ConfirmationPopup>(WindowID.ID.ConfirmationPopup), "BtnAccept");
+		}
+
+		[Fact]
+		public void Pause_ResumesTheShow_OrQuitsToTheLevelMap()
+		{
+			BootGame();
+			EnterShow(0);
+			Pause("BtnResume");
+			Assert.Null(Open<PausePopup>(WindowID.ID.PausePopup));
+			Assert.Equal(1f, Time.timeScale);
+			Assert.False(Show.m_IsPaused);
+
+			Pause("BtnQuit");
+			Assert.True(Engine.RunUntil(() => Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow) != null && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.LevelSelector, 5f));
+			Assert.Null(Open<ShowHudWindow>(WindowID.ID.ShowHudWindow));
+			Assert.Equal(1f, Time.timeScale);
+		}
+
+		[Fact]
+		public void Pause_RestartTakesEnergy_WithoutEnoughItOffersTheNurtureArea()
+		{
+			BootGame();
+			EnterShow(0);
+			ProgressionManager.SeaAnimal dolphin = Progression.GetSeaAnimal(AnimalType.Dolphin);
+			dolphin.m_Energy = 0.8f;
+			Pause("BtnRestart");
+			Assert.Equal(0.8f - Singleton<GameplayValues>.Instance.m_EnergyLost_Standard, dolphin.m_Energy, 3);
+			Assert.True(Engine.RunUntil(() => Open<LoadingWindow>(WindowID.ID.TransitionScreen_Stage) == null && Open<ShowHudWindow>(WindowID.ID.ShowHudWindow) != null, 5f));
+			Assert.True(Engine.RunUntil(() => !MinigameCamera.Instance.m_InIntro, 5f));
+
+			dolphin.m_Energy = 0f;
+			Pause("BtnRestart");
+			Assert.True(Engine.RunUntil(() => Open<MessagePopup>(WindowID.ID.MessagePopup)?.CurrentState == Window.WindowState.Idle, 2f));
+			MessagePopup message = Open<MessagePopup>(WindowID.ID.MessagePopup);
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_NoEnergy_Message), message.m_Nurturing_MessageLabel.text);
+			Click(message, "WithNurturing/BtnNurture");
+			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "NurtureArea" && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.Nurture, 5f));
+			Assert.Null(Open<ShowHudWindow>(WindowID.ID.ShowHudWindow));
+		}
 	}
 }
