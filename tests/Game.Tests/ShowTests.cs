@@ -15,12 +15,13 @@ namespace Game.Tests
 		static MinigameCharacter Animal { get { return Show.m_CurrentCharacter; } }
 		static ProgressionManager Progression { get { return Singleton<ProgressionManager>.Instance; } }
 
-		/// <summary>From the level map, the level's panel, the animal selector's Continue, then the show's intro.</summary>
+		/// <summary>From the level map, the level's panel, the dolphin and Continue in the animal selector, then the show's intro.</summary>
 		static void EnterShow(int i_Level)
 		{
 			LevelSelectorWindow map = Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
 			Engine.Click(map.m_LevelsScrollPanels[i_Level].gameObject);
 			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
+			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "Panels/Dolphin");
 			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnContinue");
 			Assert.True(Engine.RunUntil(() => Open<LoadingWindow>(WindowID.ID.TransitionScreen_Stage) == null && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.Minigame, 5f));
 			Assert.Equal(TheatreThemeScenes.GetScene(TheatreTheme.Tropical).ToString(), SceneManager.GetActiveScene().name);
