@@ -39,14 +39,14 @@ trig = lambda r=1.5: go('Trigger', [c('SphereCollider', isTrigger=True, radius=r
 w('Minigame/PropPrefabs/Coin', go('Coin', [c('Rigidbody', useGravity=False), c('Coin', m_Trigger='Trigger:PropsGenericTrigger')], [trig()]))
 w('Minigame/PropPrefabs/FloatingBalloon', go('FloatingBalloon', [c('Rigidbody', useGravity=False), c('SphereCollider', isTrigger=True, radius=1.5),
     c('FloatingBalloon', visualList=['Red', 'Blue'])], [go('Red', ['MeshRenderer']), go('Blue', ['MeshRenderer'])]))
-w('Minigame/PropPrefabs/Fish', go('Fish', [c('Rigidbody', useGravity=False), anim(),
+w('Minigame/PropPrefabs/Fish', go('Fish', [c('Rigidbody', useGravity=False), c('SphereCollider', isTrigger=True, radius=0.5), anim(),
     c('FishProp', m_SpawningCurve={'keys': [{'time': 0, 'value': 0}, {'time': 0.5, 'value': 1}, {'time': 1.5, 'value': -2}]}, m_TrajectoryRotationRef='Trajectory', m_Trigger='Trigger:PropsGenericTrigger', m_FishObject='Mesh')],
     [go('Trajectory'), trig(), go('Mesh', ['MeshRenderer'])]))
 
 # gesture
-coins = [go('Coin%d' % i, [c('SphereCollider', isTrigger=True, radius=1), c('CoinGesture', m_ScoreValue=5)], position=[x, y, 0])
+coins = [go('Coin%d' % i, [c('SphereCollider', isTrigger=True, radius=1), c('CoinGesture', m_ScoreValue=5)], position=[x, y, 0], layer=8)
          for i, (x, y) in enumerate([(-4, 0), (0, 2), (4, 0)])]
-w('Minigame/Gestures/Line', go('Line', [c('LineRenderer'), c('MinigameGestures', m_GestureType='Line', m_Coins=['Coin%d:CoinGesture' % i for i in range(3)],
+w('Minigame/Gestures/Line', go('Line', [c('LineRenderer', m_Positions=[[0, 0, 0]] * 3), c('MinigameGestures', m_GestureType='Line', m_Coins=['Coin%d:CoinGesture' % i for i in range(3)],
     m_LineRenderer='.:LineRenderer')], coins))
 
 # levels
@@ -72,7 +72,7 @@ w('Minigame/Spectator', go('Spectator', ['MeshRenderer']))
 fx = {k: FX for k in ['fx_Goal_Left', 'fx_Goal_Right', 'fx_In_Splash_Small', 'fx_In_Splash_Big', 'fx_Out_Splash_Small', 'fx_Out_Splash_Big',
     'fx_Prop_Complete', 'fx_Confetti_Cone', 'fx_Coin_Collected', 'fx_Coin_Collected_LastBig', 'fx_Crowd_Splash_L', 'fx_Crowd_Splash_R',
     'fx_Spectator_Pop', 'fx_Spectator_DePop', 'fx_TrainerKiss', 'fx_Pinata_Hit1', 'fx_Pinata_Hit2', 'fx_Chest', 'fx_BaloonHit', 'fx_DoubleJump']}
-node = lambda i, x, y: go('Node%d' % i, [c('AcrobaticsNode', m_Speed=20)], position=[x, y, 0])
+node = lambda i, x, y: go('Node%d' % i, [c('AcrobaticsNode', m_Speed=0.1, m_Drag=5)], position=[x, y, 0])
 scene = go('TropicalTheatre', children=[
     go('MinigameCamera', [c('Camera', fieldOfView=60), c('Animator', m_Events=[{'m_On': 'IntroStart', 'm_Delay': 3, 'm_Message': 'EndOfIntro'},
         {'m_On': 'LevelEndingStart', 'm_Delay': 1, 'm_Property': 'm_WaitForFadeOut', 'm_Argument': 'false'}]),
@@ -80,7 +80,7 @@ scene = go('TropicalTheatre', children=[
         c('PropsManager', m_CharacterReturnPosition=[0, 0, 0], m_SplashPosition=[0, 2, 0], m_ReturnPositionGesture=[0, -4, 0], m_GesturePosition=[0, -4, 0],
           m_EndPosition=[0, 0, 0], m_SpectatorHandler='SpectatorHandler:SpectatorHandler', m_SpawningCurve=curve, m_DespawnCurve=dcurve,
           m_FishStartPosition='Trainer', m_AcrobaticsHandler='Acrobatics:AcrobaticsHandler', m_ConfettiPositions=['ConfettiL', 'ConfettiR'],
-          m_SeatDefaultColor=[1, 1, 1, 1], m_SeatVisual='Seat', m_Controller='MovementController:MovementController', m_GestureMask={'value': -1}, m_EventSystem='@Minigame/EventSystem')],
+          m_SeatDefaultColor=[1, 1, 1, 1], m_SeatVisual='Seat', m_Controller='MovementController:MovementController', m_GestureMask={'value': 1 << 8}, m_EventSystem='@Minigame/EventSystem')],
        [go('TrailCam')], tag='MainCamera', position=[0, 0, -30]),
     go('MinigameFXManager', [c('MinigameFXManager', **fx)]),
     go('ScoreManager', ['ScoreManager']),

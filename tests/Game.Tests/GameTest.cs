@@ -73,5 +73,15 @@ namespace Game.Tests
 		protected static T Open<T>(WindowID.ID i_ID) where T : Window { return Windows.GetWindow(i_ID) as T; }
 		/// <summary>A tap on the object at that path under the root, then 0.3 s of frames.</summary>
 		protected static void Click(Component i_Root, string i_Path) { Engine.Click(i_Root.transform.Find(i_Path).gameObject); Engine.Run(0.3f); }
+
+		/// <summary>The level map closed and opened again (it shows the progression as it is now).</summary>
+		protected static LevelSelectorWindow ReopenMap()
+		{
+			Windows.RemoveWindow(WindowID.ID.LevelSelectorWindow);
+			Engine.Run(0.2f);
+			Windows.AddWindow(WindowID.ID.LevelSelectorWindow);
+			Engine.Run(0.2f);
+			return Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
+		}
 	}
 }

@@ -19,15 +19,6 @@ namespace Game.Tests
 			Engine.Run(0.2f);
 		}
 
-		static LevelSelectorWindow ReopenMap()
-		{
-			Windows.RemoveWindow(WindowID.ID.LevelSelectorWindow);
-			Engine.Run(0.2f);
-			Windows.AddWindow(WindowID.ID.LevelSelectorWindow);
-			Engine.Run(0.2f);
-			return Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
-		}
-
 		[Fact]
 		public void LevelMap_ShowsEachLevelsStateAndStars_AndTheCoins()
 		{

@@ -63,7 +63,7 @@ namespace Game.Tests
 			SwimOntoProps(3f);
 			Assert.True(Progression.GetSeaAnimal(AnimalType.Dolphin).m_Energy > 0.5f);
 
-			Assert.True(Engine.RunUntil(() => Props.Any(p => p is FloatingBalloon), 10f));
+			Assert.True(Engine.RunUntil(() => Props.Any(p => p is FloatingBalloon), 20f));
 			SwimOntoProps(2f);
 			Assert.True(Engine.RunUntil(() => Open<StarResultWindow>(WindowID.ID.StarResultWindow) != null, 15f));
 			Run(0.5f);
@@ -126,6 +126,60 @@ namespace Game.Tests
 			Click(message, "WithNurturing/BtnNurture");
 			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "NurtureArea" && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.Nurture, 5f));
 			Assert.Null(Open<ShowHudWindow>(WindowID.ID.ShowHudWindow));
+		}
+
+		[Fact]
+		public void Gesture_ItsCoinsTakenBySwipe_ThenTheAcrobaticsAndTheirScore()
+		{
+			BootGame();
+			Progression.SaveStarsForLevel(0, 3);
+			ReopenMap();
+			EnterShow(1);
+			Assert.True(Engine.RunUntil(() => Props.Length == 2, 5f));
+			SwimOntoProps(8f);
+
+			Assert.True(Engine.RunUntil(() => Object.FindObjectOfType<MinigameGestures>() != null, 20f));
+			MinigameGestures gesture = Object.FindObjectOfType<MinigameGestures>();
+			Assert.True(Show.m_InGestureMode);
+			Assert.True(MinigameCamera.Instance.GetComponent<Animator>().GetBool("CutSceneStart"));
+			Run(0.5f);
+			int gold = Singleton<ProfileManager>.Instance.Gold;
+			foreach (CoinGesture coin in gesture.m_Coins)
+			{
+				Engine.Mouse(0, true, Camera.main.WorldToScreenPoint(coin.transform.position));
+				Engine.Step(Frame);
+			}
+			Engine.Mouse(0, false, Vector2.zero);
+			Assert.True(gesture.m_Coins.All(c => c.m_Collected));
+
+			Assert.True(Engine.RunUntil(() => Open<StarResultWindow>(WindowID.ID.StarResultWindow) != null, 30f));
+			Assert.Equal(gold + 3 * 5 + 20, Singleton<ProfileManager>.Instance.Gold);
+		}
+
+		[Fact]
+		public void Camera_FollowsTheAnimal_ShowsTheCrowdAfterAWave_BlackBarsFadeOutAtTheEnd()
+		{
+			BootGame();
+			EnterShow(0);
+			MinigameCamera camera = MinigameCamera.Instance;
+			Animator bars = camera.GetComponent<Animator>();
+			Assert.True(bars.IsTriggerSet("IntroEnd"));
+			Animal.transform.position = new Vector3(4f, -8f, 0f);
+			Run(2f);
+			Assert.True(camera.transform.position.z < camera.m_MaxPosZ + 2f);
+			Assert.Equal(camera.m_DefaultFieldOfView, Camera.main.fieldOfView, 2);
+			Assert.True(camera.transform.position.x > 3f);
+
+			SwimOntoProps(2f);
+			Assert.True(Engine.RunUntil(() => camera.transform.position.z > camera.m_MaxPosZ + 2f, 5f));
+			Assert.True(bars.GetBool("CutSceneEnd"));
+
+			Assert.True(Engine.RunUntil(() => Props.Any(p => p is FloatingBalloon), 20f));
+			SwimOntoProps(2f);
+			Assert.True(Engine.RunUntil(() => camera.m_WaitForFadeOut, 10f));
+			Assert.True(bars.GetBool("CutSceneStart"));
+			Assert.True(Engine.RunUntil(() => !camera.m_WaitForFadeOut, 2f));
+			Assert.True(Engine.RunUntil(() => Open<StarResultWindow>(WindowID.ID.StarResultWindow) != null, 5f));
 		}
 	}
 }
