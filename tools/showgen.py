@@ -24,7 +24,7 @@ w('Minigame/MinigameConstants', {'type': 'MinigameConstants', 'fields': {}})
 # sea animals
 for a in ['Dolphin', 'Mermaid', 'Mermaid2', 'OrcaWhale', 'Shark', 'Unicorn']:
     w('Minigame/SeaAnimals/' + a, go(a, [
-        c('Rigidbody', useGravity=False, mass=20), c('SphereCollider', radius=1), anim(),
+        c('Rigidbody', useGravity=False, mass=1), c('SphereCollider', radius=1), anim(),
         c('Nurture.FashionCharacter', m_Renderer='Mesh:SkinnedMeshRenderer', m_RootBone='Armature'),
         c('MinigameCharacter', m_Animator='.:Animator', m_WaterTrailPrefab='@Minigame/FX/WaterTrail', m_WaterTrailParent='WaterTrail',
           m_TrailSpecialAnimationPrefab='@Minigame/FX/TrailSpecial', m_TrailSpecialAnimationParent='WaterTrail', m_SpecialAnimationTransformPosition='WaterTrail')],

@@ -181,5 +181,56 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => !camera.m_WaitForFadeOut, 2f));
 			Assert.True(Engine.RunUntil(() => Open<StarResultWindow>(WindowID.ID.StarResultWindow) != null, 5f));
 		}
+
+		/// <summary>A finger on the show's touch area, dragged by that many pixels each frame for that many frames (or until...), then lifted.</summary>
+		static void Swipe(Vector2 i_PerFrame, int i_Frames, System.Func<bool> i_Until = null)
+		{
+			GameObject input = GameObject.Find("Input");
+			Engine.PointerDown(input, Animal.transform.position);
+			for (int i = 0; i < i_Frames && (i_Until == null || !i_Until()); i++)
+			{
+				Engine.PointerDrag(input, i_PerFrame);
+				Engine.Step(Frame);
+			}
+			Engine.PointerUp(input);
+			Engine.Step(Frame);
+		}
+
+		/// <summary>A swipe up out of the water, then another in the air: whether the animal double jumped.</summary>
+		static bool JumpThenSwipeUpInTheAir()
+		{
+			Swipe(new Vector2(0f, 120f), 10, () => !Animal.IsInWater);
+			Run(0.12f);
+			Assert.False(Animal.IsInWater);
+			Assert.True(Animal.transform.position.y > PropsManager.m_SurfacePosition + 1f);
+			Swipe(new Vector2(0f, 120f), 2);
+			return Singleton<RenneVan.AudioManager>.Instance.IsPlaying(RenneVan.AudioID_Global.sw_an_doublejump);
+		}
+
+		[Fact]
+		public void Animal_SwimsJumpsAndDoubleJumpsUnderTheFinger()
+		{
+			BootGame();
+			Progression.SaveStarsForLevel(0, 3);
+			ReopenMap();
+			EnterShow(1);
+			Assert.True(Show.m_DoubleJump);
+			float x = Animal.transform.position.x;
+			Swipe(new Vector2(80f, 0f), 6);
+			Assert.True(Animal.transform.position.x > x + 2f);
+			Assert.True(Animal.IsInWater);
+
+			Assert.True(JumpThenSwipeUpInTheAir());
+			Assert.True(Engine.RunUntil(() => Animal.IsInWater, 5f));
+		}
+
+		[Fact]
+		public void Animal_HasNoDoubleJumpInTheFirstShow()
+		{
+			BootGame();
+			EnterShow(0);
+			Assert.False(Show.m_DoubleJump);
+			Assert.False(JumpThenSwipeUpInTheAir());
+		}
 	}
 }
