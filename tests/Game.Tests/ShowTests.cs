@@ -79,6 +79,28 @@ namespace Game.Tests
 			Assert.Equal("level_current", Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow).m_LevelsScrollPanels[1].m_BgImg.sprite.name);
 		}
 
+		[Fact]
+		public void Show_ASlowWaveShrinksTheCrowdAndTheTrainerLoses_NoStarKeepsTheNextLevelClosed()
+		{
+			BootGame();
+			EnterShow(0);
+			int crowd = Show.m_SpectatorHandler.CurrentSpectators;
+			Assert.True(Engine.RunUntil(() => Props.Length == 2, 5f));
+			Run(20f);
+			SwimOntoProps(2f);
+			Assert.True(Engine.RunUntil(() => Show.m_SpectatorHandler.CurrentSpectators < crowd, 5f));
+			Assert.True(Show.m_Trainer.m_Animator.IsTriggerSet("Lose"));
+			Assert.False(Engine.RunUntil(() => Props.Any(p => p is FishProp), 4f));
+
+			Assert.True(Engine.RunUntil(() => Props.Any(p => p is FloatingBalloon), 20f));
+			Run(20f);
+			SwimOntoProps(2f);
+			Assert.True(Engine.RunUntil(() => Open<StarResultWindow>(WindowID.ID.StarResultWindow) != null, 15f));
+			Run(0.5f);
+			Assert.Equal(0, Progression.GetStarsForLevel(0));
+			Assert.Equal(0, ProgressionManager.m_CurrentLevel);
+		}
+
 		/// <summary>The HUD's pause button, then a button of the pause popup (Quit and Restart ask first: accepted).</summary>
 		static void Pause(string i_Button)
 		{
