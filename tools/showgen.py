@@ -1,5 +1,5 @@
 import json, os
-R = '/work/main/src/Assets/Resources/'
+R = os.path.join(os.path.dirname(os.path.abspath(__file__)), '..', 'src', 'Assets', 'Resources', '')
 def w(path, d):
     p = R + path + '.json'; os.makedirs(os.path.dirname(p), exist_ok=True)
     open(p, 'w').write(json.dumps(d, indent=1) + '\n')
@@ -21,14 +21,14 @@ w('Minigame/FX/TrailSpecial', go('TrailSpecial', children=[go('Particles', ['Par
 w('Minigame/EventSystem', go('EventSystem', ['UnityEngine.EventSystems.EventSystem']))
 w('Minigame/MinigameConstants', {'type': 'MinigameConstants', 'fields': {}})
 
-# sea animals
+# sea animals (on the layer the Fence and the BowlingPlatform look for)
 for a in ['Dolphin', 'Mermaid', 'Mermaid2', 'OrcaWhale', 'Shark', 'Unicorn']:
     w('Minigame/SeaAnimals/' + a, go(a, [
         c('Rigidbody', useGravity=False, mass=20), c('SphereCollider', radius=1), anim(),
         c('Nurture.FashionCharacter', m_Renderer='Mesh:SkinnedMeshRenderer', m_RootBone='Armature'),
         c('MinigameCharacter', m_Animator='.:Animator', m_WaterTrailPrefab='@Minigame/FX/WaterTrail', m_WaterTrailParent='WaterTrail',
           m_TrailSpecialAnimationPrefab='@Minigame/FX/TrailSpecial', m_TrailSpecialAnimationParent='WaterTrail', m_SpecialAnimationTransformPosition='WaterTrail')],
-        [go('Mesh', ['SkinnedMeshRenderer']), go('Armature'), go('WaterTrail')]))
+        [go('Mesh', ['SkinnedMeshRenderer']), go('Armature'), go('WaterTrail')], layer='SeaAnimal'))
 
 # trainers
 for t in ['TrainerBoy', 'TrainerGirl']:
@@ -43,6 +43,24 @@ w('Minigame/PropPrefabs/Fish', go('Fish', [c('Rigidbody', useGravity=False), ani
     c('FishProp', m_SpawningCurve={'keys': [{'time': 0, 'value': 0}, {'time': 0.5, 'value': 1}, {'time': 1.5, 'value': -2}]}, m_TrajectoryRotationRef='Trajectory', m_Trigger='Trigger:PropsGenericTrigger', m_FishObject='Mesh')],
     [go('Trajectory'), trig(), go('Mesh', ['MeshRenderer'])]))
 
+# more props: each prefab with its PropData (doesDisappear False: the prop never completes itself, the end of its wave removes it)
+def propdata(name, disappear=True):
+    w('Minigame/Props/' + name, {'type': 'PropData', 'fields': {'doesDisappear': disappear, 'linkedObject': {'m_Path': 'Minigame/PropPrefabs/' + name}}})
+w('Minigame/PropPrefabs/AnimalToken', go('AnimalToken', [c('Rigidbody', useGravity=False), c('AnimalToken', m_Trigger='Trigger:PropsGenericTrigger',
+    m_AnimalTypeNeeded='Dolphin', mMeshRenderer='Mesh:MeshRenderer', mTextureOn='token_on', mTextureOff='token_off', m_Bling='Bling')],
+    [trig(), go('Mesh', [c('MeshRenderer', m_Materials=['token'])]), go('Bling')]))
+w('Minigame/PropPrefabs/BalloonString', go('BalloonString', [c('Rigidbody', useGravity=False), c('SphereCollider', radius=1), 'BalloonStringProp']))
+pin = lambda i, x: go('Pin%d' % i, [c('Rigidbody'), c('BoxCollider', size=[0.6, 1.4, 0.6]), 'BowlingPin'], position=[x, 1, 0])
+w('Minigame/PropPrefabs/BowlingPlatform', go('BowlingPlatform', [c('Rigidbody', useGravity=False), c('BoxCollider', size=[4, 0.5, 2]),
+    c('BowlingPlatform', m_Pin1='Pin1:BowlingPin', m_Pin2='Pin2:BowlingPin', m_Pin3='Pin3:BowlingPin')], [pin(1, -1.2), pin(2, 0), pin(3, 1.2)]))
+w('Minigame/PropPrefabs/Chest', go('Chest', [c('Rigidbody', useGravity=False), c('SphereCollider', isTrigger=True, radius=1.5), anim(), c('Chest', m_Animator='.:Animator')]))
+w('Minigame/PropPrefabs/Fence', go('Fence', [c('Rigidbody'), c('BoxCollider', isTrigger=True, size=[1, 4, 2]), c('Fence', m_FenceVisual1='Visual1', m_FenceVisual2='Visual2')],
+    [go('Visual1', ['MeshRenderer']), go('Visual2', ['MeshRenderer'])]))
+w('Minigame/PropPrefabs/WaterJet', go('WaterJet', [c('BoxCollider', isTrigger=True, size=[2, 4, 2]), c('ParticleSystem', m_Loop=True),
+    c('WaterJet', m_ParticleSystem='.:ParticleSystem', jetStrength=1000, maximumHeight=4)]))
+for n in ['AnimalToken', 'BalloonString', 'BowlingPlatform', 'Chest', 'Fence']: propdata(n)
+propdata('WaterJet', False)
+
 # gesture
 coins = [go('Coin%d' % i, [c('SphereCollider', isTrigger=True, radius=1), c('CoinGesture', m_ScoreValue=5)], position=[x, y, 0])
          for i, (x, y) in enumerate([(-4, 0), (0, 2), (4, 0)])]
@@ -56,9 +74,11 @@ gesture = {'startDelay': 1, 'isGesture': True, 'gestures': [{'data': {'m_Gesture
 levels = [
     [wave([prop('Coin', -4, -4), prop('Coin', 4, -4)], True), wave([prop('Balloon', 0, 6)])],
     [wave([prop('Coin', -6, -6), prop('Balloon', 6, 6)], True), gesture],
-    [wave([prop('Coin', -4, -4), prop('Coin', 0, -8), prop('Coin', 4, -4)], True), wave([prop('Balloon', -4, 6), prop('Balloon', 4, 6)])],
-    [wave([prop('Balloon', 0, 6)], True), gesture, wave([prop('Coin', 0, -4)])],
-    [wave([prop('Coin', -4, -4), prop('Balloon', 4, 6)], True), gesture],
+    [wave([prop('Coin', -4, -4), prop('AnimalToken', 4, -4)]), wave([prop('BalloonString', -4, 5), prop('BalloonString', 4, 5)]),
+     wave([prop('AnimalToken', -4, -2), prop('Balloon', 4, 6)])],
+    [wave([prop('BowlingPlatform', 4, 2)]), wave([prop('Chest', -4, -4), prop('Coin', 4, -4)]), wave([prop('BalloonString', -4, 5), prop('Chest', 4, -2)])],
+    # a water jet stands 20 above its spawnPosition (the PropsManager drops it from 10 above, WaterJet.Update raises it 10): these stand at y 0
+    [wave([prop('Fence', 0, 4)]), wave([prop('WaterJet', -4, -20), prop('Coin', -4, 6)]), wave([prop('Fence', 4, 4), prop('WaterJet', -4, -20), prop('Coin', -4, 6)])],
 ]
 for i, seqs in enumerate(levels):
     n = 'Tropical_%02d' % (i + 1)
@@ -86,7 +106,8 @@ scene = go('TropicalTheatre', children=[
     go('ScoreManager', ['ScoreManager']),
     go('MovementController', [c('MovementController', m_MinigameCamera='MinigameCamera:MinigameCamera', m_FingerInput='Input:FingerInput',
         m_LockZone='Input', m_PositionSpawn='Spawn')]),
-    go('Input', [c('BoxCollider', size=[200, 200, 1]), 'FingerInput'], rect={'sizeDelta': [1080, 1920]}),
+    # the touch surface: a trigger, no wall that the animal and the props (bowling pins) would bump into
+    go('Input', [c('BoxCollider', isTrigger=True, size=[200, 200, 1]), 'FingerInput'], rect={'sizeDelta': [1080, 1920]}),
     go('Spawn', position=[0, -2, 0]),
     go('MinigameTrail', ['ParticleSystem'], tag='MinigameTrail', rect={}),
     go('WaterZone', [c('BoxCollider', isTrigger=True, center=[-2, -7, 0], size=[40, 19, 40]), 'WaterZone']),
