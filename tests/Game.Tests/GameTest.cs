@@ -20,6 +20,11 @@ namespace Game.Tests
 			Directory.CreateDirectory(m_DataPath);
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", m_DataPath);
 			Engine.Reset();
+			// The game's statics as a launch has them (a test leaves the animal or the level it chose last).
+			ProgressionManager.m_CurrentAnimalType = AnimalType.Dolphin;
+			ProgressionManager.m_CurrentLevel = 0;
+			LevelSelectorWindow.m_LastLevelPlayed = -1;
+			LevelSelectorWindow.m_AllStarLevel = -1;
 		}
 
 		/// <summary>The save server stand-in, started by StartServer on a free port and pointed at by the game's setting.</summary>

@@ -22,7 +22,6 @@ namespace Game.Tests
 		[Fact]
 		public void LevelMap_ShowsEachLevelsStateAndStars_AndTheCoins()
 		{
-			LevelSelectorWindow.m_LastLevelPlayed = -1;
 			BootGame();
 			Progression.SaveStarsForLevel(0, 3);
 			Progression.SaveStarsForLevel(1, 2);

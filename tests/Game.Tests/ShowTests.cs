@@ -15,13 +15,16 @@ namespace Game.Tests
 		static MinigameCharacter Animal { get { return Show.m_CurrentCharacter; } }
 		static ProgressionManager Progression { get { return Singleton<ProgressionManager>.Instance; } }
 
-		/// <summary>From the level map, the level's panel, the dolphin and Continue in the animal selector, then the show's intro.</summary>
+		/// <summary>The levels before it played (and a gate on it opened, as its rewarded video would), then from the level map,
+		/// the level's panel, Continue in the animal selector, then the show's intro.</summary>
 		static void EnterShow(int i_Level)
 		{
-			LevelSelectorWindow map = Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
+			for (int i = 0; i < i_Level; i++) Progression.SaveStarsForLevel(i, 3);
+			ProgressionManager.Gate gate = Progression.GetGateLevel(i_Level);
+			if (gate != null) gate.m_Unlocked = true;
+			LevelSelectorWindow map = i_Level > 0 ? ReopenMap() : Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
 			Engine.Click(map.m_LevelsScrollPanels[i_Level].gameObject);
 			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
-			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "Panels/Dolphin");
 			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnContinue");
 			Assert.True(Engine.RunUntil(() => Open<LoadingWindow>(WindowID.ID.TransitionScreen_Stage) == null && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.Minigame, 5f));
 			Assert.Equal(TheatreThemeScenes.GetScene(TheatreTheme.Tropical).ToString(), SceneManager.GetActiveScene().name);
@@ -31,17 +34,48 @@ namespace Game.Tests
 		/// <summary>The props in play (shown, not done).</summary>
 		static PropBase[] Props { get { return Object.FindObjectsOfType<PropBase>().Where(p => p.gameObject.activeInHierarchy && p.transform.localScale.x > 0.99f).ToArray(); } }
 
-		/// <summary>The animal swims onto each prop in play in turn and back down into the pool, for that time.</summary>
+		/// <summary>The props of that kind of the next wave, once the whole wave is in place.</summary>
+		static T[] Wave<T>() where T : PropBase
+		{
+			Assert.True(Engine.RunUntil(() => Show.m_SpawningPhaseComplete && Props.OfType<T>().Any(), 15f));
+			return Props.OfType<T>().ToArray();
+		}
+
+		static Vector3 Pool { get { return new Vector3(0f, -4f, 0f); } }
+
+		/// <summary>The animal swims to that point, for 0.1 s.</summary>
+		static void SwimTo(Vector3 i_Position)
+		{
+			Animal.transform.position = i_Position;
+			Animal.RigidBody.velocity = Vector3.zero;
+			Run(0.1f);
+		}
+
+		/// <summary>The animal swims onto the prop and back down into the pool.</summary>
+		static void SwimOnto(Component i_Prop)
+		{
+			SwimTo(i_Prop.transform.position);
+			SwimTo(Pool);
+		}
+
+		/// <summary>The animal swims onto each prop in play in turn, for that time.</summary>
 		static void SwimOntoProps(float i_Seconds)
 		{
 			for (float t = 0f; t < i_Seconds; t += 0.2f)
 			{
 				PropBase prop = Props.FirstOrDefault();
-				if (prop != null) Animal.transform.position = prop.transform.position;
-				Engine.Run(0.1f, Frame);
-				Animal.transform.position = new Vector3(0f, -8f, 0f);
-				Engine.Run(0.1f, Frame);
+				if (prop != null) SwimOnto(prop);
+				else SwimTo(Pool);
 			}
+		}
+
+		static bool Gone(PropBase i_Prop) { return i_Prop == null || !i_Prop.gameObject.activeInHierarchy; }
+
+		static void AssertShowEnds(int i_Level)
+		{
+			Assert.True(Engine.RunUntil(() => Open<StarResultWindow>(WindowID.ID.StarResultWindow) != null, 20f));
+			Run(0.5f);
+			Assert.Equal(3, Progression.GetStarsForLevel(i_Level));
 		}
 
 		[Fact]
@@ -154,8 +188,6 @@ namespace Game.Tests
 		public void Gesture_ItsCoinsTakenBySwipe_ThenTheAcrobaticsAndTheirScore()
 		{
 			BootGame();
-			Progression.SaveStarsForLevel(0, 3);
-			ReopenMap();
 			EnterShow(1);
 			Assert.True(Engine.RunUntil(() => Props.Length == 2, 5f));
 			SwimOntoProps(8f);
@@ -233,8 +265,6 @@ namespace Game.Tests
 		public void Animal_SwimsJumpsAndDoubleJumpsUnderTheFinger()
 		{
 			BootGame();
-			Progression.SaveStarsForLevel(0, 3);
-			ReopenMap();
 			EnterShow(1);
 			Assert.True(Show.m_DoubleJump);
 			float x = Animal.transform.position.x;
@@ -253,6 +283,99 @@ namespace Game.Tests
 			EnterShow(0);
 			Assert.False(Show.m_DoubleJump);
 			Assert.False(JumpThenSwipeUpInTheAir());
+		}
+
+		[Fact]
+		public void Props_Level3_CoinsAndAnimalTokensCollected_BalloonsOnStringsPopped()
+		{
+			BootGame();
+			EnterShow(2);
+
+			Coin coin = Wave<Coin>().Single();
+			AnimalToken token = Props.OfType<AnimalToken>().Single();
+			Assert.True(token.bActive);
+			SwimOnto(coin);
+			SwimOnto(token);
+			Assert.True(Engine.RunUntil(() => Gone(coin) && Gone(token), 2f));
+
+			BalloonStringProp[] balloons = Wave<BalloonStringProp>();
+			Assert.Equal(2, balloons.Length);
+			SwimOnto(balloons[0]);
+			Assert.True(Engine.RunUntil(() => balloons[0] == null, 2f));
+			Assert.False(balloons[1] == null);
+			SwimOnto(balloons[1]);
+			Assert.True(Engine.RunUntil(() => balloons[1] == null, 2f));
+
+			token = Wave<AnimalToken>().Single();
+			SwimOnto(token);
+			SwimOnto(Props.OfType<FloatingBalloon>().Single());
+			AssertShowEnds(2);
+		}
+
+		[Fact]
+		public void Props_Level4_BowlingPinsKnockedDown_ChestsOpened()
+		{
+			BootGame();
+			EnterShow(3);
+
+			BowlingPlatform platform = Wave<BowlingPlatform>().Single();
+			BowlingPin[] pins = { platform.m_Pin1, platform.m_Pin2, platform.m_Pin3 };
+			Assert.False(pins.Any(p => p.m_Hit));
+			SwimOnto(platform.m_Pin2);
+			Assert.True(pins.All(p => p.m_Hit));
+			Assert.False(Gone(platform));
+			// The stand-in's physics has no solver to topple the pins the animal hit: they fall over here.
+			foreach (BowlingPin pin in pins) pin.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
+			Assert.True(Engine.RunUntil(() => platform == null && pins.All(p => p == null), 5f));
+
+			Chest chest = Wave<Chest>().Single();
+			SwimOnto(chest);
+			Assert.True(chest.m_Animator.IsTriggerSet("Open"));
+			Assert.True(Engine.RunUntil(() => Gone(chest), 3f));
+			SwimOnto(Props.OfType<Coin>().Single());
+
+			chest = Wave<Chest>().Single();
+			SwimOnto(chest);
+			SwimOnto(Props.OfType<BalloonStringProp>().Single());
+			Assert.True(Engine.RunUntil(() => Gone(chest), 3f));
+			AssertShowEnds(3);
+		}
+
+		[Fact]
+		public void Props_Level5_FencesCrossed_WaterJetsLiftTheAnimalToTheCoins()
+		{
+			BootGame();
+			EnterShow(4);
+
+			Fence fence = Wave<Fence>().Single();
+			SwimTo(fence.transform.position + Vector3.left * 1.2f);
+			SwimTo(fence.transform.position + Vector3.left * 3f);
+			Assert.False(fence.m_Finished);
+			SwimTo(fence.transform.position + Vector3.left * 1.2f);
+			SwimTo(fence.transform.position + Vector3.right * 3f);
+			Assert.True(fence.m_Finished);
+			SwimTo(Pool);
+			Assert.True(Engine.RunUntil(() => fence == null, 2f));
+
+			WaterJet jet = Wave<WaterJet>().Single();
+			Coin coin = Props.OfType<Coin>().Single();
+			float y = jet.transform.position.y;
+			SwimTo(jet.transform.position);
+			Assert.True(Animal.RigidBody.velocity.y > 0f);
+			Assert.True(Animal.transform.position.y > y);
+			Assert.True(Engine.RunUntil(() => Gone(coin), 3f));
+			SwimTo(Pool);
+			Assert.True(Engine.RunUntil(() => jet == null, 10f));
+
+			fence = Wave<Fence>().Single();
+			jet = Props.OfType<WaterJet>().Single();
+			SwimTo(fence.transform.position + Vector3.right * 1.2f);
+			SwimTo(fence.transform.position + Vector3.left * 3f);
+			Assert.True(fence.m_Finished);
+			SwimTo(jet.transform.position);
+			Run(1f);
+			SwimTo(Pool);
+			AssertShowEnds(4);
 		}
 	}
 }
