@@ -114,7 +114,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Show_ASlowWaveShrinksTheCrowdAndTheTrainerLoses_NoStarKeepsTheNextLevelClosed()
+		public void Show_ASlowWaveShrinksTheCrowdAndTheTrainerLoses_NoStarKeepsTheNextLevelClosed_OnToNurture()
 		{
 			BootGame();
 			EnterShow(0);
@@ -133,6 +133,10 @@ namespace Game.Tests
 			Run(0.5f);
 			Assert.Equal(0, Progression.GetStarsForLevel(0));
 			Assert.Equal(0, ProgressionManager.m_CurrentLevel);
+			Click(Open<StarResultWindow>(WindowID.ID.StarResultWindow), "BtnContinue");
+			Assert.True(Engine.RunUntil(() => Open<ResultPopup>(WindowID.ID.ResultPopup) != null, 5f));
+			Click(Open<ResultPopup>(WindowID.ID.ResultPopup), "BtnNurture");
+			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "NurtureArea" && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.Nurture, 5f));
 		}
 
 		/// <summary>The HUD's pause button, then a button of the pause popup (Quit and Restart ask first: accepted).</summary>
