@@ -39,10 +39,25 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_SERVER_HMAC_KEY", "standin-key");
 		}
 
-		/// <summary>Starts the game as the host does, and runs it until it is logged in and its save is loaded.</summary>
-		protected static void BootGame()
+		/// <summary>Starts the game as the host does; the tutorials are done by its first frame (as for a player who has played
+		/// them), unless the test asks for them.</summary>
+		protected static void StartGame(bool i_Tutorials = false)
 		{
+			Action l_DoneTutorials = null;
+			l_DoneTutorials = () =>
+			{
+				Engine.FrameStarted -= l_DoneTutorials;
+				foreach (TutorialState l_State in Enum.GetValues(typeof(TutorialState)))
+					if (l_State != TutorialState.None) Singleton<TutorialManager>.Instance.CompleteTutorial(l_State);
+			};
+			if (!i_Tutorials) Engine.FrameStarted += l_DoneTutorials;
 			Host.Boot();
+		}
+
+		/// <summary>Starts the game and runs it until it is logged in and its save is loaded.</summary>
+		protected static void BootGame(bool i_Tutorials = false)
+		{
+			StartGame(i_Tutorials);
 			Assert.True(Engine.RunUntil(() => Singleton<LoginManager>.Instance.m_IsLoggedIn && Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.ServerLoadingWindow) == null, 10f));
 		}
 

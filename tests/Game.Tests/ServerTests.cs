@@ -108,7 +108,7 @@ namespace Game.Tests
 		public void AServerThatCannotBeReached_ShowsTheErrorAndQuitsOnceItIsRead()
 		{
 			m_Server.Stop();
-			Host.Boot();
+			StartGame();
 			Assert.True(Engine.RunUntil(() => Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.MessagePopup) != null, 20f));
 			Run(0.5f);
 			MessagePopup popup = (MessagePopup)Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.MessagePopup);

@@ -4,7 +4,8 @@ using UnityEngine;
 
 /// <summary>
 /// The tutorial's layer over the game: a text box (with a Next button when the tutorial waits for it), two pointing hands
-/// placed on a world or a UI object, the animated hands of each gesture, the fade, and the choice of the trainer.
+/// placed on a world or a UI object, the animated hands of each gesture, the fade, and the choice of the trainer (saved in the
+/// profile).
 /// </summary>
 public class TutorialPopup : Window
 {
@@ -110,5 +111,21 @@ public class TutorialPopup : Window
 	public void ShowChooseTrainer()
 	{
 		m_ChooseTrainer.SetActive(true);
+	}
+
+	public void OnClick_TrainerBoy() { ChooseTrainer(Gender.Boy); }
+	public void OnClick_TrainerGirl() { ChooseTrainer(Gender.Girl); }
+
+	private void ChooseTrainer(Gender i_Gender)
+	{
+		Singleton<ProfileManager>.Instance.TrainerGender = i_Gender;
+		m_ChooseTrainer.SetActive(false);
+		Singleton<TutorialManager>.Instance.ActionCompleted(TutorialAction.ChooseTrainer_Choose);
+	}
+
+	/// <summary>Back does nothing while a tutorial shows.</summary>
+	public override bool OnBackButton()
+	{
+		return true;
 	}
 }
