@@ -72,7 +72,7 @@ def prop(name, x, y): return {'prefabObject': '@Minigame/Props/' + name, 'spawnP
 def wave(props, fish=False, delay=1): return {'startDelay': delay, 'timeStepMinimum': 0, 'timeStepMaximum': 20, 'spawnFish': fish, 'props': props}
 gesture = {'startDelay': 1, 'isGesture': True, 'gestures': [{'data': {'m_GesturePrefab': '@Minigame/Gestures/Line'}}]}
 levels = [
-    [wave([prop('Coin', -4, -4), prop('Coin', 4, -4)], True), wave([prop('Balloon', 0, 6)])],
+    [wave([prop('Coin', -4, -4), prop('Coin', 4, -4)], True), wave([prop('Balloon', 0, 6)]), wave([prop('Coin', 6, -4)])],
     [wave([prop('Coin', -6, -6), prop('Balloon', 6, 6)], True), gesture],
     [wave([prop('Coin', -4, -4), prop('AnimalToken', 4, -4)]), wave([prop('BalloonString', -4, 5), prop('BalloonString', 4, 5)]),
      wave([prop('AnimalToken', -4, -2), prop('Balloon', 4, 6)])],

@@ -99,6 +99,7 @@ namespace Game.Tests
 
 			Assert.True(Engine.RunUntil(() => Props.Any(p => p is FloatingBalloon), 20f));
 			SwimOntoProps(2f);
+			SwimOnto(Wave<Coin>().Single());
 			Assert.True(Engine.RunUntil(() => Open<StarResultWindow>(WindowID.ID.StarResultWindow) != null, 15f));
 			Run(0.5f);
 			Assert.True(Show.m_Trainer.m_Animator.IsTriggerSet("Win"));
@@ -126,9 +127,12 @@ namespace Game.Tests
 			Assert.True(Show.m_Trainer.m_Animator.IsTriggerSet("Lose"));
 			Assert.False(Engine.RunUntil(() => Props.Any(p => p is FishProp), 4f));
 
-			Assert.True(Engine.RunUntil(() => Props.Any(p => p is FloatingBalloon), 20f));
+			FloatingBalloon balloon = Wave<FloatingBalloon>().Single();
 			Run(20f);
-			SwimOntoProps(2f);
+			SwimOnto(balloon);
+			Coin coin = Wave<Coin>().Single();
+			Run(20f);
+			SwimOnto(coin);
 			Assert.True(Engine.RunUntil(() => Open<StarResultWindow>(WindowID.ID.StarResultWindow) != null, 15f));
 			Run(0.5f);
 			Assert.Equal(0, Progression.GetStarsForLevel(0));
@@ -234,6 +238,7 @@ namespace Game.Tests
 
 			Assert.True(Engine.RunUntil(() => Props.Any(p => p is FloatingBalloon), 20f));
 			SwimOntoProps(2f);
+			SwimOnto(Wave<Coin>().Single());
 			Assert.True(Engine.RunUntil(() => camera.m_WaitForFadeOut, 10f));
 			Assert.True(bars.GetBool("CutSceneStart"));
 			Assert.True(Engine.RunUntil(() => !camera.m_WaitForFadeOut, 2f));
