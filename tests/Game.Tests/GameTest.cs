@@ -39,35 +39,35 @@ namespace Game.Tests
 			Environment.SetEnvironmentVariable("GAME_SERVER_HMAC_KEY", "standin-key");
 		}
 
-		/// <summary>Starts the game as the host does; the tutorials are done by its first frame (as for a player who has played
-		/// them), unless the test asks for them.</summary>
-		protected static void StartGame(bool i_Tutorials = false)
+		/// <summary>Starts the game as the host does; by its first frame the tutorials are done (as for a player who has played
+		/// them), but those the test plays.</summary>
+		protected static void StartGame(params TutorialState[] i_Play)
 		{
 			Action l_DoneTutorials = null;
 			l_DoneTutorials = () =>
 			{
 				Engine.FrameStarted -= l_DoneTutorials;
 				foreach (TutorialState l_State in Enum.GetValues(typeof(TutorialState)))
-					if (l_State != TutorialState.None) Singleton<TutorialManager>.Instance.CompleteTutorial(l_State);
+					if (l_State != TutorialState.None && Array.IndexOf(i_Play, l_State) < 0) Singleton<TutorialManager>.Instance.CompleteTutorial(l_State);
 			};
-			if (!i_Tutorials) Engine.FrameStarted += l_DoneTutorials;
+			Engine.FrameStarted += l_DoneTutorials;
 			Host.Boot();
 		}
 
 		/// <summary>Starts the game and runs it until it is logged in and its save is loaded.</summary>
-		protected static void BootGame(bool i_Tutorials = false)
+		protected static void BootGame(params TutorialState[] i_Play)
 		{
-			StartGame(i_Tutorials);
+			StartGame(i_Play);
 			Assert.True(Engine.RunUntil(() => Singleton<LoginManager>.Instance.m_IsLoggedIn && Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.ServerLoadingWindow) == null, 10f));
 		}
 
 		/// <summary>The game quit (or killed) and started again, with its local data or as on a new install.</summary>
-		protected void NewSession(bool i_KeepLocalData, bool i_Quit = true)
+		protected void NewSession(bool i_KeepLocalData, bool i_Quit = true, params TutorialState[] i_Play)
 		{
 			if (i_Quit) Application.Quit();
 			Engine.Reset();
 			if (!i_KeepLocalData) foreach (string f in Directory.GetFiles(m_DataPath)) File.Delete(f);
-			BootGame();
+			BootGame(i_Play);
 		}
 
 		protected string UserID { get { return m_Server.FindUserByDeviceId(SystemInfo.deviceUniqueIdentifier); } }

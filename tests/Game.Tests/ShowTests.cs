@@ -386,5 +386,63 @@ namespace Game.Tests
 			SwimTo(Pool);
 			AssertShowEnds(4);
 		}
+
+		static TutorialManager Tutorials { get { return Singleton<TutorialManager>.Instance; } }
+		static TutorialPopup TutorialPopup { get { return Open<TutorialPopup>(WindowID.ID.TutorialPopup); } }
+
+		[Fact]
+		public void Tutorials_ANewPlayerChoosesATrainer_IsLedThroughTheFirstShow_ThenToTheNurtureArea_AndNotAgain()
+		{
+			TutorialState[] levelMap = { TutorialState.ChooseTrainer, TutorialState.StageSelector, TutorialState.Stage1, TutorialState.StageResult, TutorialState.Nurturing };
+			BootGame(levelMap);
+			LevelSelectorWindow map = Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
+			Assert.Equal(TutorialState.ChooseTrainer, Tutorials.m_CurrentState);
+			Assert.True(TutorialPopup.m_ChooseTrainer.activeSelf);
+			Click(map, "BtnNurture");
+			Engine.TapKey(KeyCode.Escape);
+			Run(0.5f);
+			Assert.Null(Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic));
+			Assert.Null(Open<ConfirmationPopup>(WindowID.ID.ConfirmationPopup));
+			Assert.NotNull(TutorialPopup);
+
+			Click(TutorialPopup, "ChooseTrainer/BtnGirl");
+			Assert.Equal(Gender.Girl, Singleton<ProfileManager>.Instance.TrainerGender);
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_Tutorial_ChooseTrainer_Presentation), TutorialPopup.m_Text.text);
+			Click(TutorialPopup, "TextBox/BtnNext");
+			Assert.True(Tutorials.IsTutorialCompleted(TutorialState.ChooseTrainer));
+			Assert.Equal(TutorialState.StageSelector, Tutorials.m_CurrentState);
+			Assert.True(TutorialPopup.m_Hands[0].gameObject.activeSelf);
+
+			EnterShow(0);
+			Assert.True(Tutorials.IsTutorialCompleted(TutorialState.StageSelector));
+			Assert.Equal(TutorialState.Stage1, Tutorials.m_CurrentState);
+			Assert.True(Open<ShowHudWindow>(WindowID.ID.ShowHudWindow).m_BtnPause.GetComponent<EventButton>().disabled);
+			Assert.True(Engine.RunUntil(() => Props.Length == 2, 5f));
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_Tutorial_Stage1_0), TutorialPopup.m_Text.text);
+			SwimOntoProps(5f);
+			Assert.True(Engine.RunUntil(() => Props.Any(p => p is FloatingBalloon), 20f));
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_Tutorial_Stage1_2), TutorialPopup.m_Text.text);
+			SwimOntoProps(2f);
+			SwimOnto(Wave<Coin>().Single());
+			Assert.True(Engine.RunUntil(() => Open<StarResultWindow>(WindowID.ID.StarResultWindow) != null, 15f));
+			Assert.True(Tutorials.IsTutorialCompleted(TutorialState.Stage1));
+			Assert.False(Tutorials.InTutorial());
+			Run(0.5f);
+			Click(Open<StarResultWindow>(WindowID.ID.StarResultWindow), "BtnContinue");
+			Assert.True(Engine.RunUntil(() => Open<ResultPopup>(WindowID.ID.ResultPopup) != null, 5f));
+			Click(Open<ResultPopup>(WindowID.ID.ResultPopup), "BtnContinue");
+			Assert.True(Engine.RunUntil(() => Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
+			Assert.Equal(TutorialState.StageResult, Tutorials.m_CurrentState);
+			Click(Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow), "BtnNurture");
+			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
+			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnContinue");
+			Assert.True(Engine.RunUntil(() => Open<Nurture.NurtureWindow>(WindowID.ID.NurtureWindow) != null, 5f));
+			Assert.True(Tutorials.IsTutorialCompleted(TutorialState.StageResult));
+			Assert.True(Engine.RunUntil(() => Tutorials.m_CurrentState == TutorialState.Nurturing, 5f));
+
+			NewSession(true, true, levelMap);
+			Assert.False(Tutorials.InTutorial());
+			Assert.Null(TutorialPopup);
+		}
 	}
 }
