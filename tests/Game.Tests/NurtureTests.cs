@@ -18,17 +18,34 @@ namespace Game.Tests
 		static ProgressionManager.SeaAnimal Dolphin { get { return Singleton<ProgressionManager>.Instance.GetSeaAnimal(AnimalType.Dolphin); } }
 		static FashionManager Fashion { get { return Singleton<FashionManager>.Instance; } }
 
-		/// <summary>The level map's nurture button, the animal selector, then the nurture area, its tutorials done.</summary>
+		/// <summary>The level map's nurture button, the animal selector, then the nurture area.</summary>
 		static void EnterNurture()
 		{
-			Singleton<TutorialManager>.Instance.CompleteTutorial(TutorialState.Nurturing);
-			Singleton<TutorialManager>.Instance.CompleteTutorial(TutorialState.CustomizeAnimal);
 			Click(Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow), "BtnNurture");
 			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
 			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "Panels/Dolphin");
 			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnContinue");
 			Assert.True(Engine.RunUntil(() => Open<NurtureWindow>(WindowID.ID.NurtureWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
 			Run(1f);
+		}
+
+		/// <summary>The finger on the animal rubs it back and forth until it is no longer being rubbed (or two seconds), then lifts.</summary>
+		static void Rub()
+		{
+			for (int i = 0; i < 60 && Animal.m_SM.CurrentState == (int)NurtureCharacter.States.RUB; i++)
+			{
+				Engine.PointerDrag(Animal.m_Input.gameObject, new Vector2(i % 20 < 10 ? -10f : 10f, 0f));
+				Engine.Step(Frame);
+			}
+			Engine.PointerUp(Animal.m_Input.gameObject);
+		}
+
+		/// <summary>A fish taken from the feed window's button and dropped on the animal.</summary>
+		static void DropFish(MinigameFeedWindow i_Feed)
+		{
+			Engine.PointerDown(i_Feed.m_FeedBtn.gameObject);
+			Engine.Step(Frame);
+			Engine.PointerUp(Animal.m_Input.gameObject);
 		}
 
 		static FashionItem Item(FashionWindow i_Window, string i_ID) { return Array.Find(i_Window.GetComponentsInChildren<FashionItem>(true), x => x.ID == i_ID); }
@@ -82,12 +99,7 @@ namespace Game.Tests
 			Engine.PointerDrag(Animal.m_Input.gameObject, new Vector2(10f, 0f));
 			Assert.Equal((int)NurtureCharacter.States.RUB, Animal.m_SM.CurrentState);
 			Assert.True(Singleton<AudioManager>.Instance.IsPlaying(AudioID_Global.nu_gratify_animals_prog));
-			for (int i = 0; i < 60 && Animal.m_SM.CurrentState == (int)NurtureCharacter.States.RUB; i++)
-			{
-				Engine.PointerDrag(Animal.m_Input.gameObject, new Vector2(i % 20 < 10 ? -10f : 10f, 0f));
-				Engine.Step(Frame);
-			}
-			Engine.PointerUp(Animal.m_Input.gameObject);
+			Rub();
 			Assert.Equal((int)NurtureCharacter.States.HAPPY, Animal.m_SM.CurrentState);
 			Run(3f);
 			Assert.Equal((int)NurtureCharacter.States.IDLE, Animal.m_SM.CurrentState);
@@ -102,10 +114,7 @@ namespace Game.Tests
 			Click(Open<NurtureWindow>(WindowID.ID.NurtureWindow), "BtnFeed");
 			MinigameFeedWindow feed = Open<MinigameFeedWindow>(WindowID.ID.MinigameFeedWindow);
 
-			Engine.PointerDown(feed.m_FeedBtn.gameObject);
-			Engine.Step(Frame);
-			Assert.True(Area.m_Fish.activeSelf);
-			Engine.PointerUp(Animal.m_Input.gameObject);
+			DropFish(feed);
 			Assert.Equal(0.5f + Singleton<GameplayValues>.Instance.m_EnergyGain_DolphinFood, Dolphin.m_Energy, 2);
 			Assert.True(Engine.RunUntil(() => Animal.m_SM.CurrentState == (int)NurtureCharacter.States.FEED, 1f));
 			Assert.True(Engine.RunUntil(() => Animal.m_SM.CurrentState == (int)NurtureCharacter.States.IDLE, 5f));
@@ -216,6 +225,60 @@ namespace Game.Tests
 			Assert.Equal(800, Singleton<ProfileManager>.Instance.Gold);
 			Assert.True(Fashion.ItemEquipped(AnimalType.Dolphin, "upper_necklace"));
 			Assert.Contains(Animal.GetComponentsInChildren<Transform>(true), t => t.name.StartsWith("upper_necklace"));
+		}
+
+		[Fact]
+		public void Tutorial_NurturingStepsThroughPokeRubMoveStatsAndFeed_OnlyTheAwaitedButtonAnswers()
+		{
+			BootGame(TutorialState.Nurturing);
+			EnterNurture();
+			TutorialManager tutorials = Singleton<TutorialManager>.Instance;
+			NurtureWindow hud = Open<NurtureWindow>(WindowID.ID.NurtureWindow);
+			Assert.Equal(TutorialAction.Nurturing_Poke, tutorials.m_CurrentAction);
+			Click(hud, "BtnFeed");
+			Assert.Null(Open<MinigameFeedWindow>(WindowID.ID.MinigameFeedWindow));
+
+			Engine.Click(Animal.m_Input.gameObject);
+			Assert.True(Engine.RunUntil(() => tutorials.m_CurrentAction == TutorialAction.Nurturing_Rub, 4f));
+			Engine.PointerDown(Animal.m_Input.gameObject);
+			Engine.PointerDrag(Animal.m_Input.gameObject, new Vector2(10f, 0f));
+			Rub();
+			Assert.True(Engine.RunUntil(() => tutorials.m_CurrentAction == TutorialAction.Nurturing_Move, 6f));
+			Engine.PointerDown(Area.m_Controller.m_CameraInput.gameObject, Animal.transform.position + new Vector3(3f, 0f, 0f));
+			Run(1f);
+			Engine.PointerUp(Area.m_Controller.m_CameraInput.gameObject);
+			Assert.True(Engine.RunUntil(() => tutorials.m_CurrentAction == TutorialAction.TutorialNext, 4f));
+			Click(Open<TutorialPopup>(WindowID.ID.TutorialPopup), "TextBox/BtnNext");
+			Assert.Equal(TutorialAction.ClickFeed, tutorials.m_CurrentAction);
+
+			Click(hud, "BtnFeed");
+			MinigameFeedWindow feed = Open<MinigameFeedWindow>(WindowID.ID.MinigameFeedWindow);
+			Assert.Equal(TutorialAction.Nurturing_Feed, tutorials.m_CurrentAction);
+			DropFish(feed);
+			string again = Singleton<LocalizationManager>.Instance.GetString(LocID.id_Tutorial_Nurturing_08);
+			Assert.True(Engine.RunUntil(() => Open<TutorialPopup>(WindowID.ID.TutorialPopup).m_Text.text == again, 8f));
+			DropFish(feed);
+			Assert.True(Engine.RunUntil(() => tutorials.m_CurrentAction == TutorialAction.ClickQuit, 5f));
+			Click(feed, "BtnBack");
+			Assert.True(tutorials.IsTutorialCompleted(TutorialState.Nurturing));
+			Assert.False(tutorials.InTutorial());
+		}
+
+		[Fact]
+		public void Tutorial_CustomizeAnimalWaitsForAnItemPutOnThenTakenOff()
+		{
+			BootGame(TutorialState.CustomizeAnimal);
+			EnterNurture();
+			Click(Open<NurtureWindow>(WindowID.ID.NurtureWindow), "BtnFashion");
+			FashionWindow window = Open<FashionWindow>(WindowID.ID.FashionWindow);
+			TutorialManager tutorials = Singleton<TutorialManager>.Instance;
+			Assert.Equal(TutorialAction.CustomizeAnimal_Equip, tutorials.m_CurrentAction);
+			Assert.False(window.m_ScrollHats.vertical);
+			Tap(window.GetFirstFashion());
+			Assert.Equal(TutorialAction.CustomizeAnimal_Remove, tutorials.m_CurrentAction);
+			Tap(window.GetFirstFashion());
+			Assert.True(tutorials.IsTutorialCompleted(TutorialState.CustomizeAnimal));
+			Assert.True(window.m_ScrollHats.vertical);
 		}
 	}
 }

@@ -1,4 +1,5 @@
-// Stand-in of Unity (UnityEngine.Events): the callback types.
+// Stand-in of Unity (UnityEngine.Events): the callback types. A UnityEvent also calls the methods its data names
+// (m_PersistentCalls: an object and a method name, called with SendMessage), as the ones set in Unity's inspector.
 using System;
 using System.Collections.Generic;
 
@@ -9,13 +10,25 @@ namespace UnityEngine.Events
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
 	[Serializable]
+	public class PersistentCall
+	{
+		public GameObject m_Target;
+		public string m_MethodName;
+	}
+
+	[Serializable]
 	public class UnityEvent
 	{
 		readonly List<UnityAction> m_Listeners = new List<UnityAction>();
+		public List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 		public void AddListener(UnityAction call) { m_Listeners.Add(call); }
 		public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
 		public void RemoveAllListeners() { m_Listeners.Clear(); }
-		public void Invoke() { foreach (UnityAction a in m_Listeners.ToArray()) a(); }
+		public void Invoke()
+		{
+			foreach (UnityAction a in m_Listeners.ToArray()) a();
+			foreach (PersistentCall c in m_PersistentCalls) if (c.m_Target != null) c.m_Target.SendMessage(c.m_MethodName, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 
 	[Serializable]
