@@ -12,20 +12,25 @@ namespace Game.Tests
 	{
 		public PopupTests() { StartServer(); Facebook.Unity.FB.LogOut(); }
 
+		/// <summary>The game quit once its save is on the server, and started again the next day: the daily reward opens.</summary>
+		DailyRewardPopup NextDay(params TutorialState[] i_Play)
+		{
+			Application.Quit();
+			Assert.True(Engine.RunUntil(() => m_Server.GetSave(UserID) != null && m_Server.GetSave(UserID).ContainsKey("sent_save"), 2f));
+			m_Server.ClockOffset = TimeSpan.FromDays(1);
+			NewSession(true, false, i_Play);
+			Assert.True(Engine.RunUntil(() => Open<DailyRewardPopup>(WindowID.ID.DailyRewardPopup) != null, 5f));
+			return Open<DailyRewardPopup>(WindowID.ID.DailyRewardPopup);
+		}
+
 
 		[Fact]
 		public void DailyReward_OpensOnceADay_SpinsToThePickedSlot_CollectsAndOffersAVideoSpin()
 		{
 			BootGame();
-			Singleton<TutorialManager>.Instance.CompleteTutorial(TutorialState.Stage1);
 			Run(1f);
 			Assert.Null(Open<DailyRewardPopup>(WindowID.ID.DailyRewardPopup));
-			Application.Quit();
-			Assert.True(Engine.RunUntil(() => m_Server.GetSave(UserID) != null && m_Server.GetSave(UserID).ContainsKey("sent_save"), 2f));
-			m_Server.ClockOffset = TimeSpan.FromDays(1);
-			NewSession(true, false);
-			Assert.True(Engine.RunUntil(() => Open<DailyRewardPopup>(WindowID.ID.DailyRewardPopup) != null, 5f));
-			DailyRewardPopup daily = Open<DailyRewardPopup>(WindowID.ID.DailyRewardPopup);
+			DailyRewardPopup daily = NextDay();
 
 			Engine.TapKey(KeyCode.Escape);
 			Run(0.5f);
@@ -58,6 +63,45 @@ namespace Game.Tests
 			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_AdsPopup_Unavailable_Title), Open<MessagePopup>(WindowID.ID.MessagePopup).m_TitleLabel.text);
 			Assert.True(daily.m_BtnSpinAgain.gameObject.activeSelf);
 			Assert.True(daily.m_BtnSpinAgain.disabled);
+		}
+
+		[Fact]
+		public void Tutorial_DailySpinWaitsForTheWheel_BackDoesNothing()
+		{
+			BootGame(TutorialState.DailySpin);
+			DailyRewardPopup daily = NextDay(TutorialState.DailySpin);
+			TutorialManager tutorials = Singleton<TutorialManager>.Instance;
+			Assert.True(Engine.RunUntil(() => tutorials.m_CurrentAction == TutorialAction.DailySpin_Spin, 3f));
+			Engine.TapKey(KeyCode.Escape);
+			Run(0.5f);
+			Assert.Null(Open<ConfirmationPopup>(WindowID.ID.ConfirmationPopup));
+
+			Run(2f);
+			Engine.PointerDown(daily.m_Wheel.gameObject);
+			Engine.PointerUp(daily.m_Wheel.gameObject);
+			Run(4f);
+			Assert.True(daily.m_RewardObj.activeSelf);
+			Assert.True(tutorials.IsTutorialCompleted(TutorialState.DailySpin));
+			Assert.False(tutorials.InTutorial());
+		}
+
+		[Fact]
+		public void Tutorial_AnimalLevelUpShowsItsMessage_TheOKButtonWaitsForNext()
+		{
+			BootGame(TutorialState.AnimalLevelUp);
+			AnimalLevelUpPopup levelUp = (AnimalLevelUpPopup)Windows.AddWindow(WindowID.ID.AnimalLevelUpPopup);
+			Run(0.5f);
+			TutorialPopup tutorial = Open<TutorialPopup>(WindowID.ID.TutorialPopup);
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_Tutorial_Animal_LevelUp_0), tutorial.m_Text.text);
+			Click(levelUp, "BtnOK");
+			Engine.TapKey(KeyCode.Escape);
+			Run(0.5f);
+			Assert.True(levelUp != null);
+
+			Click(tutorial, "TextBox/BtnNext");
+			Assert.True(Singleton<TutorialManager>.Instance.IsTutorialCompleted(TutorialState.AnimalLevelUp));
+			Click(levelUp, "BtnOK");
+			Assert.True(Engine.RunUntil(() => Open<ResultPopup>(WindowID.ID.ResultPopup) != null, 2f));
 		}
 
 		[Fact]
