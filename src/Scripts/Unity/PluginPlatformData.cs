@@ -4,7 +4,8 @@ using Newtonsoft.Json.Linq;
 
 /// <summary>
 /// The settings of the plugins (purchases, Facebook, device functions) by section and key, from Resources/PluginPlatformData
-/// (a JSON object of sections; a value that is not a string is given as its JSON text).
+/// (a JSON object of sections; a value that is not a string is given as its JSON text). An environment variable named
+/// "<section>_<key>" sets a value in its place (for example the push notification server on this machine).
 /// </summary>
 public class PluginPlatformData
 {
@@ -29,9 +30,15 @@ public class PluginPlatformData
 		}
 	}
 
-	/// <summary>The value of i_Key in i_Section, or an empty string.</summary>
+	/// <summary>The value of i_Key in i_Section (the environment variable "&lt;section&gt;_&lt;key&gt;" when set), or an empty string.</summary>
 	public string GetData(string i_Section, string i_Key)
 	{
+		string l_Setting = System.Environment.GetEnvironmentVariable(i_Section + "_" + i_Key);
+		if (!string.IsNullOrEmpty(l_Setting))
+		{
+			return l_Setting;
+		}
+
 		JToken l_Value = m_Data[i_Section]?[i_Key];
 		if (l_Value == null)
 		{
