@@ -264,7 +264,8 @@ using System.Collections.Generic;
 					{
 						i_MyCallBack(bundleName,null,false,www.error);
 					}
-					yield return false;
+					bundles.Remove(bundleName);
+					yield break;
 				}
 				
 				//Done loading

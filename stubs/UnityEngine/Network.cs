@@ -2,12 +2,22 @@
 // for http(s) URLs and reads local files for file paths, in the background. The network of the stand-in is fast: each frame
 // first waits (10 s at most) for the requests made before it, so a request made in one frame is done in the next, never sooner;
 // requests reach the server one at a time, in the order they were made.
-// Asset bundles cannot be built here: a downloaded bundle is loaded from Resources under its file name, if there.
+// Asset bundles are made of the same JSON assets as Resources (see Resources.cs). A bundle is a folder, whose .json files (in
+// subfolders too) are its assets, each named by its path in the folder without ".json"; or one JSON file (what an http URL or a
+// file path that is a file gives): {"main": "<asset name>" (optional), "assets": {"<asset name>": <asset>, ...}}. LoadAsset takes
+// the name or its last part, in any case; the main asset is the declared one, else the first by name. An asset "Scenes/<name>" is
+// a scene (GetAllScenePaths gives "Assets/Scenes/<name>.unity"), a prefab: while its bundle is loaded, SceneManager loading the
+// scene <name> puts a copy of it, under its own name, in that scene (Unity's part for a bundle's scene).
+// The manifest bundle holds the asset "AssetBundleManifest": {"type": "UnityEngine.AssetBundleManifest", "fields": {"m_Bundles":
+// [{"m_Name": "<bundle>", "m_Hash": "<hash>", "m_Dependencies": ["<bundle>", ...]}, ...]}}; a bundle named "<name>.<variant>" has a
+// variant. A request's assetBundle is opened once and is loaded until Unload (then it is null and gives no assets).
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
 using System.Threading.Tasks;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace UnityEngine
 {
@@ -18,6 +28,9 @@ namespace UnityEngine
 		bool m_Done;
 		byte[] m_Bytes;
 		string m_Error;
+		string m_Folder;
+		AssetBundle m_Bundle;
+		bool m_BundleOpened;
 		Dictionary<string, string> m_ResponseHeaders = new Dictionary<string, string>();
 		public string url { get; private set; }
 
@@ -53,6 +66,7 @@ namespace UnityEngine
 				{
 					string path = i_Url.StartsWith("file://") ? new Uri(i_Url).LocalPath : i_Url;
 					if (File.Exists(path)) m_Bytes = File.ReadAllBytes(path);
+					else if (Directory.Exists(path)) m_Folder = path;
 					else m_Error = "Couldn't open file " + path;
 					return;
 				}
@@ -80,7 +94,15 @@ namespace UnityEngine
 		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
 		public Dictionary<string, string> responseHeaders { get { return m_ResponseHeaders; } }
 		public Texture2D texture { get { Texture2D t = new Texture2D(2, 2) { name = Path.GetFileName(url) }; t.LoadImage(bytes); return t; } }
-		public AssetBundle assetBundle { get { return isDone && m_Error == null ? new AssetBundle { name = Path.GetFileNameWithoutExtension(url) } : null; } }
+		public AssetBundle assetBundle
+		{
+			get
+			{
+				if (!isDone || m_Error != null) return null;
+				if (!m_BundleOpened) { m_BundleOpened = true; m_Bundle = AssetBundle.Open(Path.GetFileName(url.TrimEnd('/')), m_Folder, bytes); }
+				return m_Bundle;
+			}
+		}
 		public void Dispose() { }
 		/// <summary>Waits (blocking) until the request is done: for code outside the frame loop.</summary>
 		public void Wait() { try { m_Task.Wait(); } catch (AggregateException) { } m_Done = true; }
@@ -109,18 +131,92 @@ namespace UnityEngine
 
 	public class AssetBundle : Object
 	{
-		public Object mainAsset { get { return Resources.Load(name); } }
+		static readonly List<AssetBundle> ms_Loaded = new List<AssetBundle>();
+		static AssetBundle() { Engine.ResetHooks += () => ms_Loaded.Clear(); }
+		readonly SortedDictionary<string, JObject> m_Assets = new SortedDictionary<string, JObject>(StringComparer.Ordinal);
+		readonly Dictionary<string, Object> m_Made = new Dictionary<string, Object>();
+		string m_Main;
+
+		/// <summary>The bundle in that folder, or in those bytes (one JSON file); null if there is none.</summary>
+		internal static AssetBundle Open(string i_Name, string i_Folder, byte[] i_Bytes)
+		{
+			AssetBundle bundle = new AssetBundle { name = i_Name };
+			if (i_Folder != null)
+				foreach (string f in Directory.GetFiles(i_Folder, "*.json", SearchOption.AllDirectories))
+				{
+					string rel = Path.GetRelativePath(i_Folder, f).Replace('\\', '/');
+					bundle.m_Assets[rel.Substring(0, rel.Length - 5)] = JObject.Parse(File.ReadAllText(f));
+				}
+			else
+			{
+				JObject json;
+				try { json = JObject.Parse(System.Text.Encoding.UTF8.GetString(i_Bytes)); }
+				catch (JsonException) { return null; }
+				if (!(json["assets"] is JObject assets)) return null;
+				foreach (JProperty p in assets.Properties()) bundle.m_Assets[p.Name] = (JObject)p.Value;
+				bundle.m_Main = json.Value<string>("main");
+			}
+			if (bundle.m_Assets.Count == 0) return null;
+			ms_Loaded.Add(bundle);
+			return bundle;
+		}
+
+		/// <summary>Puts a copy of the scene asset of that name, if a loaded bundle has one, in the scene.</summary>
+		internal static void FillScene(SceneManagement.Scene i_Scene)
+		{
+			foreach (AssetBundle b in ms_Loaded)
+				if (b.m_Assets.TryGetValue("Scenes/" + i_Scene.name, out JObject json))
+				{
+					GameObject prefab = (GameObject)Resources.FromJson(json, i_Scene.name, null);
+					GameObject root = Object.Instantiate(prefab);
+					root.name = prefab.name;
+					foreach (Transform t in root.GetComponentsInChildren<Transform>(true)) t.gameObject.m_Scene = i_Scene;
+					return;
+				}
+		}
+
+		static bool IsScene(string i_Name) { return i_Name.StartsWith("Scenes/"); }
+
+		/// <summary>The asset of that name or file name (any case), not a scene.</summary>
+		string Find(string i_Name)
+		{
+			foreach (string n in m_Assets.Keys)
+				if (!IsScene(n) && (string.Equals(n, i_Name, StringComparison.OrdinalIgnoreCase) || string.Equals(Path.GetFileName(n), i_Name, StringComparison.OrdinalIgnoreCase))) return n;
+			return null;
+		}
+
+		public Object mainAsset { get { string[] names = GetAllAssetNames(); return LoadAsset(m_Main ?? (names.Length > 0 ? names[0] : "")); } }
 		public Object LoadAsset(string name) { return LoadAsset(name, typeof(Object)); }
 		public T LoadAsset<T>(string name) where T : Object { return (T)LoadAsset(name, typeof(T)); }
 		public Object LoadAsset(string name, Type type)
 		{
-			if (type == typeof(AssetBundleManifest)) return new AssetBundleManifest { name = name };
-			return Resources.Load(name, type);
+			string key = m_Destroyed ? null : Find(name);
+			if (key == null) return null;
+			if (!m_Made.TryGetValue(key, out Object o)) m_Made[key] = o = Resources.FromJson(m_Assets[key], key, null);
+			if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
+			return type.IsInstanceOfType(o) ? o : null;
 		}
 		public AssetBundleRequest LoadAssetAsync(string name, Type type) { AssetBundleRequest r = new AssetBundleRequest { m_Asset = LoadAsset(name, type) }; r.Complete(); return r; }
-		public string[] GetAllScenePaths() { return new[] { "Assets/Scenes/" + name + ".unity" }; }
-		public string[] GetAllAssetNames() { return new string[0]; }
-		public void Unload(bool unloadAllLoadedObjects) { m_Destroyed = true; }
+		public string[] GetAllScenePaths()
+		{
+			List<string> l = new List<string>();
+			foreach (string n in m_Assets.Keys) if (IsScene(n)) l.Add("Assets/" + n + ".unity");
+			return l.ToArray();
+		}
+		public string[] GetAllAssetNames()
+		{
+			List<string> l = new List<string>();
+			foreach (string n in m_Assets.Keys) if (!IsScene(n)) l.Add(n);
+			return l.ToArray();
+		}
+		/// <summary>The bundle goes (a request may open it again); with true, the assets taken from it go too.</summary>
+		public void Unload(bool unloadAllLoadedObjects)
+		{
+			ms_Loaded.Remove(this);
+			if (unloadAllLoadedObjects) foreach (Object o in m_Made.Values) o.m_Destroyed = true;
+			m_Made.Clear();
+			m_Destroyed = true;
+		}
 	}
 
 	public class AssetBundleRequest : AsyncOperation
@@ -131,9 +227,24 @@ namespace UnityEngine
 
 	public class AssetBundleManifest : Object
 	{
-		public string[] GetAllDependencies(string assetBundleName) { return new string[0]; }
-		public Hash128 GetAssetBundleHash(string assetBundleName) { return Hash128.Parse(assetBundleName); }
-		public string[] GetAllAssetBundles() { return new string[0]; }
-		public string[] GetAllAssetBundlesWithVariant() { return new string[0]; }
+		class Entry { public string m_Name; public string m_Hash; public string[] m_Dependencies = new string[0]; }
+		List<Entry> m_Bundles = new List<Entry>();
+
+		Entry Find(string i_Name) { return m_Bundles.Find(e => e.m_Name == i_Name); }
+		/// <summary>The bundles it needs, and those they need.</summary>
+		public string[] GetAllDependencies(string assetBundleName)
+		{
+			List<string> all = new List<string>();
+			void Add(string i_Name)
+			{
+				Entry e = Find(i_Name);
+				if (e != null) foreach (string d in e.m_Dependencies) if (d != assetBundleName && !all.Contains(d)) { all.Add(d); Add(d); }
+			}
+			Add(assetBundleName);
+			return all.ToArray();
+		}
+		public Hash128 GetAssetBundleHash(string assetBundleName) { Entry e = Find(assetBundleName); return e != null ? Hash128.Parse(e.m_Hash) : default(Hash128); }
+		public string[] GetAllAssetBundles() { return m_Bundles.ConvertAll(e => e.m_Name).ToArray(); }
+		public string[] GetAllAssetBundlesWithVariant() { return m_Bundles.FindAll(e => e.m_Name.Contains(".")).ConvertAll(e => e.m_Name).ToArray(); }
 	}
 }
