@@ -92,7 +92,6 @@ namespace Game.Tests
 			SwimOntoProps(2f);
 			Assert.True(Engine.RunUntil(() => Show.m_SpectatorHandler.CurrentSpectators > crowd, 5f));
 			Assert.True(Engine.RunUntil(() => Props.Any(p => p is FishProp), 10f));
-			Singleton<TutorialManager>.Instance.CompleteTutorial(TutorialState.Nurturing);
 			Progression.GetSeaAnimal(AnimalType.Dolphin).m_Energy = 0.5f;
 			SwimOntoProps(3f);
 			Assert.True(Progression.GetSeaAnimal(AnimalType.Dolphin).m_Energy > 0.5f);
