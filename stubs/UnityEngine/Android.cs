@@ -1,8 +1,10 @@
 // Stand-in of Unity's Android bridge (UnityEngine.AndroidJavaClass, AndroidJavaObject): a Java class name is looked up among the
 // plugin stand-ins, the classes marked [AndroidJavaPlugin("java.class.Name")] in any loaded assembly; CallStatic calls its
 // static methods and Call the methods of the object a call returned, by name. A plugin answers the game as UnitySendMessage does,
-// with AndroidJavaPlugin.UnitySendMessage(object name, method, message).
+// with AndroidJavaPlugin.UnitySendMessage(object name, method, message), or as Unity delivers a plugin's messages, at the start of
+// the next frame after the call has returned, with UnitySendMessageNextFrame (dropped if the object is gone by then).
 using System;
+using System.Collections.Generic;
 using System.Reflection;
 
 namespace UnityEngine
@@ -18,6 +20,23 @@ namespace UnityEngine
 		{
 			GameObject go = GameObject.Find(i_ObjectName);
 			if (go != null) go.SendMessage(i_Method, i_Message, SendMessageOptions.DontRequireReceiver);
+		}
+
+		static readonly List<KeyValuePair<GameObject, string[]>> ms_NextFrame = new List<KeyValuePair<GameObject, string[]>>();
+		static AndroidJavaPluginAttribute() { Engine.FrameStarted += SendNextFrameMessages; }
+
+		/// <summary>A plugin's answer to that object, delivered at the start of the next frame.</summary>
+		public static void UnitySendMessageNextFrame(GameObject i_Object, string i_Method, string i_Message)
+		{
+			ms_NextFrame.Add(new KeyValuePair<GameObject, string[]>(i_Object, new[] { i_Method, i_Message }));
+		}
+
+		static void SendNextFrameMessages()
+		{
+			KeyValuePair<GameObject, string[]>[] l_Messages = ms_NextFrame.ToArray();
+			ms_NextFrame.Clear();
+			foreach (KeyValuePair<GameObject, string[]> l_Message in l_Messages)
+				if (l_Message.Key != null) l_Message.Key.SendMessage(l_Message.Value[0], l_Message.Value[1], SendMessageOptions.DontRequireReceiver);
 		}
 	}
 

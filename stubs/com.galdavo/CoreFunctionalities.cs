@@ -5,7 +5,7 @@
 // Galdavo_CoreFunctionalities/Pictures_Folder names (under the app's data folder unless rooted); an empty folder makes the pickers
 // fail. The player's side is the stand-in-only state a test sets: StandInRateAnswer (the dialog's button the player taps),
 // StandInMuted (the switch), StandInGrant (the permissions the player grants). The push token is this device's own, made from its
-// id; its registration, asked at Init, answers a frame later than the other calls (the game has started by then).
+// id; its registration, asked at Init, answers a frame or two later than the other calls (the game has started by then).
 using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
@@ -18,9 +18,7 @@ namespace Galdavo.Plugins
 	{
 		#region Members
 		static readonly List<string> ms_Granted = new List<string>();
-		static readonly List<string[]> ms_Answers = new List<string[]>();
-		static string ms_Object;
-		static bool ms_Hooked;
+		static GameObject ms_Object;
 		static int ms_TokenFrames;
 
 		/// <summary>The switch of the device: muted or not.</summary>
@@ -28,6 +26,8 @@ namespace Galdavo.Plugins
 		/// <summary>The rate-this-app dialog on screen (its title), or null.</summary>
 		public static string StandInDialog;
 		#endregion
+
+		static CoreFunctionalities() { Engine.FrameStarted += RegisterPushToken; }
 
 		#region Stand-in only
 		/// <summary>The player taps the dialog's OK (true) or Cancel button.</summary>
@@ -47,10 +47,7 @@ namespace Galdavo.Plugins
 		#region Plugin
 		public static void CoreFunctionalities_Init(string i_ObjectName)
 		{
-			if (!ms_Hooked) Engine.FrameStarted += SendAnswers;
-			ms_Hooked = true;
-			ms_Object = i_ObjectName;
-			ms_Answers.Clear();
+			ms_Object = GameObject.Find(i_ObjectName);
 			ms_TokenFrames = 2;
 		}
 
@@ -146,15 +143,12 @@ namespace Galdavo.Plugins
 			return true;
 		}
 
-		static void Answer(string i_Method, string i_Message) { ms_Answers.Add(new[] { i_Method, i_Message }); }
+		static void Answer(string i_Method, string i_Message) { AndroidJavaPluginAttribute.UnitySendMessageNextFrame(ms_Object, i_Method, i_Message); }
 
-		static void SendAnswers()
+		/// <summary>The device registers for push notifications: its token comes a frame after the other answers.</summary>
+		static void RegisterPushToken()
 		{
 			if (ms_TokenFrames > 0 && --ms_TokenFrames == 0) Answer("DidRegisterPushNotification", "<" + System.Convert.ToHexString(System.Security.Cryptography.SHA256.HashData(System.Text.Encoding.UTF8.GetBytes(SystemInfo.deviceUniqueIdentifier))).Substring(0, 16) + " push>");
-			string[][] l_Answers = ms_Answers.ToArray();
-			ms_Answers.Clear();
-			if (ms_Object == null) return;
-			foreach (string[] l_Answer in l_Answers) AndroidJavaPluginAttribute.UnitySendMessage(ms_Object, l_Answer[0], l_Answer[1]);
 		}
 		#endregion
 	}

@@ -25,10 +25,7 @@ namespace Galdavo.Plugins
 
 		GameObject m_Manager;
 		bool m_LoggedIn;
-		readonly List<string[]> m_Answers = new List<string[]>();
 		#endregion
-
-		PurchasesManager() { Engine.FrameStarted += SendAnswers; }
 
 		#region Stand-in only
 		/// <summary>The next purchase of this product is answered as paid.</summary>
@@ -128,16 +125,8 @@ namespace Galdavo.Plugins
 			return JsonConvert.SerializeObject(l_Object);
 		}
 
-		void Answer(string i_Method, string i_Message) { m_Answers.Add(new[] { i_Method, i_Message }); }
-
-		/// <summary>Sends the answers queued before this frame; answers for a manager that is gone (a new world) are dropped.</summary>
-		void SendAnswers()
-		{
-			string[][] l_Answers = m_Answers.ToArray();
-			m_Answers.Clear();
-			if (m_Manager == null) return;
-			foreach (string[] l_Answer in l_Answers) AndroidJavaPluginAttribute.UnitySendMessage(m_Manager.name, l_Answer[0], l_Answer[1]);
-		}
+		/// <summary>Answers the manager at the start of the next frame (dropped if the manager is gone by then, a new world).</summary>
+		void Answer(string i_Method, string i_Message) { AndroidJavaPluginAttribute.UnitySendMessageNextFrame(m_Manager, i_Method, i_Message); }
 		#endregion
 	}
 }
