@@ -23,7 +23,6 @@ namespace Game.Tests
 		{
 			Click(Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow), "BtnNurture");
 			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
-			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "Panels/Dolphin");
 			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnContinue");
 			Assert.True(Engine.RunUntil(() => Open<NurtureWindow>(WindowID.ID.NurtureWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
 			Run(1f);
