@@ -1,7 +1,7 @@
 // The host example: it does Unity's part for the game. It puts the boot scene in place (the ApplicationManager with its
 // startup window, the managers kept for the whole game), fills each scene when it loads, runs the frames, and reads commands
-// standing in for the screen and the finger. The save server's address comes from GAME_SERVER_URL (the stand-in's, see README). Commands: press NAME, release NAME, click NAME (NAME is an object or a path ending in it,
-// e.g. ConfirmationPopup/BtnAccept), drag NAME DX DY, tap X Y, swipe X1 Y1 X2 Y2 (screen points), key KEYCODE,
+// standing in for the screen and the finger, until the game quits. The save server's address comes from GAME_SERVER_URL (the stand-in's, see README). Commands: press NAME, release NAME, click NAME (NAME is an object or a path ending in it,
+// e.g. ConfirmationPopup/BtnAccept, and NAME#N the N-th of several), drag NAME DX DY, tap X Y, swipe X1 Y1 X2 Y2 (screen points), key KEYCODE,
 // wait SECONDS, screen, quit.
 using System;
 using System.Collections.Generic;
@@ -36,19 +36,22 @@ public static class Host
 		if (scene != null) UnityEngine.Object.Instantiate(scene).name = i_Scene;
 	}
 
-	/// <summary>The newest active object whose name, or path of names, ends as given ("(Clone)" left out).</summary>
+	/// <summary>The newest active object whose name, or path of names, ends as given ("(Clone)" left out); "PATH#N" is the
+	/// N-th of them (from 1) in the order they were made.</summary>
 	public static GameObject FindObject(string i_Path)
 	{
-		string[] parts = i_Path.Split('/');
-		GameObject found = null;
+		string[] place = i_Path.Split('#');
+		string[] parts = place[0].Split('/');
+		List<GameObject> found = new List<GameObject>();
 		foreach (GameObject go in UnityEngine.Object.FindObjectsOfType<GameObject>())
 		{
 			Transform t = go.transform;
 			int i = parts.Length - 1;
 			while (i >= 0 && t != null && t.name.Replace("(Clone)", "") == parts[i]) { t = t.parent; i--; }
-			if (i < 0) found = go;
+			if (i < 0) found.Add(go);
 		}
-		return found;
+		int n = place.Length > 1 ? int.Parse(place[1]) : found.Count;
+		return n >= 1 && n <= found.Count ? found[n - 1] : null;
 	}
 
 	/// <summary>The open windows, top last, with the texts they show.</summary>
@@ -83,7 +86,7 @@ public static class Host
 		Engine.Run(1f, Frame);
 
 		string line;
-		while ((line = Console.ReadLine()) != null)
+		while (!Application.IsQuitting && (line = Console.ReadLine()) != null)
 		{
 			string[] a = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
 			if (a.Length == 0 || a[0].StartsWith("#")) continue;
@@ -106,10 +109,11 @@ public static class Host
 				case "key": Engine.TapKey((KeyCode)Enum.Parse(typeof(KeyCode), a[1])); break;
 				case "wait": Engine.Run(F(a[1]), Frame); break;
 				case "screen": Console.WriteLine(Screen()); break;
-				case "quit": Application.Quit(); return;
+				case "quit": Application.Quit(); break;
 				default: Console.WriteLine("unknown command " + a[0]); break;
 			}
 		}
-		Application.Quit();
+		if (!Application.IsQuitting) Application.Quit();
+		Engine.Reset();
 	}
 }

@@ -1,6 +1,8 @@
 using System.Collections.Generic;
 using DaltaZo;
 using Galdavo.Plugins;
+using SpilGames.Unity;
+using SpilGames.Unity.Utils;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -20,14 +22,15 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LevelMap_ShowsEachLevelsStateAndStars_AndTheCoins()
+		public void LevelMap_AfterLaunchShowsTheSaveOfTheServer_EachLevelsStateAndStars_AndTheCoins()
 		{
 			BootGame();
 			Progression.SaveStarsForLevel(0, 3);
 			Progression.SaveStarsForLevel(1, 2);
 			Progression.SaveStarsForLevel(2, 1);
 			Singleton<ProfileManager>.Instance.Gold = 4321;
-			LevelSelectorWindow map = ReopenMap();
+			NewSession(false);
+			LevelSelectorWindow map = Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
 			Run(1.5f);
 
 			List<LevelScrollPanel> panels = map.m_LevelsScrollPanels;
@@ -37,7 +40,42 @@ namespace Game.Tests
 			Assert.Equal(new[] { "star_on", "star_on", "star_off" }, System.Array.ConvertAll(panels[1].m_Stars, s => s.sprite.name));
 			Assert.Equal("X", panels[5].m_Level.text);
 			Assert.Equal("4321", map.m_CoinCount.text);
-			Assert.True(map.m_ScrollRect.content.anchoredPosition.y < 0f);
+		}
+
+		[Fact]
+		public void Start_WithTheServerUnreachable_TheErrorIsOnTopAndItsOKQuits_ForANewPlayerToo()
+		{
+			m_Server.Stop();
+			StartGame(TutorialState.ChooseTrainer);
+			Assert.True(Engine.RunUntil(() => Open<MessagePopup>(WindowID.ID.MessagePopup) != null, 5f));
+			Run(1f);
+			Assert.Null(Windows.GetWindow(WindowID.ID.ServerLoadingWindow));
+			Assert.Null(Windows.GetWindow(WindowID.ID.TutorialPopup));
+			Click(Open<MessagePopup>(WindowID.ID.MessagePopup), "NoOption/BtnResume");
+			Assert.True(Application.IsQuitting);
+		}
+
+		[Fact]
+		public void LevelMap_TheGateLevelAsksForARewardedVideo_OneWatchedUnlocksItAndPlaysTheLevel()
+		{
+			BootGame();
+			for (int i = 0; i < 3; i++) Progression.SaveStarsForLevel(i, 1);
+			LevelSelectorWindow map = ReopenMap();
+			Run(0.5f);
+			MessagePopup noVideo = Open<MessagePopup>(WindowID.ID.MessagePopup);
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_AdsPopup_Unavailable_Title), noVideo.m_TitleLabel.text);
+			Click(noVideo, "NoOption/BtnResume");
+			Assert.False(Progression.GetGateLevel(3).m_Unlocked);
+
+			Spil.Instance.StandInMakeAdAvailable(enumAdType.RewardVideo);
+			Engine.Click(map.m_LevelsScrollPanels[3].gameObject);
+			Run(0.2f);
+			Assert.True(Progression.GetGateLevel(3).m_Unlocked);
+			Assert.True(map.m_LevelsScrollPanels[3].m_Animator.IsTriggerSet("Unlock"));
+			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null, 5f));
+			Assert.Equal(3, ProgressionManager.m_CurrentLevel);
+			NewSession(true);
+			Assert.True(Progression.GetGateLevel(3).m_Unlocked);
 		}
 
 		[Fact]

@@ -128,10 +128,17 @@ namespace Game.Tests
 			Assert.Equal(UserID, options.m_UserID.text);
 			Assert.True(options.m_BtnMoreApps.disabled);
 
-			options.m_MusicSlider.value = 0f;
-			options.OnSliderChange_Music(0f);
-			Assert.Equal(0f, Singleton<OptionsManager>.Instance.MusicActive);
+			Engine.PointerDrag(options.m_MusicSlider.gameObject, new Vector2(-300f, 0f));
+			Engine.PointerUp(options.m_MusicSlider.gameObject);
+			Assert.Equal(0f, PlayerPrefs.GetFloat("MusicActive", 1f));
 			Assert.Equal(1f, Singleton<OptionsManager>.Instance.SoundsActive);
+
+			Click(options, "BtnCredits");
+			Assert.Equal("Credits", Windows.GetWindow(WindowID.ID.CreditsWindow).transform.Find("Title").GetComponent<TMPro.TMP_Text>().text);
+			Engine.TapKey(KeyCode.Escape);
+			Run(0.3f);
+			Assert.Null(Windows.GetWindow(WindowID.ID.CreditsWindow));
+			Assert.NotNull(Windows.GetWindow(WindowID.ID.OptionPopup));
 
 			Click(options, "BtnPrivacy");
 			Click(options, "BtnTerms");
@@ -157,8 +164,7 @@ namespace Game.Tests
 		public void ChooseAnimal_PicksARestedAnimal_StartsTheLevelOrGoesToThePark()
 		{
 			BootGame();
-			Assert.Equal(Gameflow.GameState.None, Singleton<Gameflow>.Instance.CurrentState);
-			Singleton<Gameflow>.Instance.FinishLoading(Gameflow.GameState.LevelSelector);
+			Assert.Equal(Gameflow.GameState.LevelSelector, Singleton<Gameflow>.Instance.CurrentState);
 			ProgressionManager.SeaAnimal dolphin = Singleton<ProgressionManager>.Instance.GetSeaAnimal(AnimalType.Dolphin);
 			dolphin.m_Energy = 0.1f;
 			ChooseAnimalPopup choose = (ChooseAnimalPopup)Windows.AddWindow(WindowID.ID.ChooseAnimalPopup);

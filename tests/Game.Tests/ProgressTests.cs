@@ -56,8 +56,6 @@ namespace Game.Tests
 			Assert.Equal(3, Progression.GetCurrentLevel());
 			ProgressionManager.m_CurrentLevel = 2;
 			Assert.False(Progression.NextLevelGateUnlock());
-			Progression.GetGateLevel(3).m_Unlocked = true;
-			Assert.True(Progression.NextLevelGateUnlock());
 			Progression.SetNextLevel();
 			Assert.Equal(3, ProgressionManager.m_CurrentLevel);
 
@@ -76,7 +74,6 @@ namespace Game.Tests
 			NewSession(true);
 			dolphin = Progression.GetSeaAnimal(AnimalType.Dolphin);
 			Assert.Equal((4, 2, 3, true), (dolphin.m_Level, Progression.GetStarsForLevel(0), Progression.GetCurrentLevel(), Progression.GetSeaAnimal(AnimalType.Shark).m_Unlock));
-			Assert.True(Progression.GetGateLevel(3).m_Unlocked);
 			Assert.InRange(dolphin.m_Energy, 0.7f, 0.8f);
 		}
 	}

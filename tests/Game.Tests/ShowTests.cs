@@ -15,13 +15,12 @@ namespace Game.Tests
 		static MinigameCharacter Animal { get { return Show.m_CurrentCharacter; } }
 		static ProgressionManager Progression { get { return Singleton<ProgressionManager>.Instance; } }
 
-		/// <summary>The levels before it played (and a gate on it opened, as its rewarded video would), then from the level map,
-		/// the level's panel, Continue in the animal selector, then the show's intro.</summary>
+		/// <summary>The levels before it played (and a rewarded video there for a gate on it, which the map asks for as it opens),
+		/// then from the level map, the level's panel, Continue in the animal selector, then the show's intro.</summary>
 		static void EnterShow(int i_Level)
 		{
 			for (int i = 0; i < i_Level; i++) Progression.SaveStarsForLevel(i, 3);
-			ProgressionManager.Gate gate = Progression.GetGateLevel(i_Level);
-			if (gate != null) gate.m_Unlocked = true;
+			if (Progression.GetGateLevel(i_Level) != null) SpilGames.Unity.Spil.Instance.StandInMakeAdAvailable(SpilGames.Unity.Utils.enumAdType.RewardVideo);
 			LevelSelectorWindow map = i_Level > 0 ? ReopenMap() : Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
 			Engine.Click(map.m_LevelsScrollPanels[i_Level].gameObject);
 			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
@@ -111,6 +110,8 @@ namespace Game.Tests
 			Click(Open<ResultPopup>(WindowID.ID.ResultPopup), "BtnContinue");
 			Assert.True(Engine.RunUntil(() => Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow) != null && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.LevelSelector, 5f));
 			Assert.Equal("level_current", Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow).m_LevelsScrollPanels[1].m_BgImg.sprite.name);
+			Run(1.5f);
+			Assert.All(Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow).m_LevelsScrollPanels[0].m_Stars, s => Assert.Equal("star_on", s.sprite.name));
 		}
 
 		[Fact]

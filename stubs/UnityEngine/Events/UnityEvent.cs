@@ -1,5 +1,6 @@
 // Stand-in of Unity (UnityEngine.Events): the callback types. A UnityEvent also calls the methods its data names
-// (m_PersistentCalls: an object and a method name, called with SendMessage), as the ones set in Unity's inspector.
+// (m_PersistentCalls: an object and a method name, called with SendMessage, with the event's value if it has one), as the
+// ones set in Unity's inspector.
 using System;
 using System.Collections.Generic;
 
@@ -35,9 +36,14 @@ namespace UnityEngine.Events
 	public class UnityEvent<T0>
 	{
 		readonly List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
+		public List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 		public void AddListener(UnityAction<T0> call) { m_Listeners.Add(call); }
 		public void RemoveListener(UnityAction<T0> call) { m_Listeners.Remove(call); }
 		public void RemoveAllListeners() { m_Listeners.Clear(); }
-		public void Invoke(T0 arg0) { foreach (UnityAction<T0> a in m_Listeners.ToArray()) a(arg0); }
+		public void Invoke(T0 arg0)
+		{
+			foreach (UnityAction<T0> a in m_Listeners.ToArray()) a(arg0);
+			foreach (PersistentCall c in m_PersistentCalls) if (c.m_Target != null) c.m_Target.SendMessage(c.m_MethodName, arg0, SendMessageOptions.DontRequireReceiver);
+		}
 	}
 }

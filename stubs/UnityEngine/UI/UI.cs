@@ -1,5 +1,5 @@
 // Stand-in of Unity's UI (UnityEngine.RectTransform, CanvasGroup, Canvas and UnityEngine.UI: Graphic, Image, Slider, ScrollRect):
-// state only; ScrollRect moves its content by the drags it is sent. Anchors sit at the parent's pivot.
+// state only; ScrollRect moves its content, and Slider its value, by the drags they are sent. Anchors sit at the parent's pivot.
 using System;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;
@@ -96,7 +96,8 @@ namespace UnityEngine.UI
 		public Graphic targetGraphic;
 	}
 
-	public class Slider : Selectable
+	/// <summary>A drag along the slider moves its value by the dragged share of its width.</summary>
+	public class Slider : Selectable, IDragHandler
 	{
 		[Serializable] public class SliderEvent : UnityEvent<float> { }
 		public float m_MinValue, m_MaxValue = 1f, m_Value;
@@ -118,6 +119,7 @@ namespace UnityEngine.UI
 			}
 		}
 		public float normalizedValue { get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0f : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); } set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); } }
+		public void OnDrag(PointerEventData eventData) { if (interactable && isActiveAndEnabled) normalizedValue += eventData.delta.x / ((RectTransform)transform).rect.width; }
 	}
 
 	public class Button : Selectable, IPointerClickHandler

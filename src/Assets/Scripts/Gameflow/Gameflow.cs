@@ -3,7 +3,8 @@ using System.Collections.Generic;
 
 /// <summary>
 /// The state of the game (which part of it is played) and the callbacks run when a state is entered or left.
-/// A loading screen starts the change (the old state is left) and finishes it (the new state is entered).
+/// A loading screen starts the change (the old state is left) and finishes it (the new state is entered); the start
+/// enters the state of the startup window.
 /// </summary>
 public class Gameflow : Singleton<Gameflow>
 {
@@ -28,6 +29,8 @@ public class Gameflow : Singleton<Gameflow>
 	public delegate void Callback();
 
 	#region Members
+	public GameState m_StartState = GameState.None;
+
 	private GameState m_CurrentState = GameState.None;
 	private GameState m_NextState = GameState.None;
 	private bool m_StateLeft = false;
@@ -51,6 +54,7 @@ public class Gameflow : Singleton<Gameflow>
 	{
 		m_DontDestroyOnLoad = true;
 		base.Awake();
+		m_CurrentState = m_StartState;
 	}
 
 	#region Loading

@@ -123,11 +123,15 @@ public class TutorialManager : Singleton<TutorialManager>
 	}
 
 	/// <summary>
-	/// The player has entered the level map: the first of its tutorials not yet completed (the stage result's once the
-	/// first show's is).
+	/// The player has entered the level map, logged in: the first of its tutorials not yet completed (the stage result's
+	/// once the first show's is).
 	/// </summary>
 	public void EnterGame()
 	{
+		if (!Singleton<LoginManager>.Instance.m_IsLoggedIn)
+		{
+			return;
+		}
 		if (!StartTutorial(TutorialState.ChooseTrainer) && !StartTutorial(TutorialState.StageSelector) && IsTutorialCompleted(TutorialState.Stage1))
 		{
 			StartTutorial(TutorialState.StageResult);

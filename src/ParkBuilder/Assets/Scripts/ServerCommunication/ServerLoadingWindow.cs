@@ -4,7 +4,7 @@ using UnityEngine.UI;
 
 /// <summary>
 /// The window shown while the game logs in and loads its save: each step of the server fills the bar, and it closes
-/// when the save is loaded.
+/// when the save is loaded; the level map under it then shows the loaded save and starts its tutorials.
 /// </summary>
 public class ServerLoadingWindow : Window
 {
@@ -37,6 +37,13 @@ public class ServerLoadingWindow : Window
 		{
 			l_Window.m_LoadingFill.fillAmount = 1.0f;
 			l_Window.Close();
+
+			LevelSelectorWindow l_Map = Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.LevelSelectorWindow) as LevelSelectorWindow;
+			if (l_Map != null)
+			{
+				l_Map.UpdatePanels();
+				Singleton<TutorialManager>.Instance.EnterGame();
+			}
 		}
 	}
 

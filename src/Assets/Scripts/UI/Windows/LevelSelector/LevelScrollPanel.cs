@@ -258,6 +258,12 @@ public class LevelScrollPanel : MonoBehaviour
 		if( TutorialManager.Instance.InTutorial() )
 			return;
 
+		if( m_State == LevelState.GateUnlocked && m_Gate.m_ConditionDone && !m_Gate.m_Unlocked )
+		{
+			UnlockByVideoPopup.LoadPopup( OnUnlockByVideoLoad );
+			return;
+		}
+
 		if( DataManager.Instance.LevelProgressionDatas.GetLevel( m_CurrentLevel ) == null )
 		{
 			StageLockedPopup.LoadPopup( OnDesignMissingLoad );
@@ -283,7 +289,29 @@ public class LevelScrollPanel : MonoBehaviour
 	public void OnAnimUnlockEnd()
 	{
 		LevelSelectorWindow.m_CanSelectLevel = true;
+		UpdatePanel();
 		OnClick_Panel();
+	}
+
+	// Unlocked by watching rewarded ad
+	private void OnUnlockByVideoLoad( UnlockByVideoPopup i_Popup )
+	{
+		i_Popup.callback_Unlocked = OnVideoUnlocked;
+		i_Popup.callback_NotAvailable = OnVideoNotAvailable;
+	}
+	private void OnVideoUnlocked()
+	{
+		m_Gate.m_Unlocked = true;
+		LevelSelectorWindow.m_GateLevel = m_CurrentLevel;
+		m_Window.UpdatePanels();
+	}
+	private void OnVideoNotAvailable()
+	{
+		MessagePopup.LoadPopup( OnVideoNotAvailableLoad );
+	}
+	private void OnVideoNotAvailableLoad( MessagePopup i_Popup )
+	{
+		i_Popup.SetInfoPopup( LocalizationManager.Instance.GetString( LocID.id_AdsPopup_Unavailable_Title ) , LocalizationManager.Instance.GetString( LocID.id_AdsPopup_Unavailable_Message ) );
 	}
 	
 
