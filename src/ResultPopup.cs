@@ -10,6 +10,12 @@ public class ResultPopup : Window
 	public UnityEngine.GameObject m_BtnNurture;
 	#endregion
 
+	protected override void Start()
+	{
+		base.Start();
+		Singleton<TutorialManager>.Instance.ShowStageResult();
+	}
+
 	#region Buttons
 	public void OnClick_Continue()
 	{

@@ -430,12 +430,11 @@ namespace Game.Tests
 			Run(0.5f);
 			Click(Open<StarResultWindow>(WindowID.ID.StarResultWindow), "BtnContinue");
 			Assert.True(Engine.RunUntil(() => Open<ResultPopup>(WindowID.ID.ResultPopup) != null, 5f));
-			Click(Open<ResultPopup>(WindowID.ID.ResultPopup), "BtnContinue");
-			Assert.True(Engine.RunUntil(() => Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
+			Run(0.5f);
 			Assert.Equal(TutorialState.StageResult, Tutorials.m_CurrentState);
-			Click(Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow), "BtnNurture");
-			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
-			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnContinue");
+			Click(Open<ResultPopup>(WindowID.ID.ResultPopup), "BtnContinue");
+			Assert.Null(Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic));
+			Click(Open<ResultPopup>(WindowID.ID.ResultPopup), "BtnNurture");
 			Assert.True(Engine.RunUntil(() => Open<Nurture.NurtureWindow>(WindowID.ID.NurtureWindow) != null, 5f));
 			Assert.True(Tutorials.IsTutorialCompleted(TutorialState.StageResult));
 			Assert.True(Engine.RunUntil(() => Tutorials.m_CurrentState == TutorialState.Nurturing, 5f));

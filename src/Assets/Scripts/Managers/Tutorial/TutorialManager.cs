@@ -124,7 +124,7 @@ public class TutorialManager : Singleton<TutorialManager>
 
 	/// <summary>
 	/// The player has entered the level map, logged in: the first of its tutorials not yet completed (the stage result's
-	/// once the first show's is).
+	/// once the first show's is, when the result popup did not complete it).
 	/// </summary>
 	public void EnterGame()
 	{
@@ -133,6 +133,17 @@ public class TutorialManager : Singleton<TutorialManager>
 			return;
 		}
 		if (!StartTutorial(TutorialState.ChooseTrainer) && !StartTutorial(TutorialState.StageSelector) && IsTutorialCompleted(TutorialState.Stage1))
+		{
+			StartTutorial(TutorialState.StageResult);
+		}
+	}
+
+	/// <summary>
+	/// The result popup of a show is shown: the stage result's tutorial, once the first show's is completed.
+	/// </summary>
+	public void ShowStageResult()
+	{
+		if (IsTutorialCompleted(TutorialState.Stage1))
 		{
 			StartTutorial(TutorialState.StageResult);
 		}
