@@ -6,11 +6,11 @@ using System;
 [Serializable]
 public class GestureObject
 {
-	[Serializable]
-	public class Data
-	{
-		public MinigameGestures m_GesturePrefab;
-	}
+    [Serializable]
+    public class Data
+    {
+        public MinigameGestures m_GesturePrefab;
+    }
 
-	public Data data = new Data();
+    public Data data = new Data();
 }

@@ -9,11 +9,11 @@ using System.Collections.Generic;
 [Serializable]
 public class Sequence
 {
-	public float startDelay = 0f;
-	public float timeStepMinimum = 0f;
-	public float timeStepMaximum = 20f;
-	public bool isGesture = false;
-	public bool spawnFish = false;
-	public List<Prop> props = new List<Prop>();
-	public List<GestureObject> gestures = new List<GestureObject>();
+    public float startDelay = 0f;
+    public float timeStepMinimum = 0f;
+    public float timeStepMaximum = 20f;
+    public bool isGesture = false;
+    public bool spawnFish = false;
+    public List<Prop> props = new List<Prop>();
+    public List<GestureObject> gestures = new List<GestureObject>();
 }

@@ -7,6 +7,6 @@ using System.Collections.Generic;
 [Serializable]
 public class ShowTimeline
 {
-	public List<Sequence> m_Sequences = new List<Sequence>();
-	public int m_InitialNumberOfSpectators = 0;
+    public List<Sequence> m_Sequences = new List<Sequence>();
+    public int m_InitialNumberOfSpectators = 0;
 }

@@ -6,9 +6,9 @@ using UnityEngine;
 /// </summary>
 public class FashionLower : MonoBehaviour
 {
-	#region Members
-	public ResourcesAsset m_PrefabNurture;
-	public ResourcesAsset m_PrefabMinigame;
-	public ResourcesAsset m_PrefabObstacle;
-	#endregion
+    #region Members
+    public ResourcesAsset m_PrefabNurture;
+    public ResourcesAsset m_PrefabMinigame;
+    public ResourcesAsset m_PrefabObstacle;
+    #endregion
 }

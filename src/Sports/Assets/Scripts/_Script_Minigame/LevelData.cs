@@ -5,5 +5,5 @@ using UnityEngine;
 /// </summary>
 public class LevelData : ScriptableObject
 {
-	public GameObject levelPrefab;
+    public GameObject levelPrefab;
 }

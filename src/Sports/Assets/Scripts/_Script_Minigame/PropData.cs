@@ -8,23 +8,23 @@ using UnityEngine;
 /// </summary>
 public class PropData : ScriptableObject
 {
-	[Serializable]
-	public class AddedProp
-	{
-		public PropData m_Data;
-	}
+    [Serializable]
+    public class AddedProp
+    {
+        public PropData m_Data;
+    }
 
-	[Serializable]
-	public class CustomShowObject
-	{
-		public ResourcesAsset m_RelatedIcon;
-		public List<AddedProp> m_AddedProps = new List<AddedProp>();
-	}
+    [Serializable]
+    public class CustomShowObject
+    {
+        public ResourcesAsset m_RelatedIcon;
+        public List<AddedProp> m_AddedProps = new List<AddedProp>();
+    }
 
-	#region Members
-	public bool doesDisappear = true;
-	public bool editorUsable = false;
-	public ResourcesAsset linkedObject;
-	public List<CustomShowObject> customShowObject = new List<CustomShowObject>();
-	#endregion
+    #region Members
+    public bool doesDisappear = true;
+    public bool editorUsable = false;
+    public ResourcesAsset linkedObject;
+    public List<CustomShowObject> customShowObject = new List<CustomShowObject>();
+    #endregion
 }
