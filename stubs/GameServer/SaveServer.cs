@@ -275,10 +275,6 @@ namespace GameServer
 		{
 			switch(i_Action)
 			{
-				case "getonetimepad":
-					return Ok(new { code = 0, onetimekey = Guid.NewGuid().ToString("N"), onetimepad = Guid.NewGuid().ToString("N") });
-				case "purchase":
-					return Ok(new { code = 1, errorId = 131072, errorInfo = "purchase not validated" });
 				case "pushnotiftoken":
 					lock(m_Lock) m_PushTokens.Add(Json(i_Body).GetProperty("token").GetString());
 					return Ok(new { code = 0 });

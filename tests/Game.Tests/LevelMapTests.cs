@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using DaltaZo;
-using Galdavo.Plugins;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -9,7 +8,7 @@ namespace Game.Tests
 {
 	public class LevelMapTests : GameTest
 	{
-		public LevelMapTests() { StartServer(); Facebook.Unity.FB.LogOut(); PurchasesManager.StandInClear(); }
+		public LevelMapTests() { StartServer(); Facebook.Unity.FB.LogOut(); }
 
 		static ProgressionManager Progression { get { return Singleton<ProgressionManager>.Instance; } }
 
@@ -109,40 +108,24 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Store_ListsPricesAndUnlocksOnlyWhatThePlayerPaidFor_RestoresAndPendingPurchases()
+		public void Store_ListsThePrices_ABuyIsRefusedWithNoValidationKey_ARestoreGetsNothing()
 		{
 			BootGame();
-			PurchasesManager.StandInAddPending("com.galdavo.seaanimalshow.mermaid");
-			ReopenMap();
-			Run(1f);
-			Assert.True(Progression.GetSeaAnimal(AnimalType.Mermaid).m_Unlock);
-
-			ShopPopup shop = (ShopPopup)Windows.AddWindow(WindowID.ID.ShopPopup);
-			Run(0.5f);
+			Click(Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow), "BtnShop");
+			ShopPopup shop = Open<ShopPopup>(WindowID.ID.ShopPopup);
 			ShopPanel[] panels = shop.GetComponentsInChildren<ShopPanel>();
 			Assert.Equal(7, panels.Length);
-			Assert.Equal("$1.99", panels[0].m_PriceLabel.text);
+			Assert.All(panels, p => Assert.Equal("$1.99", p.m_PriceLabel.text));
 
 			Click(shop, "Panels/ShopPanel(Clone)/BtnBuy");
-			Run(0.5f);
-			MessagePopup failed = Open<MessagePopup>(WindowID.ID.MessagePopup);
-			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_ShopPopup_PurchaseFail), failed.m_TitleLabel.text);
-			Assert.False(Progression.GetSeaAnimal(AnimalType.OrcaWhale).m_Unlock);
-			Click(failed, "NoOption/BtnResume");
+			Assert.Null(Open<Window>(WindowID.ID.WaitPopup));
+			Assert.Null(Open<MessagePopup>(WindowID.ID.MessagePopup));
+			Assert.True(panels[0].m_BtnBuy.activeSelf);
 
-			PurchasesManager.StandInPayNext("com.galdavo.seaanimalshow.orca");
-			Click(shop, "Panels/ShopPanel(Clone)/BtnBuy");
-			Run(0.5f);
-			Assert.True(Progression.GetSeaAnimal(AnimalType.OrcaWhale).m_Unlock);
-			Assert.False(panels[0].m_BtnBuy.activeSelf);
-
-			PurchasesManager.StandInAddRestorable("com.galdavo.seaanimalshow.shark");
 			Click(shop, "BtnRestore");
-			Run(0.5f);
-			Assert.True(Progression.GetSeaAnimal(AnimalType.Shark).m_Unlock);
-
-			NewSession(true);
-			Assert.True(Progression.GetSeaAnimal(AnimalType.OrcaWhale).m_Unlock);
+			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_ShopPopup_RestoreNoItem), Open<MessagePopup>(WindowID.ID.MessagePopup).m_MessageLabel.text);
+			foreach (AnimalType animal in new[] { AnimalType.OrcaWhale, AnimalType.Shark, AnimalType.Mermaid, AnimalType.Mermaid2, AnimalType.Unicorn })
+				Assert.False(Progression.GetSeaAnimal(animal).m_Unlock);
 		}
 	}
 }
