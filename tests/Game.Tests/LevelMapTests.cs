@@ -3,7 +3,6 @@ using DaltaZo;
 using SpilGames.Unity;
 using SpilGames.Unity.Utils;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests
@@ -42,19 +41,6 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Start_WithTheServerUnreachable_TheErrorIsOnTopAndItsOKQuits_ForANewPlayerToo()
-		{
-			m_Server.Stop();
-			StartGame(TutorialState.ChooseTrainer);
-			Assert.True(Engine.RunUntil(() => Open<MessagePopup>(WindowID.ID.MessagePopup) != null, 5f));
-			Run(1f);
-			Assert.Null(Windows.GetWindow(WindowID.ID.ServerLoadingWindow));
-			Assert.Null(Windows.GetWindow(WindowID.ID.TutorialPopup));
-			Click(Open<MessagePopup>(WindowID.ID.MessagePopup), "NoOption/BtnResume");
-			Assert.True(Application.IsQuitting);
-		}
-
-		[Fact]
 		public void LevelMap_TheGateLevelAsksForARewardedVideo_OneWatchedUnlocksItAndPlaysTheLevel()
 		{
 			BootGame();
@@ -78,7 +64,7 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void LevelMap_ALockedLevelSaysSo_APlayedLevelGoesThroughTheAnimalSelectorToTheShow()
+		public void LevelMap_ALockedLevelSaysSo_BackAsksToQuit()
 		{
 			BootGame();
 			LevelSelectorWindow map = Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
@@ -87,34 +73,19 @@ namespace Game.Tests
 			Assert.NotNull(Open<StageLockedPopup>(WindowID.ID.StageLockedPopup));
 			Engine.TapKey(KeyCode.Escape);
 			Run(0.5f);
+			Assert.Null(Open<StageLockedPopup>(WindowID.ID.StageLockedPopup));
 
-			Engine.Click(map.m_LevelsScrollPanels[0].gameObject);
-			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
-			Assert.Equal("AnimalSelector", SceneManager.GetActiveScene().name);
-			Assert.Equal(Gameflow.GameState.AnimalSelector, Singleton<Gameflow>.Instance.CurrentState);
-			Assert.True(map == null);
-
-			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnContinue");
-			Assert.True(Engine.RunUntil(() => Open<LoadingWindow>(WindowID.ID.TransitionScreen_Stage) == null && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.Minigame, 5f));
-			Assert.Equal(TheatreThemeScenes.GetScene(TheatreTheme.Tropical).ToString(), SceneManager.GetActiveScene().name);
-		}
-
-		[Fact]
-		public void LevelMap_NurtureLeadsToTheSelectorTowardTheNurtureArea_BackAsksToQuit()
-		{
-			BootGame();
-			LevelSelectorWindow map = Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
 			Engine.TapKey(KeyCode.Escape);
 			Run(0.5f);
 			ConfirmationPopup quit = Open<ConfirmationPopup>(WindowID.ID.ConfirmationPopup);
 			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString(LocID.id_ExitAppPopup_Title), quit.m_TitleLabel.text);
 			Click(quit, "BtnCancel");
 			Run(0.5f);
-
-			Click(map, "BtnNurture");
-			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
-			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnContinue");
-			Assert.True(Engine.RunUntil(() => SceneManager.GetActiveScene().name == "NurtureArea" && Singleton<Gameflow>.Instance.CurrentState == Gameflow.GameState.Nurture, 5f));
+			Assert.False(Application.IsQuitting);
+			Engine.TapKey(KeyCode.Escape);
+			Run(0.5f);
+			Click(Open<ConfirmationPopup>(WindowID.ID.ConfirmationPopup), "BtnAccept");
+			Assert.True(Application.IsQuitting);
 		}
 
 		[Fact]

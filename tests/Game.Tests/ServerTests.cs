@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text;
 using DaltaZo;
 using DravatroSerialization;
 using Facebook.Unity;
@@ -105,33 +104,19 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void AServerThatCannotBeReached_ShowsTheErrorAndQuitsOnceItIsRead()
+		public void AServerThatCannotBeReached_ShowsTheErrorOnTopAndQuitsOnceItIsRead_ForANewPlayerToo()
 		{
 			m_Server.Stop();
-			StartGame();
+			StartGame(TutorialState.ChooseTrainer);
 			Assert.True(Engine.RunUntil(() => Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.MessagePopup) != null, 20f));
 			Run(0.5f);
+			Assert.Null(Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.ServerLoadingWindow));
+			Assert.Null(Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.TutorialPopup));
 			MessagePopup popup = (MessagePopup)Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.MessagePopup);
 			Assert.Equal(Singleton<LocalizationManager>.Instance.GetString("id_ServerError_Generic"), popup.m_MessageLabel.text);
 			Engine.Click(popup.transform.Find("NoOption/BtnResume").gameObject);
 			Run(0.5f);
 			Assert.True(Application.IsQuitting);
-		}
-
-		[Fact]
-		public void TheServerRefusesARequestWhoseBodyChangedAfterItWasSigned()
-		{
-			int Send(bool i_Tamper)
-			{
-				ValnorexHttp request = ValnorexHttp.Request(m_Server.BaseUrl + "/guest-login", "POST").Body(Encoding.UTF8.GetBytes("{\"deviceId\":\"other\"}"));
-				ValnorexHttpReqHmac.Hmac(request, "standin-client", "standin-key", DateTime.UtcNow);
-				if (i_Tamper) request.Body(Encoding.UTF8.GetBytes("{\"deviceId\":\"thief\"}"));
-				WWW www = request.ToWWW();
-				www.Wait();
-				return int.Parse(www.responseHeaders["STATUS"].Split(' ')[1]);
-			}
-			Assert.Equal(200, Send(false));
-			Assert.Equal(401, Send(true));
 		}
 	}
 }

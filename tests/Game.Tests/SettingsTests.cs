@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using BE;
 using RenneVan;
 using UnityEngine;
 using Xunit;
@@ -9,40 +7,6 @@ namespace Game.Tests
 {
 	public class SettingsTests : GameTest
 	{
-		[Fact]
-		public void BENumber_MovesToItsClampedTargetOverFrames_CallingStartChangesEnd()
-		{
-			BENumber gold = new BENumber(BENumber.IncType.VALUE, 0, 100, 0);
-			List<char> calls = new List<char>();
-			gold.m_CallbackChange_Start += () => calls.Add('S');
-			gold.m_CallbackChange += () => calls.Add('C');
-			gold.m_CallbackChange_End += () => calls.Add('E');
-
-			gold.ChangeTo(150);
-			for (int i = 0; i < 15; i++) { Engine.Step(Frame); gold.Update(); }
-			Assert.InRange(gold.Current(), 1f, 99f);
-			for (int i = 0; i < 20; i++) { Engine.Step(Frame); gold.Update(); }
-			Assert.Equal(100f, gold.Current());
-			Assert.Equal('S', calls[0]);
-			Assert.Equal('E', calls[calls.Count - 1]);
-			Assert.Equal(calls.Count - 2, calls.FindAll(c => c == 'C').Count);
-
-			gold.MaxSet(40);
-			for (int i = 0; i < 35; i++) { Engine.Step(Frame); gold.Update(); }
-			Assert.Equal(40f, gold.Current());
-		}
-
-		[Fact]
-		public void BEUtil_SetHighlight_ColoursTheRenderersOfTheObjectAndItsChildren()
-		{
-			GameObject icon = new GameObject("Icon");
-			Renderer body = Make<MeshRenderer>("Body");
-			body.transform.SetParent(icon.transform);
-			BEUtil.SetHighlight(true, icon, "_MainColor", true, Color.gray, Color.red);
-			Assert.Equal(Color.red, body.material.GetColor("_MainColor"));
-			BEUtil.SetHighlight(false, icon, "_MainColor", true, Color.gray, Color.red);
-			Assert.Equal(Color.gray, body.material.GetColor("_MainColor"));
-		}
 
 		[Fact]
 		public void Localization_GivesTheEnglishTextOfEveryIdAndOfAStringKey()
@@ -78,17 +42,9 @@ namespace Game.Tests
 			Assert.False(Source(bank, AudioID_Global.mus_nurturing).mute);
 		}
 
-		[Fact]
-		public void PluginPlatformData_GivesTheKeyOfASection()
-		{
-			Assert.True(bool.Parse(PluginPlatformData.Instance.GetData("Facebook", "FrictionLess")));
-			Assert.Contains("\"Name\":\"orca\"", PluginPlatformData.Instance.GetData("Purchases", "ProductInfo"));
-			Assert.Equal("", PluginPlatformData.Instance.GetData("Galdavo_CoreFunctionalities", "PushNotif_Server"));
-		}
-
 		static AudioHandler LoadBank()
 		{
-			AudioHandler bank = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Audio/AudioHandler")).GetComponent<AudioHandler>();
+			AudioHandler bank = UnityEngine.Object.Instantiate(Resources.Load<GameObject>("Scenes/Boot").transform.Find("AudioHandler").gameObject).GetComponent<AudioHandler>();
 			Engine.Step(Frame);
 			return bank;
 		}

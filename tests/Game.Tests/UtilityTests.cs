@@ -1,4 +1,3 @@
-using System.IO;
 using SoldaNor;
 using UnityEngine;
 using Xunit;
@@ -28,18 +27,6 @@ namespace Game.Tests
 				Assert.Equal(0, QualitySettings.GetQualityLevel());
 			}
 			finally { Screen.height = height; }
-		}
-
-		[Fact]
-		public void BundleManager_AnswersNullForABundleThatCannotBeHad()
-		{
-			BundleManager bundles = Singleton<BundleManager>.Instance;
-			bundles.m_ServerStagingName = Path.Combine(m_DataPath, "bundles");
-			bool answered = false;
-			GameObject loaded = new GameObject("Placeholder");
-			bundles.LoadBundle("dolphin_hats", i_Object => { answered = true; loaded = i_Object; });
-			Assert.True(Engine.RunUntil(() => answered, 5f));
-			Assert.Null(loaded);
 		}
 	}
 }

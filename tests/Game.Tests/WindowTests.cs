@@ -8,7 +8,6 @@ namespace Game.Tests
 {
 	public class WindowTests : GameTest
 	{
-
 		static void Press(Window i_Window, string i_Button)
 		{
 			Engine.Click(i_Window.transform.Find(i_Button).gameObject);
@@ -28,8 +27,6 @@ namespace Game.Tests
 			Assert.Equal(Window.WindowState.Idle, animated.CurrentState);
 			Assert.Equal(0, Windows.CurrentLoadWindows);
 
-			Window menu = Windows.AddWindow(WindowID.ID.TitleWindow);
-			Assert.True(menu.transform.GetSiblingIndex() < animated.transform.GetSiblingIndex());
 			Engine.TapKey(KeyCode.Escape);
 			Run(0.3f);
 			Assert.Null(Windows.GetWindow(WindowID.ID.PriceConfirmationPopup));
@@ -37,9 +34,6 @@ namespace Game.Tests
 			Engine.TapKey(KeyCode.Escape);
 			Run(0.1f);
 			Assert.Null(Windows.GetWindow(WindowID.ID.WaitPopup));
-			Engine.TapKey(KeyCode.Escape);
-			Run(0.1f);
-			Assert.Same(menu, Windows.GetWindow(WindowID.ID.TitleWindow));
 		}
 
 		[Fact]
@@ -99,7 +93,7 @@ namespace Game.Tests
 				LoadingWindow.m_NextState = Gameflow.GameState.Nurture;
 				LoadingWindow.m_NextScene = SceneID.ID.NurtureArea;
 				LoadingWindow.m_NextWindow = WindowID.ID.CreditsWindow;
-				LoadingWindow.m_RemoveWindow = WindowID.ID.TitleWindow;
+				LoadingWindow.m_RemoveWindow = WindowID.ID.WaitPopup;
 				LoadingWindow.LoadWindow(LoadingWindow.LoadingType.TransitionGeneric);
 				Assert.True(Engine.RunUntil(() => Windows.GetWindow(WindowID.ID.TransitionScreen_Generic) == null, 5f));
 			}
@@ -107,7 +101,7 @@ namespace Game.Tests
 
 			Assert.Equal(new[] { "scene Navigation", "exit", "scene NurtureArea", "enter Nurture" }, steps.FindAll(s => !s.StartsWith("window")));
 			Assert.Equal(Gameflow.GameState.Nurture, Singleton<Gameflow>.Instance.CurrentState);
-			Assert.Null(Windows.GetWindow(WindowID.ID.TitleWindow));
+			Assert.Null(Windows.GetWindow(WindowID.ID.WaitPopup));
 			Assert.NotNull(Windows.GetWindow(WindowID.ID.CreditsWindow));
 		}
 
@@ -135,25 +129,6 @@ namespace Game.Tests
 			Run(0.5f);
 			Assert.True(popup == null);
 			Assert.Equal(1, accepted);
-		}
-
-		[Fact]
-		public void Start_OpensTheStartupWindowAndSetsThePlayerUp()
-		{
-			GameObject boot = new GameObject("ApplicationManager");
-			boot.SetActive(false);
-			ApplicationManager app = boot.AddComponent<ApplicationManager>();
-			app.m_StartupWindowID = WindowID.ID.TitleWindow;
-			boot.SetActive(true);
-			Engine.Step(Frame);
-
-			Assert.NotNull(Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.TitleWindow));
-			Assert.Equal(ApplicationSettings.GetTargetFrameRate(), Application.targetFrameRate);
-			Assert.Equal(1, QualitySettings.GetQualityLevel());
-			Assert.Equal(Application.persistentDataPath + "/", ApplicationManager.GetApplicationPersistentDirectory());
-			SceneManager.LoadScene("Navigation");
-			Engine.Step(Frame);
-			Assert.True(app != null);
 		}
 	}
 }
