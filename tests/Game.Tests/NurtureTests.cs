@@ -10,7 +10,7 @@ namespace Game.Tests
 {
 	public class NurtureTests : GameTest
 	{
-		public NurtureTests() { StartServer(); Facebook.Unity.FB.LogOut(); SelectAnimalWindow.m_EnergyLost = 0f; }
+		public NurtureTests() { StartServer(); Facebook.Unity.FB.LogOut(); }
 
 		static void Tap(Component i_Target) { Engine.Click(i_Target.gameObject); Engine.Run(0.3f); }
 		static NurtureSystem Area { get { return Singleton<NurtureSystem>.Instance; } }
@@ -50,17 +50,22 @@ namespace Game.Tests
 		static FashionItem Item(FashionWindow i_Window, string i_ID) { return Array.Find(i_Window.GetComponentsInChildren<FashionItem>(true), x => x.ID == i_ID); }
 
 		[Fact]
-		public void Enter_ShowsTheCurrentAnimalWithItsHudAndMusic_LeaveGoesBackToTheLevelMap()
+		public void Enter_CostsNoEnergy_ShowsTheCurrentAnimalWithItsHudAndMusic_LeaveGoesBackToTheLevelMap()
 		{
 			BootGame();
-			Dolphin.m_Energy = 0.5f;
+			Dolphin.m_Energy = 0.1f;
+			Engine.Click(Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow).m_LevelsScrollPanels[0].gameObject);
+			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
+			Assert.True(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow).m_BtnContinue.disabled);
+			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnBack");
+			Assert.True(Engine.RunUntil(() => Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
 			EnterNurture();
 			Assert.Equal("NurtureArea", SceneManager.GetActiveScene().name);
 			Assert.Equal(Gameflow.GameState.Nurture, Singleton<Gameflow>.Instance.CurrentState);
 			Assert.StartsWith("Dolphin", Animal.name);
 			NurtureWindow hud = Open<NurtureWindow>(WindowID.ID.NurtureWindow);
 			Assert.Equal(Dolphin.m_Level.ToString(), hud.m_AnimalLevelText.text);
-			Assert.Equal(0.5f, hud.m_EnergyFill.fillAmount, 2);
+			Assert.Equal(0.1f, hud.m_EnergyFill.fillAmount, 2);
 			Assert.True(Singleton<AudioManager>.Instance.IsPlaying(AudioID_Global.mus_nurturing));
 
 			Click(hud, "BtnExit");

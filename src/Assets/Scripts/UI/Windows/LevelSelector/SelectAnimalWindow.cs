@@ -83,6 +83,12 @@ public class SelectAnimalWindow : Window
 		}
 	}
 
+	/// <summary>The energy the next part costs: the show's (m_EnergyLost); the nurture area costs none.</summary>
+	private float EnergyLost
+	{
+		get { return ms_NextState == Gameflow.GameState.Nurture ? 0.0f : m_EnergyLost; }
+	}
+
 	private SelectAnimalPanel GetPanel(AnimalType i_Type)
 	{
 		return m_Panels.Find(l_Panel => l_Panel.AnimalType == i_Type);
@@ -91,7 +97,7 @@ public class SelectAnimalWindow : Window
 	private bool CanContinue()
 	{
 		SelectAnimalPanel l_Panel = GetPanel(m_CurrentAnimal);
-		return l_Panel != null && l_Panel.Unlocked() && l_Panel.SeaAnimal.m_Energy >= m_EnergyLost;
+		return l_Panel != null && l_Panel.Unlocked() && l_Panel.SeaAnimal.m_Energy >= EnergyLost;
 	}
 
 	private void UpdateContinue()
@@ -109,7 +115,7 @@ public class SelectAnimalWindow : Window
 		}
 
 		Singleton<TutorialManager>.Instance.ActionCompleted(TutorialAction.PlayCustom_ClickPlay);
-		Singleton<ProgressionManager>.Instance.ModifySeaAnimalEnergy(m_CurrentAnimal, -m_EnergyLost);
+		Singleton<ProgressionManager>.Instance.ModifySeaAnimalEnergy(m_CurrentAnimal, -EnergyLost);
 		ProgressionManager.m_CurrentAnimalType = m_CurrentAnimal;
 		Load(ms_NextWindow, ms_NextScene, ms_NextState);
 	}
