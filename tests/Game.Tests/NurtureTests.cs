@@ -3,6 +3,7 @@ using DaltaZo;
 using Nurture;
 using RenneVan;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -177,17 +178,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Ball_BouncingTheBallFillsTheProgressionAndGivesExperience_HomeLeavesIt()
+		public void Ball_LeftAloneItFallsInTheWater_FollowedItBouncesFillsTheProgressionAndGivesExperience_HomeOnceItIsOut()
 		{
 			BootGame();
 			EnterNurture();
 			Click(Open<NurtureWindow>(WindowID.ID.NurtureWindow), "BtnBall");
 			MinigameBallWindow ball = Open<MinigameBallWindow>(WindowID.ID.MinigameBallWindow);
 			Assert.Null(Open<NurtureWindow>(WindowID.ID.NurtureWindow));
-			Assert.True(Engine.RunUntil(() => Dolphin.m_Exp == 100, 15f));
+			Run(12f);
+			Assert.Equal(0, Dolphin.m_Exp);
+			Assert.True(ball.m_HandAnim_Swipe.activeSelf);
+			Assert.False(ball.m_HomeBtn.disabled);
+
+			GameObject water = Area.m_Controller.m_CameraInput.gameObject;
+			Transform thrown = GameObject.Find("MinigameBall(Clone)").transform;
+			PointerEventData finger = Engine.PointerDown(water, thrown.position);
+			Assert.True(Engine.RunUntil(() =>
+			{
+				Engine.PointerDrag(water, new Vector2(Camera.main.WorldToScreenPoint(thrown.position).x - finger.position.x, 0f));
+				return Dolphin.m_Exp == 100;
+			}, 20f));
+			Engine.PointerUp(water);
 			Assert.True(ball.m_LevelDisplay.activeSelf);
 			Assert.False(ball.m_Progression.activeSelf);
+			Assert.False(ball.m_HandAnim_Swipe.activeSelf);
+			Click(ball, "BtnHome");
+			Assert.NotNull(Open<MinigameBallWindow>(WindowID.ID.MinigameBallWindow));
 
+			Assert.True(Engine.RunUntil(() => !ball.m_HomeBtn.disabled, 5f));
 			Click(ball, "BtnHome");
 			Run(0.5f);
 			Assert.Null(Open<MinigameBallWindow>(WindowID.ID.MinigameBallWindow));

@@ -5,9 +5,10 @@ using UnityEngine.EventSystems;
 namespace Nurture
 {
 	/// <summary>
-	/// The ball minigame: a ball falls toward the water and the animal, moved under it by the finger, bounces it back up.
-	/// Each bounce fills the progression; a full progression gives experience; a ball that falls in the water starts it over.
-	/// Home (MinigameBallWindow) ends it.
+	/// The ball minigame: a ball falls toward the water to one side of the animal (a swipe hint on it until it is bounced), the
+	/// animal, moved under it by the finger, bounces it back up and off to its other side. Each bounce fills the progression; a
+	/// full progression gives experience; a ball that falls in the water starts it over. Home (MinigameBallWindow) ends it,
+	/// but not while a bounced ball is in play.
 	/// </summary>
 	public class CharacterMinigameBallState : State
 	{
@@ -20,6 +21,7 @@ namespace Nurture
 		private const float REACH = 1.5f;
 		private const float HEAD_HEIGHT = 1.0f;
 		private const float SPEED = 4.0f;
+		private const float SIDE = 1.8f;
 
 		private NurtureCharacter m_Character;
 		private MinigameBallWindow m_Window;
@@ -45,8 +47,6 @@ namespace Nurture
 			m_Window = WindowManager.Instance.AddWindow(WindowID.ID.MinigameBallWindow) as MinigameBallWindow;
 			NurtureSystem.Instance.m_Controller.SetCameraInputState(NurtureController.State.Minigame_Ball);
 
-			m_Hits = 0;
-			m_Window.SetProgression(0.0f);
 			m_Ball = Object.Instantiate(Resources.Load<GameObject>("Nurture/MinigameBall"));
 			DropBall();
 		}
@@ -72,22 +72,22 @@ namespace Nurture
 
 			Vector3 l_Head = l_Position + Vector3.up * HEAD_HEIGHT;
 			Vector3 l_Ball = m_Ball.transform.position;
-			if (m_BallVelocity.y < 0.0f && l_Ball.y <= l_Head.y && Mathf.Abs(l_Ball.x - l_Head.x) < REACH)
+			m_Window.ShowHand(m_Ball.transform, MinigameBallWindow.HandType.Swipe, m_Hits == 0);
+			if (m_Hits < m_HitsToWin && m_BallVelocity.y < 0.0f && l_Ball.y <= l_Head.y && Mathf.Abs(l_Ball.x - l_Head.x) < REACH)
 			{
-				m_BallVelocity = new Vector3(l_Ball.x - l_Head.x, BOUNCE, 0.0f);
+				// up and off to the side: back at head height over SideX after its flight (2 * BOUNCE / GRAVITY)
+				m_BallVelocity = new Vector3((SideX(l_Head.x) - l_Ball.x) * GRAVITY / (2.0f * BOUNCE), BOUNCE, 0.0f);
 				m_Hits++;
+				m_Window.HomeDisable(true);
 				m_Window.SetProgression((float)m_Hits / m_HitsToWin);
 				if (m_Hits >= m_HitsToWin)
 				{
-					Object.Destroy(m_Ball);
 					m_Window.SetExperience(m_Experience);
 					m_Character.OnMinigameBallSuccessVo();
 				}
 			}
 			else if (l_Ball.y < l_Head.y - 3.0f)
 			{
-				m_Hits = 0;
-				m_Window.SetProgression(0.0f);
 				DropBall();
 			}
 		}
@@ -110,8 +110,19 @@ namespace Nurture
 
 		private void DropBall()
 		{
-			m_Ball.transform.position = m_Character.transform.position + Vector3.up * (HEAD_HEIGHT + 4.0f);
+			Vector3 l_Position = m_Character.transform.position;
+			m_Ball.transform.position = new Vector3(SideX(l_Position.x), l_Position.y + HEAD_HEIGHT + 4.0f, l_Position.z);
 			m_BallVelocity = Vector3.zero;
+			m_Hits = 0;
+			m_Window.HideProgression();
+			m_Window.HideExperience();
+			m_Window.HomeDisable(false);
+		}
+
+		/// <summary>Where a ball goes from the animal at i_X: to one side, toward the middle of the screen.</summary>
+		private float SideX(float i_X)
+		{
+			return i_X + (i_X > NurtureSystem.Instance.m_Camera.transform.position.x ? -SIDE : SIDE);
 		}
 		#endregion
 
