@@ -3,6 +3,7 @@ using DaltaZo;
 using Nurture;
 using RenneVan;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using Xunit;
 
@@ -10,7 +11,7 @@ namespace Game.Tests
 {
 	public class NurtureTests : GameTest
 	{
-		public NurtureTests() { StartServer(); Facebook.Unity.FB.LogOut(); SelectAnimalWindow.m_EnergyLost = 0f; }
+		public NurtureTests() { StartServer(); Facebook.Unity.FB.LogOut(); }
 
 		static void Tap(Component i_Target) { Engine.Click(i_Target.gameObject); Engine.Run(0.3f); }
 		static NurtureSystem Area { get { return Singleton<NurtureSystem>.Instance; } }
@@ -50,17 +51,22 @@ namespace Game.Tests
 		static FashionItem Item(FashionWindow i_Window, string i_ID) { return Array.Find(i_Window.GetComponentsInChildren<FashionItem>(true), x => x.ID == i_ID); }
 
 		[Fact]
-		public void Enter_ShowsTheCurrentAnimalWithItsHudAndMusic_LeaveGoesBackToTheLevelMap()
+		public void Enter_CostsNoEnergy_ShowsTheCurrentAnimalWithItsHudAndMusic_LeaveGoesBackToTheLevelMap()
 		{
 			BootGame();
-			Dolphin.m_Energy = 0.5f;
+			Dolphin.m_Energy = 0.1f;
+			Engine.Click(Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow).m_LevelsScrollPanels[0].gameObject);
+			Assert.True(Engine.RunUntil(() => Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
+			Assert.True(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow).m_BtnContinue.disabled);
+			Click(Open<SelectAnimalWindow>(WindowID.ID.SelectAnimalWindow), "BtnBack");
+			Assert.True(Engine.RunUntil(() => Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow) != null && Open<LoadingWindow>(WindowID.ID.TransitionScreen_Generic) == null, 5f));
 			EnterNurture();
 			Assert.Equal("NurtureArea", SceneManager.GetActiveScene().name);
 			Assert.Equal(Gameflow.GameState.Nurture, Singleton<Gameflow>.Instance.CurrentState);
 			Assert.StartsWith("Dolphin", Animal.name);
 			NurtureWindow hud = Open<NurtureWindow>(WindowID.ID.NurtureWindow);
 			Assert.Equal(Dolphin.m_Level.ToString(), hud.m_AnimalLevelText.text);
-			Assert.Equal(0.5f, hud.m_EnergyFill.fillAmount, 2);
+			Assert.Equal(0.1f, hud.m_EnergyFill.fillAmount, 2);
 			Assert.True(Singleton<AudioManager>.Instance.IsPlaying(AudioID_Global.mus_nurturing));
 
 			Click(hud, "BtnExit");
@@ -172,17 +178,34 @@ namespace Game.Tests
 		}
 
 		[Fact]
-		public void Ball_BouncingTheBallFillsTheProgressionAndGivesExperience_HomeLeavesIt()
+		public void Ball_LeftAloneItFallsInTheWater_FollowedItBouncesFillsTheProgressionAndGivesExperience_HomeOnceItIsOut()
 		{
 			BootGame();
 			EnterNurture();
 			Click(Open<NurtureWindow>(WindowID.ID.NurtureWindow), "BtnBall");
 			MinigameBallWindow ball = Open<MinigameBallWindow>(WindowID.ID.MinigameBallWindow);
 			Assert.Null(Open<NurtureWindow>(WindowID.ID.NurtureWindow));
-			Assert.True(Engine.RunUntil(() => Dolphin.m_Exp == 100, 15f));
+			Run(12f);
+			Assert.Equal(0, Dolphin.m_Exp);
+			Assert.True(ball.m_HandAnim_Swipe.activeSelf);
+			Assert.False(ball.m_HomeBtn.disabled);
+
+			GameObject water = Area.m_Controller.m_CameraInput.gameObject;
+			Transform thrown = GameObject.Find("MinigameBall(Clone)").transform;
+			PointerEventData finger = Engine.PointerDown(water, thrown.position);
+			Assert.True(Engine.RunUntil(() =>
+			{
+				Engine.PointerDrag(water, new Vector2(Camera.main.WorldToScreenPoint(thrown.position).x - finger.position.x, 0f));
+				return Dolphin.m_Exp == 100;
+			}, 20f));
+			Engine.PointerUp(water);
 			Assert.True(ball.m_LevelDisplay.activeSelf);
 			Assert.False(ball.m_Progression.activeSelf);
+			Assert.False(ball.m_HandAnim_Swipe.activeSelf);
+			Click(ball, "BtnHome");
+			Assert.NotNull(Open<MinigameBallWindow>(WindowID.ID.MinigameBallWindow));
 
+			Assert.True(Engine.RunUntil(() => !ball.m_HomeBtn.disabled, 5f));
 			Click(ball, "BtnHome");
 			Run(0.5f);
 			Assert.Null(Open<MinigameBallWindow>(WindowID.ID.MinigameBallWindow));
