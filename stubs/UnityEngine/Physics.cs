@@ -1,7 +1,8 @@
 // Stand-in of Unity's physics (UnityEngine.Rigidbody, Collider, BoxCollider, SphereCollider, Collision, Physics): a Rigidbody
 // integrates velocity, gravity, drag and forces at fixed steps; colliders are boxes and spheres (axis-aligned in world space);
 // pairs that start or stop overlapping raise OnTriggerEnter/Exit (when one is a trigger) or OnCollisionEnter/Exit on both
-// objects, when one of the pair has a Rigidbody. Physics.Raycast tests those shapes. There is no solver: bodies pass through.
+// objects, when one of the pair has a Rigidbody. Physics.Raycast tests those shapes. There is no solver: bodies pass through, but on
+// collision enter each body that is not kinematic takes its share of the other's momentum and the turn that push gives.
 using System;
 using System.Collections.Generic;
 
@@ -52,6 +53,13 @@ namespace UnityEngine
 		public void MoveRotation(Quaternion r) { transform.rotation = r; }
 		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
 		public void WakeUp() { }
+		/// <summary>A push at that point: the change of velocity, and the turn it gives about the centre.</summary>
+		internal void Push(Vector3 i_Change, Vector3 i_Point)
+		{
+			velocity += i_Change;
+			Vector3 r = i_Point - transform.position;
+			if (r.sqrMagnitude > 1E-6f) angularVelocity += Vector3.Cross(r, i_Change) / r.sqrMagnitude;
+		}
 
 		internal void Integrate(float dt)
 		{
@@ -225,9 +233,20 @@ namespace UnityEngine
 			{
 				string m = i_Enter ? "OnCollisionEnter" : "OnCollisionExit";
 				Vector3 va = a.attachedRigidbody != null ? a.attachedRigidbody.velocity : Vector3.zero, vb = b.attachedRigidbody != null ? b.attachedRigidbody.velocity : Vector3.zero;
+				if (i_Enter) Push(a, b, va, vb);
 				a.gameObject.SendMessage(m, new Collision { collider = b, relativeVelocity = vb - va, contacts = new[] { new ContactPoint { point = b.ClosestPoint(a.transform.position), thisCollider = a, otherCollider = b } } }, SendMessageOptions.DontRequireReceiver);
 				if (b != null && a != null) b.gameObject.SendMessage(m, new Collision { collider = a, relativeVelocity = va - vb, contacts = new[] { new ContactPoint { point = a.ClosestPoint(b.transform.position), thisCollider = b, otherCollider = a } } }, SendMessageOptions.DontRequireReceiver);
 			}
+		}
+
+		/// <summary>Each body of the pair that is not kinematic takes its share of the other's momentum (its velocity goes toward the
+		/// other's by the other's part of their two masses), and the turn that push gives at its point nearest the other.</summary>
+		static void Push(Collider a, Collider b, Vector3 va, Vector3 vb)
+		{
+			Rigidbody ra = a.attachedRigidbody, rb = b.attachedRigidbody;
+			if (ra == null || rb == null) return;
+			if (!ra.isKinematic) ra.Push(rb.mass / (ra.mass + rb.mass) * (vb - va), a.ClosestPoint(b.transform.position));
+			if (!rb.isKinematic) rb.Push(ra.mass / (ra.mass + rb.mass) * (va - vb), b.ClosestPoint(a.transform.position));
 		}
 
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }

@@ -329,11 +329,9 @@ namespace Game.Tests
 			BowlingPlatform platform = Wave<BowlingPlatform>().Single();
 			BowlingPin[] pins = { platform.m_Pin1, platform.m_Pin2, platform.m_Pin3 };
 			Assert.False(pins.Any(p => p.m_Hit));
-			SwimOnto(platform.m_Pin2);
-			Assert.True(pins.All(p => p.m_Hit));
+			Swipe(new Vector2(55f, 130f), 10, () => !Animal.IsInWater);
+			Assert.True(Engine.RunUntil(() => pins.All(p => p.m_Hit), 1f));
 			Assert.False(Gone(platform));
-			// The stand-in's physics has no solver to topple the pins the animal hit: they fall over here.
-			foreach (BowlingPin pin in pins) pin.transform.rotation = Quaternion.Euler(0f, 0f, 90f);
 			Assert.True(Engine.RunUntil(() => platform == null && pins.All(p => p == null), 5f));
 
 			Chest chest = Wave<Chest>().Single();
