@@ -59,10 +59,12 @@ namespace UnityEngine
 					ey = Mathf.Atan2(2f * (q.w * q.y + q.x * q.z), 1f - 2f * (q.x * q.x + q.y * q.y)) * Mathf.Rad2Deg;
 					ez = Mathf.Atan2(2f * (q.w * q.z + q.x * q.y), 1f - 2f * (q.x * q.x + q.z * q.z)) * Mathf.Rad2Deg;
 				}
-				return new Vector3(Mathf.Repeat(ex, 360f), Mathf.Repeat(ey, 360f), Mathf.Repeat(ez, 360f));
+				return new Vector3(Positive(ex), Positive(ey), Positive(ez));
 			}
 			set { this = Euler(value); }
 		}
+		// An angle in [0, 360), but one just below 0 (rounding) stays about 0: the callers compare the angles with those they set.
+		static float Positive(float a) { return a < -1E-3f ? a + 360f : a; }
 		public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
 		{
 			forward = forward.normalized;

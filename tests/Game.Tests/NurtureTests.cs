@@ -244,7 +244,7 @@ namespace Game.Tests
 			Rub();
 			Assert.True(Engine.RunUntil(() => tutorials.m_CurrentAction == TutorialAction.Nurturing_Move, 6f));
 			Engine.PointerDown(Area.m_Controller.m_CameraInput.gameObject, Animal.transform.position + new Vector3(3f, 0f, 0f));
-			Run(1f);
+			Run(1.5f); // a swim after which the animal turns back to the camera a hair short of 0 degrees (the feeds wait for it)
 			Engine.PointerUp(Area.m_Controller.m_CameraInput.gameObject);
 			Assert.True(Engine.RunUntil(() => tutorials.m_CurrentAction == TutorialAction.TutorialNext, 4f));
 			Click(Open<TutorialPopup>(WindowID.ID.TutorialPopup), "TextBox/BtnNext");
