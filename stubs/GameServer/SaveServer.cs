@@ -1,5 +1,5 @@
 // Stand-in of the game's save/login server (the real one is not part of the project): an HTTP server on 127.0.0.1 that
-// answers the game's ApiClient (HMAC-signed: logins by device id or Facebook, linking, logout, forget-user, saves) and its
+// answers the game's ApiClient (HMAC-signed: logins by device id or Facebook, linking, logout, saves) and its
 // ServerRequestManager actions under /actions, as the lead's protocol fixes them. Users and saves are kept in memory;
 // tests can read and change them.
 using System;
@@ -113,11 +113,6 @@ namespace GameServer
 			lock(m_Lock) return m_Users.TryGetValue(i_UserId, out User l_User) ? new Dictionary<string, string>(l_User.m_GameData) : null;
 		}
 
-		public long? GetSaveVersion(string i_UserId)
-		{
-			lock(m_Lock) return m_Users[i_UserId].m_Version;
-		}
-
 		/// <summary>Changes one value of the user's stored save (null removes it).</summary>
 		public void SetSaveValue(string i_UserId, string i_Key, string i_Value)
 		{
@@ -128,11 +123,6 @@ namespace GameServer
 				else
 					m_Users[i_UserId].m_GameData[i_Key] = i_Value;
 			}
-		}
-
-		public void SetSaveVersion(string i_UserId, long? i_Version)
-		{
-			lock(m_Lock) m_Users[i_UserId].m_Version = i_Version;
 		}
 
 		/// <summary>The push notification tokens the game sent (pushnotiftoken).</summary>
@@ -247,12 +237,6 @@ namespace GameServer
 
 					case "POST /logout":
 						m_Tokens.Remove(Token(i_Authorization));
-						return Ok(new { });
-
-					case "POST /forget-user":
-						foreach(string l_Token in m_Tokens.Where(t => t.Value == l_Me.m_Id).Select(t => t.Key).ToList())
-							m_Tokens.Remove(l_Token);
-						m_Users.Remove(l_Me.m_Id);
 						return Ok(new { });
 
 					case "GET /save":
