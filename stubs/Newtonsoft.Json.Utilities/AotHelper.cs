@@ -7,7 +7,5 @@ namespace Newtonsoft.Json.Utilities
 	public static class AotHelper
 	{
 		public static void EnsureList<T>() { new List<T>(); }
-		public static void EnsureDictionary<TKey, TValue>() { new Dictionary<TKey, TValue>(); }
-		public static void EnsureType<T>() where T : new() { new T(); }
 	}
 }
