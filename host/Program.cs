@@ -81,7 +81,6 @@ public static class Host
 			Environment.SetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH", Path.Combine(Directory.GetCurrentDirectory(), "host-data"));
 		foreach (string[] setting in new[] { new[] { "GAME_SERVER_HMAC_CLIENT", "standin-client" }, new[] { "GAME_SERVER_HMAC_KEY", "standin-key" } })
 			if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable(setting[0]))) Environment.SetEnvironmentVariable(setting[0], setting[1]);
-		Debug.PrintLevel = LogType.Warning;
 		Boot();
 		Engine.Run(1f, Frame);
 

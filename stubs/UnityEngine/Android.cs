@@ -1,8 +1,8 @@
 // Stand-in of Unity's Android bridge (UnityEngine.AndroidJavaClass, AndroidJavaObject): a Java class name is looked up among the
 // plugin stand-ins, the classes marked [AndroidJavaPlugin("java.class.Name")] in any loaded assembly; CallStatic calls its
-// static methods and Call the methods of the object a call returned, by name. A plugin answers the game as UnitySendMessage does,
-// with AndroidJavaPlugin.UnitySendMessage(object name, method, message), or as Unity delivers a plugin's messages, at the start of
-// the next frame after the call has returned, with UnitySendMessageNextFrame (dropped if the object is gone by then).
+// static methods and Call the methods of the object a call returned, by name. A plugin answers the game as Unity delivers a
+// plugin's messages (UnitySendMessage), at the start of the next frame after the call has returned, with
+// AndroidJavaPlugin.UnitySendMessageNextFrame (dropped if the object is gone by then).
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -14,13 +14,6 @@ namespace UnityEngine
 	{
 		public readonly string m_JavaClass;
 		public AndroidJavaPluginAttribute(string i_JavaClass) { m_JavaClass = i_JavaClass; }
-
-		/// <summary>What the plugins call to answer the game: SendMessage to the GameObject of that name, as Unity's UnitySendMessage.</summary>
-		public static void UnitySendMessage(string i_ObjectName, string i_Method, string i_Message)
-		{
-			GameObject go = GameObject.Find(i_ObjectName);
-			if (go != null) go.SendMessage(i_Method, i_Message, SendMessageOptions.DontRequireReceiver);
-		}
 
 		static readonly List<KeyValuePair<GameObject, string[]>> ms_NextFrame = new List<KeyValuePair<GameObject, string[]>>();
 		static AndroidJavaPluginAttribute() { Engine.FrameStarted += SendNextFrameMessages; }
@@ -45,11 +38,6 @@ namespace UnityEngine
 		internal Type m_Type;
 		internal object m_Instance;
 		internal AndroidJavaObject() { }
-		public AndroidJavaObject(string className, params object[] args)
-		{
-			m_Type = AndroidJavaClass.FindPlugin(className);
-			m_Instance = Activator.CreateInstance(m_Type, args);
-		}
 
 		protected static object Invoke(Type i_Type, object i_Target, string i_Method, object[] i_Args)
 		{
@@ -70,8 +58,6 @@ namespace UnityEngine
 		public T Call<T>(string methodName, params object[] args) { return As<T>(Invoke(m_Type, m_Instance, methodName, args)); }
 		public void CallStatic(string methodName, params object[] args) { Invoke(m_Type, null, methodName, args); }
 		public T CallStatic<T>(string methodName, params object[] args) { return As<T>(Invoke(m_Type, null, methodName, args)); }
-		public T GetStatic<T>(string fieldName) { return As<T>(m_Type.GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)); }
-		public T Get<T>(string fieldName) { return As<T>(m_Type.GetField(fieldName, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_Instance)); }
 		public void Dispose() { }
 	}
 

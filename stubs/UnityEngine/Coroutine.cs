@@ -10,35 +10,27 @@ namespace UnityEngine
 
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal enum WaitKind { Frame, EndOfFrame }
-		internal readonly MonoBehaviour m_Owner;
-		internal readonly IEnumerator m_Root;
-		internal string m_MethodName;
 		internal bool m_Done;
 		internal int m_StartFrame;
 		readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
 		object m_Waiting;
 		float m_WaitUntil;
 
-		internal Coroutine(MonoBehaviour i_Owner, IEnumerator i_Routine)
+		internal Coroutine(IEnumerator i_Routine)
 		{
-			m_Owner = i_Owner;
-			m_Root = i_Routine;
 			m_Stack.Push(i_Routine);
 			m_StartFrame = Time.frameCount;
 		}
 
 		internal void Stop() { m_Done = true; m_Stack.Clear(); }
 
-		internal bool Ready(WaitKind i_Kind)
+		internal bool Ready()
 		{
-			if (m_Waiting is WaitForEndOfFrame) return i_Kind == WaitKind.EndOfFrame;
-			if (i_Kind != WaitKind.Frame || m_StartFrame == Time.frameCount) return false;
+			if (m_StartFrame == Time.frameCount) return false;
 			switch (m_Waiting)
 			{
 				case null: return true;
 				case WaitForSeconds _: return Time.time >= m_WaitUntil - 1E-5f;
-				case WaitForSecondsRealtime _: return Time.realtimeSinceStartup >= m_WaitUntil - 1E-5f;
 				case Coroutine c: return c.m_Done;
 				case AsyncOperation op: return op.isDone;
 				case CustomYieldInstruction cy: return !cy.keepWaiting;
@@ -66,7 +58,6 @@ namespace UnityEngine
 				if (y is IEnumerator nested) { m_Stack.Push(nested); continue; }
 				m_Waiting = y;
 				if (y is WaitForSeconds w) m_WaitUntil = Time.time + w.m_Seconds;
-				else if (y is WaitForSecondsRealtime wr) m_WaitUntil = Time.realtimeSinceStartup + wr.m_Seconds;
 				m_StartFrame = Time.frameCount;
 				if (y is Coroutine c && c.m_Done) continue;
 				return;
@@ -80,8 +71,6 @@ namespace UnityEngine
 		internal readonly float m_Seconds;
 		public WaitForSeconds(float seconds) { m_Seconds = seconds; }
 	}
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
 	public abstract class CustomYieldInstruction : IEnumerator
 	{
@@ -90,25 +79,6 @@ namespace UnityEngine
 		public bool MoveNext() { return keepWaiting; }
 		public virtual void Reset() { }
 	}
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		internal readonly float m_Seconds;
-		readonly float m_End;
-		public WaitForSecondsRealtime(float time) { m_Seconds = time; m_End = Time.realtimeSinceStartup + time; }
-		public override bool keepWaiting { get { return Time.realtimeSinceStartup < m_End; } }
-	}
-	public sealed class WaitUntil : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitUntil(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return !m_Predicate(); } }
-	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-		public WaitWhile(Func<bool> predicate) { m_Predicate = predicate; }
-		public override bool keepWaiting { get { return m_Predicate(); } }
-	}
 
 	public class AsyncOperation : YieldInstruction
 	{
@@ -116,10 +86,7 @@ namespace UnityEngine
 		internal float m_Progress;
 		public bool isDone { get { return m_IsDone; } }
 		public float progress { get { return m_IsDone ? 1f : m_Progress; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
-		public event Action<AsyncOperation> completed;
-		internal void Complete() { m_IsDone = true; m_Progress = 1f; completed?.Invoke(this); }
+		internal void Complete() { m_IsDone = true; m_Progress = 1f; }
 	}
 
 	public static class Time
@@ -137,8 +104,6 @@ namespace UnityEngine
 		public static float fixedTime { get; internal set; }
 		public static float deltaTime { get { return m_InFixed ? fixedDeltaTime : ms_DeltaTime; } }
 		public static float unscaledDeltaTime { get { return ms_UnscaledDeltaTime; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
 		public static int frameCount { get; private set; }
 		public static float timeSinceLevelLoad { get { return time - ms_LevelLoadTime; } }
 

@@ -236,15 +236,13 @@ namespace UnityEngine
 				Physics.Step(fixedStep);
 				Time.m_InFixed = false;
 			}
-			EventSystems.EventSystem.ProcessInput();
 			RunStarts();
 			CallAll("Update");
 			RunInvokes();
-			RunCoroutines(Coroutine.WaitKind.Frame);
+			RunCoroutines();
 			CallAll("LateUpdate");
 			foreach (Component c in ms_EngineComponents.ToArray())
 				if (!c.m_Destroyed && c.m_GameObject.activeInHierarchy && (!(c is Behaviour b) || b.m_Enabled)) c.EngineTick(Time.deltaTime, Time.unscaledDeltaTime);
-			RunCoroutines(Coroutine.WaitKind.EndOfFrame);
 			foreach (Action a in ms_EndOfFrame.ToArray()) { ms_EndOfFrame.Remove(a); a(); }
 			RunDestroys();
 			Input.EndFrame();
@@ -301,13 +299,13 @@ namespace UnityEngine
 			}
 		}
 
-		static void RunCoroutines(Coroutine.WaitKind i_Kind)
+		static void RunCoroutines()
 		{
 			foreach (MonoBehaviour mb in ms_Behaviours.ToArray())
 			{
 				if (mb.m_Coroutines.Count == 0) continue;
 				foreach (Coroutine c in mb.m_Coroutines.ToArray())
-					if (!c.m_Done && c.m_StartFrame != Time.frameCount && c.Ready(i_Kind)) c.Run();
+					if (!c.m_Done && c.m_StartFrame != Time.frameCount && c.Ready()) c.Run();
 				mb.m_Coroutines.RemoveAll(c => c.m_Done);
 			}
 		}

@@ -35,8 +35,6 @@ namespace UnityEngine
 		public string url { get; private set; }
 
 		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
@@ -88,7 +86,6 @@ namespace UnityEngine
 
 		public bool isDone { get { return m_Done; } }
 		public override bool keepWaiting { get { return !isDone; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { return isDone ? m_Error : null; } }
 		public byte[] bytes { get { return isDone ? m_Bytes ?? new byte[0] : new byte[0]; } }
 		public string text { get { return System.Text.Encoding.UTF8.GetString(bytes); } }
@@ -104,22 +101,9 @@ namespace UnityEngine
 			}
 		}
 		public void Dispose() { }
-		/// <summary>Waits (blocking) until the request is done: for code outside the frame loop.</summary>
-		public void Wait() { try { m_Task.Wait(); } catch (AggregateException) { } m_Done = true; }
 
 		public static WWW LoadFromCacheOrDownload(string url, int version) { return new WWW(url); }
 		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash) { return new WWW(url); }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
-	}
-
-	public class WWWForm
-	{
-		readonly List<string> m_Fields = new List<string>();
-		public Dictionary<string, string> headers { get; } = new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } };
-		public void AddField(string fieldName, string value) { m_Fields.Add(Uri.EscapeDataString(fieldName) + "=" + Uri.EscapeDataString(value ?? "")); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public byte[] data { get { return System.Text.Encoding.UTF8.GetBytes(string.Join("&", m_Fields)); } }
 	}
 
 	public struct Hash128
@@ -196,7 +180,6 @@ namespace UnityEngine
 			if (o is GameObject go && typeof(Component).IsAssignableFrom(type)) return go.GetComponent(type);
 			return type.IsInstanceOfType(o) ? o : null;
 		}
-		public AssetBundleRequest LoadAssetAsync(string name, Type type) { AssetBundleRequest r = new AssetBundleRequest { m_Asset = LoadAsset(name, type) }; r.Complete(); return r; }
 		public string[] GetAllScenePaths()
 		{
 			List<string> l = new List<string>();
@@ -219,12 +202,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class AssetBundleRequest : AsyncOperation
-	{
-		internal Object m_Asset;
-		public Object asset { get { return m_Asset; } }
-	}
-
 	public class AssetBundleManifest : Object
 	{
 		class Entry { public string m_Name; public string m_Hash; public string[] m_Dependencies = new string[0]; }
@@ -244,7 +221,6 @@ namespace UnityEngine
 			return all.ToArray();
 		}
 		public Hash128 GetAssetBundleHash(string assetBundleName) { Entry e = Find(assetBundleName); return e != null ? Hash128.Parse(e.m_Hash) : default(Hash128); }
-		public string[] GetAllAssetBundles() { return m_Bundles.ConvertAll(e => e.m_Name).ToArray(); }
 		public string[] GetAllAssetBundlesWithVariant() { return m_Bundles.FindAll(e => e.m_Name.Contains(".")).ConvertAll(e => e.m_Name).ToArray(); }
 	}
 }

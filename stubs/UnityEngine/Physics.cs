@@ -9,10 +9,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-	public enum RigidbodyConstraints { None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64, FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126 }
-	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
-	public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-	public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
 
 	public class Rigidbody : Component
 	{
@@ -23,15 +19,10 @@ namespace UnityEngine
 		public float angularDrag = 0.05f;
 		public bool useGravity = true;
 		public bool isKinematic;
-		public RigidbodyConstraints constraints;
-		public CollisionDetectionMode collisionDetectionMode;
-		public RigidbodyInterpolation interpolation;
 		Vector3 m_Force, m_Torque;
 
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public void AddForce(Vector3 force) { AddForce(force, ForceMode.Force); }
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddForce(new Vector3(x, y, z), mode); }
 		public void AddForce(Vector3 force, ForceMode mode)
 		{
 			switch (mode)
@@ -42,17 +33,13 @@ namespace UnityEngine
 				case ForceMode.VelocityChange: velocity += force; break;
 			}
 		}
-		public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
 		public void AddTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
 		{
 			if (mode == ForceMode.Impulse || mode == ForceMode.VelocityChange) angularVelocity += mode == ForceMode.Impulse ? torque / mass : torque;
 			else m_Torque += mode == ForceMode.Force ? torque / mass : torque;
 		}
 		public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) { AddTorque(new Vector3(x, y, z), mode); }
-		public void MovePosition(Vector3 p) { transform.position = p; }
 		public void MoveRotation(Quaternion r) { transform.rotation = r; }
-		public void Sleep() { velocity = Vector3.zero; angularVelocity = Vector3.zero; }
-		public void WakeUp() { }
 		/// <summary>A push at that point: the change of velocity, and the turn it gives about the centre.</summary>
 		internal void Push(Vector3 i_Change, Vector3 i_Point)
 		{
@@ -70,21 +57,15 @@ namespace UnityEngine
 			angularVelocity += m_Torque * dt;
 			angularVelocity *= Mathf.Clamp01(1f - angularDrag * dt);
 			m_Force = Vector3.zero; m_Torque = Vector3.zero;
-			Vector3 v = velocity;
-			if ((constraints & RigidbodyConstraints.FreezePositionX) != 0) v.x = 0f;
-			if ((constraints & RigidbodyConstraints.FreezePositionY) != 0) v.y = 0f;
-			if ((constraints & RigidbodyConstraints.FreezePositionZ) != 0) v.z = 0f;
-			transform.position += v * dt;
-			if (angularVelocity.sqrMagnitude > 0f && (constraints & RigidbodyConstraints.FreezeRotation) != RigidbodyConstraints.FreezeRotation)
+			transform.position += velocity * dt;
+			if (angularVelocity.sqrMagnitude > 0f)
 				transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * Mathf.Rad2Deg * dt, angularVelocity) * transform.rotation;
 		}
 	}
 
 	public class Collider : Component
 	{
-		public bool m_Enabled = true;
 		public bool isTrigger;
-		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }
 		/// <summary>The world-space box that holds the shape.</summary>
 		public virtual Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
@@ -137,56 +118,22 @@ namespace UnityEngine
 		}
 	}
 
-	public class CapsuleCollider : Collider
-	{
-		public Vector3 center;
-		public float radius = 0.5f, height = 2f;
-		public int direction = 1;
-		public override Bounds bounds { get { Vector3 s = Vector3.one * radius * 2f; s[direction] = Mathf.Max(height, radius * 2f); return new Bounds(transform.TransformPoint(center), Vector3.Scale(s, transform.lossyScale)); } }
-	}
-
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh;
-		public bool convex;
-		public override Bounds bounds { get { return new Bounds(transform.position, transform.lossyScale); } }
-	}
-
 	public class Collision
 	{
 		public Collider collider { get; internal set; }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 		public Vector3 relativeVelocity { get; internal set; }
-		public ContactPoint[] contacts { get; internal set; } = new ContactPoint[0];
-		public ContactPoint GetContact(int index) { return contacts[index]; }
-		public int contactCount { get { return contacts.Length; } }
-	}
-
-	public struct ContactPoint
-	{
-		public Vector3 point { get; internal set; }
-		public Vector3 normal { get; internal set; }
-		public Collider thisCollider { get; internal set; }
-		public Collider otherCollider { get; internal set; }
 	}
 
 	public struct RaycastHit
 	{
-		public Vector3 point { get; set; }
-		public Vector3 normal { get; set; }
-		public float distance { get; set; }
 		public Collider collider { get; set; }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Rigidbody rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
 	}
 
 	public static class Physics
 	{
 		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		public const int DefaultRaycastLayers = -5;
-		public const int AllLayers = -1;
 		static readonly HashSet<(Collider, Collider)> ms_Touching = new HashSet<(Collider, Collider)>();
 
 		static Physics()
@@ -197,7 +144,7 @@ namespace UnityEngine
 		static List<Collider> Colliders()
 		{
 			List<Collider> l = new List<Collider>();
-			foreach (Object o in Engine.FindObjects(typeof(Collider), false)) if (((Collider)o).m_Enabled) l.Add((Collider)o);
+			foreach (Object o in Engine.FindObjects(typeof(Collider), false)) l.Add((Collider)o);
 			return l;
 		}
 
@@ -234,8 +181,8 @@ namespace UnityEngine
 				string m = i_Enter ? "OnCollisionEnter" : "OnCollisionExit";
 				Vector3 va = a.attachedRigidbody != null ? a.attachedRigidbody.velocity : Vector3.zero, vb = b.attachedRigidbody != null ? b.attachedRigidbody.velocity : Vector3.zero;
 				if (i_Enter) Push(a, b, va, vb);
-				a.gameObject.SendMessage(m, new Collision { collider = b, relativeVelocity = vb - va, contacts = new[] { new ContactPoint { point = b.ClosestPoint(a.transform.position), thisCollider = a, otherCollider = b } } }, SendMessageOptions.DontRequireReceiver);
-				if (b != null && a != null) b.gameObject.SendMessage(m, new Collision { collider = a, relativeVelocity = va - vb, contacts = new[] { new ContactPoint { point = a.ClosestPoint(b.transform.position), thisCollider = b, otherCollider = a } } }, SendMessageOptions.DontRequireReceiver);
+				a.gameObject.SendMessage(m, new Collision { collider = b, relativeVelocity = vb - va }, SendMessageOptions.DontRequireReceiver);
+				if (b != null && a != null) b.gameObject.SendMessage(m, new Collision { collider = a, relativeVelocity = va - vb }, SendMessageOptions.DontRequireReceiver);
 			}
 		}
 
@@ -249,9 +196,6 @@ namespace UnityEngine
 			if (!rb.isKinematic) rb.Push(ra.mass / (ra.mass + rb.mass) * (va - vb), b.ClosestPoint(a.transform.position));
 		}
 
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray.origin, ray.direction, out hitInfo, maxDistance, layerMask); }
-		public static bool Raycast(Ray ray, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(ray.origin, ray.direction, out RaycastHit h, maxDistance, layerMask); }
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers) { return Raycast(origin, direction, out RaycastHit h, maxDistance, layerMask); }
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			hitInfo = default(RaycastHit);
@@ -264,17 +208,10 @@ namespace UnityEngine
 				if (c.Raycast(ray, best, out float d) && d <= best)
 				{
 					best = d; hit = true;
-					hitInfo = new RaycastHit { collider = c, distance = d, point = ray.GetPoint(d), normal = -ray.direction };
+					hitInfo = new RaycastHit { collider = c };
 				}
 			}
 			return hit;
-		}
-		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers)
-		{
-			List<Collider> l = new List<Collider>();
-			foreach (Collider c in Colliders())
-				if ((layerMask & (1 << c.gameObject.layer)) != 0 && (c.bounds.ClosestPoint(position) - position).sqrMagnitude <= radius * radius) l.Add(c);
-			return l.ToArray();
 		}
 	}
 }

@@ -14,66 +14,29 @@ namespace UnityEngine.EventSystems
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
-	public interface IScrollHandler : IEventSystemHandler { void OnScroll(PointerEventData eventData); }
-
-	public class BaseEventData
-	{
-		readonly EventSystem m_EventSystem;
-		public BaseEventData(EventSystem eventSystem) { m_EventSystem = eventSystem; }
-		public bool used { get; private set; }
-		public void Use() { used = true; }
-		public GameObject selectedObject { get; set; }
-		public EventSystem currentInputModule { get { return m_EventSystem; } }
-	}
 
 	public struct RaycastResult
 	{
 		public GameObject gameObject { get; set; }
 		public Vector3 worldPosition;
-		public Vector3 worldNormal;
-		public Vector2 screenPosition;
-		public float distance;
-		public bool isValid { get { return gameObject != null; } }
 	}
 
-	public class PointerEventData : BaseEventData
+	public class PointerEventData
 	{
-		public enum InputButton { Left = 0, Right = 1, Middle = 2 }
-		public PointerEventData(EventSystem eventSystem) : base(eventSystem) { }
 		public int pointerId { get; set; }
 		public Vector2 position { get; set; }
 		public Vector2 delta { get; set; }
-		public Vector2 pressPosition { get; set; }
-		public float clickTime { get; set; }
-		public int clickCount { get; set; }
 		public bool dragging { get; set; }
 		public bool eligibleForClick { get; set; }
-		public bool useDragThreshold { get; set; } = true;
-		public InputButton button { get; set; }
 		public GameObject pointerEnter { get; set; }
 		public GameObject pointerPress { get; set; }
-		public GameObject rawPointerPress { get; set; }
 		public GameObject pointerDrag { get; set; }
 		public RaycastResult pointerCurrentRaycast { get; set; }
-		public RaycastResult pointerPressRaycast { get; set; }
-		public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
 	}
 
 	public class EventSystem : MonoBehaviour
 	{
-		static EventSystem ms_Current;
 		static readonly Dictionary<int, PointerEventData> ms_Pointers = new Dictionary<int, PointerEventData>();
-		public static EventSystem current { get { return ms_Current; } set { ms_Current = value; } }
-		public GameObject currentSelectedGameObject { get; private set; }
-		public bool sendNavigationEvents { get; set; } = true;
-		public int pixelDragThreshold { get; set; } = 10;
-		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
-		public bool IsPointerOverGameObject() { return ms_Pointers.Count > 0; }
-		public bool IsPointerOverGameObject(int pointerId) { return ms_Pointers.ContainsKey(pointerId); }
-		void OnEnable() { if (ms_Current == null) ms_Current = this; }
-		void OnDisable() { if (ms_Current == this) ms_Current = null; }
-
-		internal static void ProcessInput() { }
 
 		static void Send<T>(GameObject i_Target, PointerEventData i_Data, System.Action<T, PointerEventData> i_Call) where T : class
 		{
@@ -98,13 +61,12 @@ namespace UnityEngine.EventSystems
 		{
 			Vector3 world = i_WorldPoint ?? i_Target.transform.position;
 			Vector2 screen = ScreenPoint(world);
-			PointerEventData data = new PointerEventData(ms_Current)
+			PointerEventData data = new PointerEventData
 			{
-				pointerId = i_PointerId, position = screen, pressPosition = screen, eligibleForClick = true, clickCount = 1, clickTime = Time.unscaledTime,
-				pointerEnter = i_Target, pointerPress = i_Target, rawPointerPress = i_Target, pointerDrag = i_Target.GetComponent<IDragHandler>() != null ? i_Target : null,
-				pointerCurrentRaycast = new RaycastResult { gameObject = i_Target, worldPosition = world, screenPosition = screen },
+				pointerId = i_PointerId, position = screen, eligibleForClick = true,
+				pointerEnter = i_Target, pointerPress = i_Target, pointerDrag = i_Target.GetComponent<IDragHandler>() != null ? i_Target : null,
+				pointerCurrentRaycast = new RaycastResult { gameObject = i_Target, worldPosition = world },
 			};
-			data.pointerPressRaycast = data.pointerCurrentRaycast;
 			ms_Pointers[i_PointerId] = data;
 			Engine.Touch(TouchPhase.Began, screen, i_PointerId);
 			Send<IPointerEnterHandler>(i_Target, data, (h, d) => h.OnPointerEnter(d));
@@ -121,7 +83,6 @@ namespace UnityEngine.EventSystems
 			RaycastResult r = data.pointerCurrentRaycast;
 			Camera cam = Camera.main;
 			r.worldPosition = cam != null ? cam.ScreenToWorldPoint(new Vector3(data.position.x, data.position.y, cam.WorldToScreenPoint(r.worldPosition).z)) : r.worldPosition + (Vector3)i_Delta;
-			r.screenPosition = data.position;
 			data.pointerCurrentRaycast = r;
 			Engine.Touch(TouchPhase.Moved, data.position, i_PointerId);
 			if (data.pointerDrag == null) return;
@@ -150,6 +111,6 @@ namespace UnityEngine.EventSystems
 			Send<IPointerExitHandler>(data.pointerEnter, data, (h, d) => h.OnPointerExit(d));
 		}
 
-		static EventSystem() { Engine.ResetHooks += () => { ms_Pointers.Clear(); ms_Current = null; }; }
+		static EventSystem() { Engine.ResetHooks += () => ms_Pointers.Clear(); }
 	}
 }

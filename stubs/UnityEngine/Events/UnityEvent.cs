@@ -6,7 +6,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
 	public delegate void UnityAction<T0>(T0 arg0);
 	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
 
@@ -20,14 +19,9 @@ namespace UnityEngine.Events
 	[Serializable]
 	public class UnityEvent
 	{
-		readonly List<UnityAction> m_Listeners = new List<UnityAction>();
 		public List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
-		public void AddListener(UnityAction call) { m_Listeners.Add(call); }
-		public void RemoveListener(UnityAction call) { m_Listeners.Remove(call); }
-		public void RemoveAllListeners() { m_Listeners.Clear(); }
 		public void Invoke()
 		{
-			foreach (UnityAction a in m_Listeners.ToArray()) a();
 			foreach (PersistentCall c in m_PersistentCalls) if (c.m_Target != null) c.m_Target.SendMessage(c.m_MethodName, SendMessageOptions.DontRequireReceiver);
 		}
 	}
@@ -38,8 +32,6 @@ namespace UnityEngine.Events
 		readonly List<UnityAction<T0>> m_Listeners = new List<UnityAction<T0>>();
 		public List<PersistentCall> m_PersistentCalls = new List<PersistentCall>();
 		public void AddListener(UnityAction<T0> call) { m_Listeners.Add(call); }
-		public void RemoveListener(UnityAction<T0> call) { m_Listeners.Remove(call); }
-		public void RemoveAllListeners() { m_Listeners.Clear(); }
 		public void Invoke(T0 arg0)
 		{
 			foreach (UnityAction<T0> a in m_Listeners.ToArray()) a(arg0);

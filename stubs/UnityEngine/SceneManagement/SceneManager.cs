@@ -1,5 +1,5 @@
-// Stand-in of Unity (UnityEngine.SceneManagement): scenes have no files here. Loading a scene (at the end of the frame, or when an
-// async load is allowed to activate) destroys the root objects that are not kept (DontDestroyOnLoad), makes the new scene active
+// Stand-in of Unity (UnityEngine.SceneManagement): scenes have no files here. Loading a scene (at the end of the frame, or two
+// frames later for an async load) destroys the root objects that are not kept (DontDestroyOnLoad), makes the new scene active
 // and raises sceneLoaded; the host fills the scene's roots from that event, which is Unity's part. A scene that a loaded asset bundle
 // holds is filled from the bundle before sceneLoaded (see Network.cs).
 using System;
@@ -15,12 +15,7 @@ namespace UnityEngine.SceneManagement
 		internal int m_Handle;
 		internal string m_Name;
 		public string name { get { return m_Name; } }
-		public int handle { get { return m_Handle; } }
 		public int buildIndex { get { return SceneManager.BuildIndexOf(m_Name); } }
-		public string path { get { return "Assets/Scenes/" + m_Name + ".unity"; } }
-		public bool isLoaded { get { return m_Handle != 0 && SceneManager.IsLoaded(this); } }
-		public bool IsValid() { return m_Handle != 0; }
-		public int rootCount { get { return GetRootGameObjects().Length; } }
 		public GameObject[] GetRootGameObjects()
 		{
 			List<GameObject> l = new List<GameObject>();
@@ -31,8 +26,6 @@ namespace UnityEngine.SceneManagement
 		public bool Equals(Scene o) { return m_Handle == o.m_Handle; }
 		public override bool Equals(object o) { return o is Scene s && Equals(s); }
 		public override int GetHashCode() { return m_Handle; }
-		public static bool operator ==(Scene a, Scene b) { return a.m_Handle == b.m_Handle; }
-		public static bool operator !=(Scene a, Scene b) { return a.m_Handle != b.m_Handle; }
 	}
 
 	public static class SceneManager
@@ -45,8 +38,6 @@ namespace UnityEngine.SceneManagement
 		public static readonly List<string> BuildScenes = new List<string>();
 
 		public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-		public static event UnityAction<Scene> sceneUnloaded;
-		public static event UnityAction<Scene, Scene> activeSceneChanged;
 
 		static SceneManager() { Reset(); }
 		internal static void Reset()
@@ -56,39 +47,24 @@ namespace UnityEngine.SceneManagement
 			ms_Loaded.Add(ms_Active);
 		}
 		internal static int BuildIndexOf(string i_Name) { return BuildScenes.IndexOf(i_Name); }
-		internal static bool IsLoaded(Scene s) { return ms_Loaded.Contains(s) || s == DontDestroyOnLoadScene; }
-
-		public static int sceneCount { get { return ms_Loaded.Count; } }
 		public static Scene GetActiveScene() { return ms_Active; }
-		public static bool SetActiveScene(Scene scene) { if (!ms_Loaded.Contains(scene)) return false; Scene old = ms_Active; ms_Active = scene; activeSceneChanged?.Invoke(old, scene); return true; }
-		public static Scene GetSceneAt(int index) { return ms_Loaded[index]; }
-		public static Scene GetSceneByName(string name) { foreach (Scene s in ms_Loaded) if (s.name == name) return s; return default(Scene); }
 
 		static string NameOf(int i_BuildIndex) { return i_BuildIndex >= 0 && i_BuildIndex < BuildScenes.Count ? BuildScenes[i_BuildIndex] : "Scene" + i_BuildIndex; }
 		public static void LoadScene(string sceneName) { LoadScene(sceneName, LoadSceneMode.Single); }
 		public static void LoadScene(int sceneBuildIndex) { LoadScene(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
 		public static void LoadScene(string sceneName, LoadSceneMode mode) { Engine.AtEndOfFrame(() => Load(sceneName, mode)); }
 		public static AsyncOperation LoadSceneAsync(string sceneName) { return LoadSceneAsync(sceneName, LoadSceneMode.Single); }
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return LoadSceneAsync(NameOf(sceneBuildIndex), LoadSceneMode.Single); }
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
-			// The scene reads over two frames (progress 0.45, then 0.9) and activates at the end of the next one, once allowed.
+			// The scene reads over two frames (progress 0.45, then 0.9) and activates at the end of the next one.
 			AsyncOperation op = new AsyncOperation();
 			void TryFinish()
 			{
-				if (op.m_Progress < 0.9f || !op.allowSceneActivation) { op.m_Progress = Mathf.Min(0.9f, op.m_Progress + 0.45f); Engine.AtEndOfFrame(TryFinish); return; }
+				if (op.m_Progress < 0.9f) { op.m_Progress = Mathf.Min(0.9f, op.m_Progress + 0.45f); Engine.AtEndOfFrame(TryFinish); return; }
 				Load(sceneName, mode);
 				op.Complete();
 			}
 			Engine.AtEndOfFrame(TryFinish);
-			return op;
-		}
-		public static AsyncOperation UnloadSceneAsync(string sceneName)
-		{
-			AsyncOperation op = new AsyncOperation();
-			Scene s = GetSceneByName(sceneName);
-			if (s.IsValid()) Unload(s);
-			op.Complete();
 			return op;
 		}
 
@@ -96,7 +72,6 @@ namespace UnityEngine.SceneManagement
 		{
 			foreach (GameObject go in s.GetRootGameObjects()) Engine.DestroyNow(go);
 			ms_Loaded.Remove(s);
-			sceneUnloaded?.Invoke(s);
 		}
 
 		static void Load(string i_Name, LoadSceneMode i_Mode)
@@ -110,10 +85,8 @@ namespace UnityEngine.SceneManagement
 			ms_Loaded.Add(scene);
 			if (i_Mode == LoadSceneMode.Single)
 			{
-				Scene old = ms_Active;
 				ms_Active = scene;
 				Time.LevelLoaded();
-				activeSceneChanged?.Invoke(old, scene);
 			}
 			AssetBundle.FillScene(scene);
 			sceneLoaded?.Invoke(scene, i_Mode);
