@@ -124,7 +124,7 @@ w('Scenes/TropicalTheatre', scene)
 
 # windows
 def txt(n): return go(n, [c('TMPro.TextMeshProUGUI', m_text='')], rect={})
-def btn(n, m, kids=()): return go(n, ['UnityEngine.UI.Image', c('EventButton', m_EventsOnClick=[{'m_GameObject': '', 'm_MethodName': m}])], kids, rect={})
+def btn(n, m, kids=(), **f): return go(n, ['UnityEngine.UI.Image', c('EventButton', m_EventsOnClick=[{'m_GameObject': '', 'm_MethodName': m}], **f)], kids, rect={})
 popanim = anim(('In', 0.2, 'OnFadeInComplete'), ('Out', 0.2, 'OnFadeOutComplete'))
 def win(n, group, fields, kids, popup=True):
     f = {'m_Layer': {'m_Group': group}}
@@ -138,6 +138,6 @@ w('Windows/ShowHudWindow', dict(json.load(open(R + 'Windows/ShowHudWindow.json')
 win('StartShowPopup', 'Popup', {'m_LabelTitle': 'Title:TMPro.TextMeshProUGUI'}, [txt('Title')])
 win('StarResultWindow', 'Popup', {'m_LabelTitle': 'Title:TMPro.TextMeshProUGUI', 'm_Stars': ['Stars/Star0', 'Stars/Star1', 'Stars/Star2']},
     [txt('Title'), go('Stars', children=[go('Star%d' % i, ['UnityEngine.UI.Image'], rect={}) for i in range(3)], rect={}), btn('BtnContinue', 'OnClick_Continue')])
-win('ResultPopup', 'Popup', {'m_BtnNurture': 'BtnNurture'}, [btn('BtnContinue', 'OnClick_Continue'), btn('BtnNurture', 'OnClick_Nurture')])
+win('ResultPopup', 'Popup', {'m_BtnNurture': 'BtnNurture'}, [btn('BtnContinue', 'OnClick_Continue'), btn('BtnNurture', 'OnClick_Nurture', m_TutorialAction='ClickNurture')])
 win('PausePopup', 'Popup', {'m_LabelTitle': 'Title:TMPro.TextMeshProUGUI', 'm_ExitBtn': 'BtnExit', 'm_QuitBtn': 'BtnQuit', 'm_QuitCustomBtn': 'BtnQuitCustom'},
     [txt('Title'), btn('BtnResume', 'OnClick_Resume'), btn('BtnQuit', 'OnClick_Quit'), btn('BtnQuitCustom', 'OnClick_Quit'), btn('BtnExit', 'OnClick_Quit'), btn('BtnRestart', 'OnClick_Restart')])
