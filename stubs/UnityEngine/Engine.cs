@@ -305,7 +305,7 @@ namespace UnityEngine
 			{
 				if (mb.m_Coroutines.Count == 0) continue;
 				foreach (Coroutine c in mb.m_Coroutines.ToArray())
-					if (!c.m_Done && c.m_StartFrame != Time.frameCount && c.Ready()) c.Run();
+					if (!c.m_Done && c.Ready()) c.Run();
 				mb.m_Coroutines.RemoveAll(c => c.m_Done);
 			}
 		}
