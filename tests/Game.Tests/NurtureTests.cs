@@ -121,7 +121,11 @@ namespace Game.Tests
 
 			DropFish(feed);
 			Assert.Equal(0.5f + Singleton<GameplayValues>.Instance.m_EnergyGain_DolphinFood, Dolphin.m_Energy, 2);
+			Assert.True(Area.m_Fish.activeSelf);
+			Assert.True(Vector3.Distance(Area.m_Fish.transform.position, Animal.transform.position) < 1f);
 			Assert.True(Engine.RunUntil(() => Animal.m_SM.CurrentState == (int)NurtureCharacter.States.FEED, 1f));
+			Assert.True(Area.m_Fish.activeSelf);
+			Assert.True(Engine.RunUntil(() => !Area.m_Fish.activeSelf, 1f));
 			Assert.True(Engine.RunUntil(() => Animal.m_SM.CurrentState == (int)NurtureCharacter.States.IDLE, 5f));
 
 			Engine.PointerDown(feed.m_FeedBtn.gameObject);

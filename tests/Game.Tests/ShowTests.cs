@@ -126,6 +126,8 @@ namespace Game.Tests
 			Assert.True(Engine.RunUntil(() => Show.m_SpectatorHandler.CurrentSpectators < crowd, 5f));
 			Assert.True(Show.m_Trainer.m_Animator.IsTriggerSet("Lose"));
 			Assert.False(Engine.RunUntil(() => Props.Any(p => p is FishProp), 4f));
+			Assert.True(Engine.RunUntil(() => Show.m_SpectatorHandler.m_SpectatorsHandled, 2f));
+			Assert.Equal(Show.m_SpectatorHandler.CurrentSpectators, Object.FindObjectsOfType<SingleSpectator>().Count(s => s.transform.childCount > 0));
 
 			FloatingBalloon balloon = Wave<FloatingBalloon>().Single();
 			Run(20f);

@@ -193,7 +193,7 @@ public class SpectatorHandler : MonoBehaviour
 
     public IEnumerator RemoveSpectators(int amount, bool useDelay = true)
     {
-        int i = currentSpectators;
+        int i = currentSpectators - 1;
         int removeCount = 0;
         currentSpectators = currentSpectators + amount;
         if (CurrentSpectators < 0)
@@ -204,7 +204,7 @@ public class SpectatorHandler : MonoBehaviour
         HandleSound(currentSpectators);
 
         m_SpectatorsHandled = false;
-        while (i > currentSpectators)
+        while (i >= currentSpectators)
         {
             List<SingleSpectator> currentList;
             if (i >= leftPlatform.Count)
@@ -264,7 +264,7 @@ public class SpectatorHandler : MonoBehaviour
         {
             if (i >= totalSpectators)
             {
-                currentSpectators = totalSpectators - 1;
+                currentSpectators = totalSpectators;
                 floatingText.transform.position = Vector3.forward * -1000.0f;
                 m_SpectatorsHandled = true;
                 yield break;

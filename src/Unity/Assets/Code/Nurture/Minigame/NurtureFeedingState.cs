@@ -83,7 +83,8 @@ namespace Nurture
             else
                 m_System.m_Context.m_Character.m_Animator.SetTrigger("Disapointed");
 
-            m_Fish.SetActive(false);
+            if (!m_IsFishEaten)
+                m_Fish.SetActive(false);
 
             m_PointerPosition = Vector3.zero;
             m_IsFishEaten = false;
