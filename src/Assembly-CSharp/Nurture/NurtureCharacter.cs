@@ -170,6 +170,8 @@ namespace Nurture
 				this.m_InputBody2.Drag_Evt -= new FingerInput.CallbackEvent(this.OnRubExecute);
 				this.m_InputBody2.EndDrag_Evt -= new FingerInput.CallbackEvent(this.OnRubEnd);
 			}
+			UnityEngine.Object.Destroy(this.m_MoveFX);
+			UnityEngine.Object.Destroy(this.m_TrailFX);
 		}
 		private void InitSM()
 		{

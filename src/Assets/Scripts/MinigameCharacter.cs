@@ -1321,7 +1321,7 @@ public class MinigameCharacter : MonoBehaviour
         m_UpTimer = 0f;
 
        
-        if (m_RigidBody.velocity.y < 12f)
+        if (m_JumpVelocity.y < 12f)
         {
             Singleton<MinigameFXManager>.Instance.InstantiateOnWaterLevel(Singleton<MinigameFXManager>.Instance.fx_Out_Splash_Small, transform.position); // Splash Saindo   
         }
@@ -1408,6 +1408,7 @@ public class MinigameCharacter : MonoBehaviour
 
     public void OnDrawGizmos()
     {
+        if (m_RigidBody == null) return;
         Gizmos.DrawLine(transform.position, transform.position + transform.forward * 5);
         Gizmos.DrawLine(transform.position, transform.position + m_RigidBody.velocity * 5);
     }
@@ -1510,11 +1511,11 @@ public class MinigameCharacter : MonoBehaviour
     {
         if (!sizeSmall)
         {
-            Singleton<MinigameFXManager>.Instance.InstantiateOnWaterLevel(Singleton<MinigameFXManager>.Instance.fx_In_Splash_Big, m_SpecialAnimationTransformPosition.position); // Splash Saindo   
+            Singleton<MinigameFXManager>.Instance.InstantiateOnWaterLevel(Singleton<MinigameFXManager>.Instance.fx_Out_Splash_Big, m_SpecialAnimationTransformPosition.position); // Splash Saindo   
         }
         else
         {
-            Singleton<MinigameFXManager>.Instance.InstantiateOnWaterLevel(Singleton<MinigameFXManager>.Instance.fx_In_Splash_Small, m_SpecialAnimationTransformPosition.position); // Splash Saindo   
+            Singleton<MinigameFXManager>.Instance.InstantiateOnWaterLevel(Singleton<MinigameFXManager>.Instance.fx_Out_Splash_Small, m_SpecialAnimationTransformPosition.position); // Splash Saindo   
         }
 
         Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.sw_an_water_out);

@@ -95,5 +95,6 @@ public class MinigameFXManager : Singleton<MinigameFXManager>
 		{
 			UnityEngine.Object.Destroy(particleSystem2.gameObject);
 		}
+		UnityEngine.Object.Destroy(go);
 	}
 }

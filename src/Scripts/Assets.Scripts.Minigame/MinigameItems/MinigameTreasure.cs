@@ -299,6 +299,10 @@ namespace Nurture
 		{
 			m_Btn_GO.SetActive(true);
 			m_WaterFX_GO.SetActive(false);
+			if (m_FxObjAppear != null)
+			{
+				Object.Destroy(m_FxObjAppear);
+			}
 			m_FxObjAppear = Object.Instantiate(m_ObjAppearGO);
 			Transform transform = m_FxObjAppear.transform;
 			transform.SetParent(base.transform);

@@ -183,7 +183,8 @@ namespace Nurture
 		public IEnumerator StopSwimSound()
 		{
 			yield return new WaitForSeconds(0.5f);
-			AudioManager.Instance.Stop(AudioID_Global.nu_animal_swim);
+			if(m_Character.m_SM.CurrentState != (int)NurtureCharacter.States.MOVE)
+				AudioManager.Instance.Stop(AudioID_Global.nu_animal_swim);
 		}
 		/* ---------------------------------------------------------------------------------------------------------*/
 		public float GetDirection()

@@ -44,7 +44,7 @@ namespace Nurture
             float distance = 
                 Mathf.Sqrt(Mathf.Pow(m_Target.x - m_Camera.transform.position.x, 2) + Mathf.Pow(m_Target.z - m_Camera.transform.position.z, 2));
 
-            float factor = Mathf.Clamp(distance / m_StartDistance, 0.1f, 1);
+            float factor = m_StartDistance > 0 ? Mathf.Clamp(distance / m_StartDistance, 0.1f, 1) : 1;
             m_Camera.transform.position = Vector3.MoveTowards(
                 m_Camera.transform.position, m_Target, m_Camera.FadeSpeed * factor * Time.deltaTime);
 

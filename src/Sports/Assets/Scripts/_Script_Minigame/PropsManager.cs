@@ -446,7 +446,7 @@ public class PropsManager : Singleton<PropsManager>
         if (MinigameCamera.Instance.m_InIntro) return;
         if (Time.timeScale == 0)
         {
-            m_TimerUnpause -= Time.deltaTime;
+            m_TimerUnpause -= Time.unscaledDeltaTime;
             if (m_TimerUnpause <= 0)
             {
                 OnApplicationFocus(true);

@@ -223,6 +223,9 @@ namespace Nurture
                     }
                 case ((int)State.Minigame_Ball):
                     {
+                        if (m_MinigameBallState == null)
+                            m_MinigameBallState = (CharacterMinigameBallState)m_System.m_Context.m_Character.GetState((int)NurtureCharacter.States.MINIGAME_BALL);
+
                         m_MinigameBallState.OnStopMove(i_Data);
                         break;
                     }
