@@ -50,7 +50,7 @@ namespace RenneVan
 
         void Start()
         {
-            if (m_RegisterBank)
+            if (m_RegisterBank && m_RessourcesLoaded)
             {
                 Singleton<AudioManager>.Instance.Register(m_controller.m_BankName, this);
             }
@@ -66,7 +66,7 @@ namespace RenneVan
         void OnDestroy()
         {
             if (Singleton<AudioManager>.Exists() &&
-                m_RegisterBank)
+                m_RegisterBank && m_RessourcesLoaded)
             {
                 Singleton<AudioManager>.Instance.Unregister(m_controller.m_BankName);
             }

@@ -168,6 +168,7 @@ namespace RenneVan
         /// </summary>
         public virtual void Pause()
         {
+            UpdateAction(ActionIf.Pause);
         }
 
         /// <summary>

@@ -94,7 +94,8 @@ namespace RenneVan
                     enabled = false;
 
                     // stop loop sound
-                    if (true == m_CurrentSequenceItem.m_AudioEvent.IsPlaying() &&
+                    if (null != m_CurrentSequenceItem &&
+                        true == m_CurrentSequenceItem.m_AudioEvent.IsPlaying() &&
                         true == m_CurrentSequenceItem.m_AudioEvent.IsLooping())
                     {
                         m_CurrentSequenceItem.m_AudioEvent.Stop();
@@ -213,6 +214,8 @@ namespace RenneVan
         /// </summary>
         public override void Pause()
         {
+            base.Pause();
+
             if (true == IsPlaying())
             {
                 for (int I = 0; I < m_Sequence.Count; ++I)
@@ -282,6 +285,7 @@ namespace RenneVan
         {
             m_CurrentSequenceItem = i_SequenceItem;
             m_CurrentSequenceItem.m_AudioEvent.Play(i_Transform);
+            m_CurrentSequenceItem.m_AudioEvent.m_AudioEnded -= new AudioEnded(SoundEnded);
             m_CurrentSequenceItem.m_AudioEvent.m_AudioEnded += new AudioEnded(SoundEnded);
 
             // Active to update decrement or reset or wait music end

@@ -94,7 +94,7 @@ namespace RenneVan
                     CurrentTime = ((MaxTime - MinTime) / 2.0f) + MinTime;
                     CurrentVolume = m_Curve.Evaluate(CurrentTime);
 
-                    if (true == IsVolumeEqualToVolumeFactor(CurrentVolume))
+                    if (true == IsVolumeEqualToVolumeFactor(CurrentVolume) || CurrentTime == MinTime || CurrentTime == MaxTime)
                     {
                         m_Timer = m_FadingTime - CurrentTime;
                         EffectConfigured = true;

@@ -36,6 +36,7 @@ namespace RenneVan
 		private bool m_ContainAudioSource;
 		private bool m_IsPlaying;
 		public float m_BlendPower;
+		private float m_Volume = 1f;
 		[SerializeField]
 		public List<AudioEventGroup> m_AudioEventGroupList = new List<AudioEventGroup>();
 
@@ -96,6 +97,7 @@ namespace RenneVan
 		
 		public override void Pause ()
 		{
+			base.Pause ();
 			if(m_ContainAudioSource)
 			{
 				for(int i = 0;i<m_AudioEventGroupList.Count;i++)
@@ -127,16 +129,8 @@ namespace RenneVan
 		public override void SetVolume (float i_Volume)
 		{
 			base.SetVolume (i_Volume);
-			for(int i = 0;i<m_AudioEventGroupList.Count;i++)
-			{
-				for(int j = 0;j<m_AudioEventGroupList[i].m_BlendAudioEvents.Count;j++)
-				{
-					if(m_AudioEventGroupList[i].m_BlendAudioEvents[j].m_AudioEvent != null)
-					{
-						m_AudioEventGroupList[i].m_BlendAudioEvents[j].m_AudioEvent.SetVolume(i_Volume);
-					}
-				}
-			}
+			m_Volume = i_Volume;
+			SetPower(m_BlendPower);
 		}
 		
 		public void SetPower(float i_Power)
@@ -206,15 +200,15 @@ namespace RenneVan
 				
 				if(i_AudioEvent.m_EndCurve.keys.Length == 2 && IsInRange(m_BlendPower,i_AudioEvent.m_EndCurve[0].time,i_AudioEvent.m_EndCurve[1].time))
 				{
-					i_AudioEvent.m_AudioEvent.SetVolume(i_AudioEvent.m_EndCurve.Evaluate(m_BlendPower));
+					i_AudioEvent.m_AudioEvent.SetVolume(m_Volume*i_AudioEvent.m_EndCurve.Evaluate(m_BlendPower));
 				}
 				else if(i_AudioEvent.m_StartCurve.keys.Length == 2 && IsInRange(m_BlendPower,i_AudioEvent.m_StartCurve[0].time,i_AudioEvent.m_StartCurve[1].time))
 				{
-					i_AudioEvent.m_AudioEvent.SetVolume(i_AudioEvent.m_StartCurve.Evaluate(m_BlendPower));
+					i_AudioEvent.m_AudioEvent.SetVolume(m_Volume*i_AudioEvent.m_StartCurve.Evaluate(m_BlendPower));
 				}
 				else
 				{
-					i_AudioEvent.m_AudioEvent.SetVolume(1f);
+					i_AudioEvent.m_AudioEvent.SetVolume(m_Volume);
 				}
 			}
 			else

@@ -41,20 +41,27 @@ namespace RenneVan {
             if (this.m_Timer.m_IsPause)
                 this.m_Timer.UnPause();
             foreach (AudioTracker.Track track in this.m_ListTrack)
-                track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                if (track.m_ListPlayingAudioData.Count > 0)
+                    track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
         }
 
         public void SetAudioAtTime(float i_TimeSec) {
             if (i_TimeSec >= this.m_TotalLenght)
                 return;
             this.m_Timer.Pause();
-            foreach (AudioTracker.Track track in this.m_ListTrack)
-                track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+            foreach (AudioTracker.Track track in this.m_ListTrack) {
+                if (track.m_ListPlayingAudioData.Count > 0)
+                    track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                track.m_indexPlaying = 0;
+                while (track.m_indexPlaying < track.m_ListPlayingAudioData.Count - 1 && track.m_ListPlayingAudioData[track.m_indexPlaying].m_EndTimeTrack < i_TimeSec)
+                    ++track.m_indexPlaying;
+            }
             this.m_Timer.UnPause();
             this.m_Timer.m_Time = i_TimeSec;
         }
 
         public override void Pause() {
+            base.Pause();
             this.isPause = true;
             this.Paused = true;
         }
@@ -68,7 +75,8 @@ namespace RenneVan {
                     return;
                 this.m_Timer.Pause();
                 foreach (AudioTracker.Track track in this.m_ListTrack)
-                    track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                    if (track.m_ListPlayingAudioData.Count > 0)
+                        track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
             }
         }
 
@@ -94,7 +102,7 @@ namespace RenneVan {
         }
 
         public AudioEvent GetAudioEventfFromTrack(int i_Index) {
-            if (i_Index >= this.m_ListTrack.Count)
+            if (i_Index >= this.m_ListTrack.Count || this.m_ListTrack[i_Index].m_ListPlayingAudioData.Count == 0)
                 return null;
             float startTrack = this.m_ListTrack[i_Index].m_ListPlayingAudioData[this.m_ListTrack[i_Index].m_indexPlaying].m_TimeTrack;
             float endTrack = this.m_ListTrack[i_Index].m_ListPlayingAudioData[this.m_ListTrack[i_Index].m_indexPlaying].m_EndTimeTrack;
@@ -234,7 +242,9 @@ namespace RenneVan {
                     if (this.m_Timer.m_IsPause)
                         this.m_Timer.UnPause();
                     foreach (AudioTracker.Track track in this.m_ListTrack)
-                        track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                        if (track.m_ListPlayingAudioData.Count > 0)
+                            track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                    this.ResetAllIndexPlaying();
                 }
                 else {
                     float offset = 0.0f;
