@@ -50,11 +50,14 @@ namespace RenneVan {
                 return;
             this.m_Timer.Pause();
             foreach (AudioTracker.Track track in this.m_ListTrack) {
-                if (track.m_ListPlayingAudioData.Count > 0)
-                    track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
-                track.m_indexPlaying = 0;
-                while (track.m_indexPlaying < track.m_ListPlayingAudioData.Count - 1 && track.m_ListPlayingAudioData[track.m_indexPlaying].m_EndTimeTrack < i_TimeSec)
-                    ++track.m_indexPlaying;
+                if (track.m_ListPlayingAudioData.Count == 0)
+                    continue;
+                track.m_ListPlayingAudioData[track.m_indexPlaying].m_AudioEvent.Stop();
+                if (track.m_ListPlayingAudioData[track.m_indexPlaying].m_TimeTrack > i_TimeSec) {
+                    track.m_indexPlaying = 0;
+                    while (track.m_indexPlaying < track.m_ListPlayingAudioData.Count - 1 && track.m_ListPlayingAudioData[track.m_indexPlaying].m_EndTimeTrack < i_TimeSec)
+                        ++track.m_indexPlaying;
+                }
             }
             this.m_Timer.UnPause();
             this.m_Timer.m_Time = i_TimeSec;
