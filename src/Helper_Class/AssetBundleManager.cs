@@ -111,10 +111,13 @@ using System.Collections.Generic;
 		{
 			if (bundles.ContainsKey(bundleName) == true )
 			{
-				while(!bundles[bundleName].m_IsLoaded)
+				while(bundles.ContainsKey(bundleName) && !bundles[bundleName].m_IsLoaded)
 				{
 					yield return null;
 				}
+			}
+			if (bundles.ContainsKey(bundleName) == true )
+			{
 				if(i_MyCallBack!=null)
 				{
 					i_MyCallBack(bundleName,bundles[bundleName].m_AssetBundle,true,string.Empty);
@@ -190,10 +193,14 @@ using System.Collections.Generic;
 		{
 			if (bundles.ContainsKey(bundleName) == true)
 			{
-				while(!bundles[bundleName].m_IsLoaded)
+				while(bundles.ContainsKey(bundleName) && !bundles[bundleName].m_IsLoaded)
 				{
 					yield return null;
 				}
+			}
+			//Loaded by another load (if its download failed, this one downloads it below)
+			if (bundles.ContainsKey(bundleName) == true)
+			{
 				bundles[bundleName].m_ReferencedCount++;
 				if(i_MyCallBack!=null)
 				{
@@ -235,17 +242,17 @@ using System.Collections.Generic;
 			}
 			
 			//Check variant name
-			bundleName = RemapVariantName (bundleName);
+			string variantName = RemapVariantName (bundleName);
 			
 			//Get full path of asset bundle
-			string url = pathToBundles + bundleName;
+			string url = pathToBundles + variantName;
 			
 			if(i_Count == 0)
 			{
 				this.m_IsLoadingName = false;
 			}
 			
-			using ( WWW www = WWW.LoadFromCacheOrDownload( url, manifest.GetAssetBundleHash(bundleName) ) )
+			using ( WWW www = WWW.LoadFromCacheOrDownload( url, manifest.GetAssetBundleHash(variantName) ) )
 			{
 				if(this.m_OnDownloadStart != null)
 				{
@@ -276,6 +283,12 @@ using System.Collections.Generic;
 				{
 					i_MyCallBack(bundleName, www.assetBundle, true,string.Empty);
 				}
+				if(i_KindAsset == KindAsset.Scene)
+				{
+					string[] levelName = Path.GetFileName(www.assetBundle.GetAllScenePaths()[0]).Split(new char[]{'.'});
+					LoadingWindow.m_AsyncOperation = UnityEngine.SceneManagement.SceneManager.LoadSceneAsync(levelName[0],isAdditive ? UnityEngine.SceneManagement.LoadSceneMode.Additive : UnityEngine.SceneManagement.LoadSceneMode.Single);
+					yield return LoadingWindow.m_AsyncOperation;
+				}
 			}
 		}
 			
@@ -290,13 +303,13 @@ using System.Collections.Generic;
 				this.m_IsUnloadName = true;
 
 				//Wait for bundle loading finish
-				while(this.m_IsLoadingName || !bundles[bundleName].m_IsLoaded)
+				while(this.m_IsLoadingName || (bundles.ContainsKey(bundleName) && !bundles[bundleName].m_IsLoaded))
 				{
 					yield return null;
 				}
 
-				LoadedAssetBundle item = bundles[bundleName];
-				if(--item.m_ReferencedCount == 0)
+				LoadedAssetBundle item;
+				if(bundles.TryGetValue(bundleName, out item) && --item.m_ReferencedCount == 0)
 				{
 					bundles[bundleName].m_AssetBundle.Unload(false);
 					bundles.Remove(bundleName);
@@ -310,21 +323,30 @@ using System.Collections.Generic;
 		private IEnumerator UnLoadAllAssetBundleCoroutine ()
 		{
 			this.m_IsUnloadAll = true;
-			foreach(var entry in this.bundles)
+			//Wait for the load in progress to add its bundles
+			while(this.m_IsLoadingName)
+			{
+				yield return null;
+			}
+			foreach(var entry in new List<KeyValuePair<string, LoadedAssetBundle>>(this.bundles))
 			{
 				//Wait for bundle loading finish
-				while(this.m_IsLoadingName || !bundles[entry.Key].m_IsLoaded)
+				while(this.m_IsLoadingName || (bundles.ContainsKey(entry.Key) && !bundles[entry.Key].m_IsLoaded))
 				{
 					yield return null;
 				}
 				
-				//Unload
-				entry.Value.m_AssetBundle.Unload(false);
+				//Unload, unless its download failed or it was unloaded meanwhile
+				if(bundles.ContainsKey(entry.Key))
+				{
+					entry.Value.m_AssetBundle.Unload(false);
+				}
 
 			}
 
 			//Clear list unused asset bundle
 			bundles.Clear();
+			this.m_IsUnloadAll = false;
 		}
 
 

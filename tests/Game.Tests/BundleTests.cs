@@ -11,8 +11,9 @@ using Xunit;
 
 namespace Game.Tests
 {
-	/// <summary>The bundles shipped in StreamingAssets/android: "props" (the BeachBall prefab) needs "materials"; "island" holds the
-	/// scene Island.</summary>
+	/// <summary>The bundles shipped in StreamingAssets/android: "props" (the BeachBall prefab) needs "materials"; "beach" (the Parasol
+	/// prefab) needs "materials" and "props"; "island" holds the scene Island; "shells" has the variants "sd" and "hd" (the Shell
+	/// prefab, a smaller one in "sd").</summary>
 	public class BundleTests : GameTest
 	{
 		static AssetBundleManager Manager { get { return Singleton<AssetBundleManager>.Instance; } }
@@ -33,6 +34,51 @@ namespace Game.Tests
 
 			Manager.UnLoadAssetBundle("props");
 			Assert.True(Engine.RunUntil(() => Manager.GetAssetBundle("props") == null, 2f));
+
+			// All of them unloaded at once; a bundle loads again after.
+			bool loaded = false;
+			Manager.LoadAssetBundle("island", (i_Name, i_Bundle, i_IsLoaded, i_Error) => loaded = i_IsLoaded);
+			Assert.True(Engine.RunUntil(() => loaded, 5f));
+			Manager.UnLoadAllAssetBundle("island");
+			Assert.True(Engine.RunUntil(() => Manager.GetAssetBundle("island") == null, 2f));
+			props = null;
+			Manager.LoadAssetBundle("props", (i_Name, i_Bundle, i_IsLoaded, i_Error) => props = i_Bundle);
+			Assert.True(Engine.RunUntil(() => props != null, 5f));
+		}
+
+		[Fact]
+		public void AssetBundleManager_UnloadsAll_WhileABundleLoadsAndAnotherIsUnloaded()
+		{
+			bool loaded = false;
+			Manager.LoadAssetBundle("island", (i_Name, i_Bundle, i_IsLoaded, i_Error) => loaded = i_IsLoaded);
+			Assert.True(Engine.RunUntil(() => loaded, 5f));
+
+			Manager.LoadAssetBundle("beach");
+			Manager.UnLoadAssetBundle("island");
+			Manager.UnLoadAllAssetBundle("island");
+			Run(1f);
+
+			Assert.Null(Manager.GetAssetBundle("island"));
+			Assert.Null(Manager.GetAssetBundle("beach"));
+			Assert.Null(Manager.GetAssetBundle("props"));
+			Assert.Null(Manager.GetAssetBundle("materials"));
+			AssetBundle props = null;
+			Manager.LoadAssetBundle("props", (i_Name, i_Bundle, i_IsLoaded, i_Error) => props = i_Bundle);
+			Assert.True(Engine.RunUntil(() => props != null, 5f));
+		}
+
+		[Fact]
+		public void AssetBundleManager_LoadsTheBestVariantOfABundle()
+		{
+			Manager.bundleVariants = new[] { "hd" };
+			AssetBundle shells = null;
+			Manager.LoadAssetBundle("shells.sd", (i_Name, i_Bundle, i_IsLoaded, i_Error) => shells = i_Bundle);
+			Assert.True(Engine.RunUntil(() => shells != null, 5f));
+
+			Assert.Equal(0.2f, shells.LoadAsset<GameObject>("Shell").GetComponent<SphereCollider>().radius);
+			Assert.Same(shells, Manager.GetAssetBundle("shells.sd"));
+			Manager.UnLoadAssetBundle("shells.sd");
+			Assert.True(Engine.RunUntil(() => Manager.GetAssetBundle("shells.sd") == null, 2f));
 		}
 
 		[Fact]
@@ -53,6 +99,20 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void AssetBundleManager_LoadsTheBundleOfAScene_ThenTheScene()
+		{
+			LoadingWindow.m_AsyncOperation = null;
+			bool loaded = false;
+			Manager.LoadAssetBundleScene("island", false, (i_Name, i_Bundle, i_IsLoaded, i_Error) => loaded = i_IsLoaded);
+			Assert.True(Engine.RunUntil(() => LoadingWindow.m_AsyncOperation != null && LoadingWindow.m_AsyncOperation.isDone, 5f));
+
+			Assert.True(loaded);
+			Scene scene = SceneManager.GetActiveScene();
+			Assert.Equal("Island", scene.name);
+			Assert.Contains(scene.GetRootGameObjects(), i_Root => i_Root.name == "Island");
+		}
+
+		[Fact]
 		public void AssetBundleManager_TellsTheErrorOfABundleThatIsNotThere_AndLoadsOthersAfter()
 		{
 			List<string> answers = new List<string>();
@@ -66,6 +126,18 @@ namespace Game.Tests
 			bool loaded = false;
 			Manager.LoadAssetBundle("island", (i_Name, i_Bundle, i_IsLoaded, i_Error) => loaded = i_IsLoaded);
 			Assert.True(Engine.RunUntil(() => loaded, 5f));
+
+			// Asked for twice and unloaded while it is downloading: each load tells the error, then others load.
+			Manager.LoadAssetBundle("boats", (i_Name, i_Bundle, i_IsLoaded, i_Error) => answers.Add(i_Name + " " + i_IsLoaded + " " + i_Error));
+			Manager.LoadAssetBundle("boats", (i_Name, i_Bundle, i_IsLoaded, i_Error) => answers.Add(i_Name + " " + i_IsLoaded + " " + i_Error));
+			Manager.UnLoadAssetBundle("boats");
+			Assert.True(Engine.RunUntil(() => answers.Count == 3, 5f));
+			Run(0.2f);
+			Assert.Equal(3, answers.Count);
+			Assert.All(answers, i_Answer => Assert.StartsWith("boats False Couldn't open file", i_Answer));
+			AssetBundle props = null;
+			Manager.LoadAssetBundle("props", (i_Name, i_Bundle, i_IsLoaded, i_Error) => props = i_Bundle);
+			Assert.True(Engine.RunUntil(() => props != null, 5f));
 		}
 
 		[Fact]
