@@ -313,6 +313,10 @@ using System.Collections.Generic;
 				{
 					bundles[bundleName].m_AssetBundle.Unload(false);
 					bundles.Remove(bundleName);
+					foreach(string dependency in manifest.GetAllDependencies(bundleName))
+					{
+						UnLoadAssetBundle(dependency);
+					}
 				}
 
 				//Done. Unlock unload progress
@@ -357,8 +361,11 @@ using System.Collections.Generic;
 		{
 			foreach(var entry in this.bundles)
 			{
-				//Unload
-				entry.Value.m_AssetBundle.Unload(false);
+				//Unload, unless it is still downloading
+				if(entry.Value.m_AssetBundle != null)
+				{
+					entry.Value.m_AssetBundle.Unload(false);
+				}
 				
 			}
 			

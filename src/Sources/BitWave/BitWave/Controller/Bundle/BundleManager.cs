@@ -14,7 +14,7 @@ namespace SoldaNor {
         }
 
         private IEnumerator Load(string i_BundleName, BundleManager.BundleLoaded i_Callback) {
-            WWW www = WWW.LoadFromCacheOrDownload((this.m_UseProductionServer ? this.m_ServerProductionName : this.m_ServerStagingName) + "/" + i_BundleName + ".unity3d", this.m_Version);
+            using WWW www = WWW.LoadFromCacheOrDownload((this.m_UseProductionServer ? this.m_ServerProductionName : this.m_ServerStagingName) + "/" + i_BundleName + ".unity3d", this.m_Version);
             yield return www;
             if (www.error != null) {
                 if (i_Callback != null)
@@ -22,9 +22,13 @@ namespace SoldaNor {
             }
             else {
                 GameObject asset = www.assetBundle.mainAsset as GameObject;
-                if (i_Callback != null)
-                    i_Callback(UnityEngine.Object.Instantiate<GameObject>(asset));
-                www.assetBundle.Unload(false);
+                try {
+                    if (i_Callback != null)
+                        i_Callback(UnityEngine.Object.Instantiate<GameObject>(asset));
+                }
+                finally {
+                    www.assetBundle.Unload(false);
+                }
             }
         }
 
