@@ -68,6 +68,23 @@ namespace Game.Tests
 		{
 			BootGame();
 			LevelSelectorWindow map = Open<LevelSelectorWindow>(WindowID.ID.LevelSelectorWindow);
+			// A drag that starts on a level scrolls the map and plays no level; the level's button is let go with the finger.
+			GameObject level0 = map.m_LevelsScrollPanels[0].gameObject;
+			EventButton button = level0.GetComponent<EventButton>();
+			int held = 0, released = 0;
+			button.m_OnPressedExecute += d => held++;
+			button.m_OnPressedUp += d => released++;
+			float top = map.m_ScrollRect.content.anchoredPosition.y;
+			Engine.PointerDown(level0);
+			Engine.Step(Frame);
+			Engine.PointerDrag(level0, new Vector2(0f, 200f));
+			Engine.PointerUp(level0);
+			Engine.Step(Frame);
+			int heldAtRelease = held;
+			Run(0.5f);
+			Assert.True(map.m_ScrollRect.content.anchoredPosition.y > top + 200f);
+			Assert.Null(Open<Window>(WindowID.ID.TransitionScreen_Generic));
+			Assert.Equal((heldAtRelease, 1), (held, released));
 			Engine.Click(map.m_LevelsScrollPanels[1].gameObject);
 			Run(0.5f);
 			Assert.NotNull(Open<StageLockedPopup>(WindowID.ID.StageLockedPopup));

@@ -57,6 +57,15 @@ namespace UnityEngine.EventSystems
 			return cam != null ? (Vector2)cam.WorldToScreenPoint(i_World) : new Vector2(i_World.x, i_World.y);
 		}
 
+		// The object that takes the drag: the one under the finger or its nearest parent with a drag handler (a button in a scroll
+		// view drags the view).
+		static GameObject DragHandlerOf(GameObject i_Target)
+		{
+			for (Transform t = i_Target.transform; t != null; t = t.parent)
+				if (t.GetComponent<IDragHandler>() != null) return t.gameObject;
+			return null;
+		}
+
 		internal static PointerEventData InjectDown(GameObject i_Target, Vector3? i_WorldPoint, int i_PointerId)
 		{
 			Vector3 world = i_WorldPoint ?? i_Target.transform.position;
@@ -64,7 +73,7 @@ namespace UnityEngine.EventSystems
 			PointerEventData data = new PointerEventData
 			{
 				pointerId = i_PointerId, position = screen, eligibleForClick = true,
-				pointerEnter = i_Target, pointerPress = i_Target, pointerDrag = i_Target.GetComponent<IDragHandler>() != null ? i_Target : null,
+				pointerEnter = i_Target, pointerPress = i_Target, pointerDrag = DragHandlerOf(i_Target),
 				pointerCurrentRaycast = new RaycastResult { gameObject = i_Target, worldPosition = world },
 			};
 			ms_Pointers[i_PointerId] = data;

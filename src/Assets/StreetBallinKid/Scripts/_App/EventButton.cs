@@ -225,15 +225,15 @@ public class EventButton : MonoBehaviour
 
     public void OnPointerUp(PointerEventData eventData)
     {
-        if (Singleton<TutorialManager>.Instance.IsCurrentAction(m_TutorialAction) && !eventData.dragging)
+        if (Singleton<TutorialManager>.Instance.IsCurrentAction(m_TutorialAction) && m_Pressed)
         {
+            m_Pressed = false;
             if (m_CurrentButton == this)
             {
-                m_Pressed = false;
                 if (m_InButton)
                 {
                     m_InButton = false;
-                    if (!m_Disabled)
+                    if (!m_Disabled && !eventData.dragging)
                     {
                         ApplyClick(eventData);
                     }
@@ -246,12 +246,12 @@ public class EventButton : MonoBehaviour
                         ApplyEvent(evt, ButtonState.Normal);
                     }
                 }
+                m_CurrentButton = null;
             }
             if (m_OnPressedUp != null)
                 m_OnPressedUp(m_PointerData);
             m_PointerData = null;
             m_IsPressedDown = false;
-            m_CurrentButton = null;
 
         }
     }
