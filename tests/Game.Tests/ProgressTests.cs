@@ -1,4 +1,5 @@
 using System;
+using SpilGames.Unity;
 using UnityEngine;
 using Xunit;
 
@@ -48,6 +49,7 @@ namespace Game.Tests
 			Assert.Equal(2, dolphin.m_Level);
 			dolphin.GainExp((int)ProgressionManager.mExperienceChart[2]);
 			Assert.Equal(4, dolphin.m_Level);
+			Assert.Equal(new[] { "2", "3", "4" }, LevelUps());
 
 			Assert.True(Progression.SaveStarsForLevel(0, 2));
 			Assert.False(Progression.SaveStarsForLevel(0, 1));
@@ -75,6 +77,15 @@ namespace Game.Tests
 			dolphin = Progression.GetSeaAnimal(AnimalType.Dolphin);
 			Assert.Equal((4, 2, 3, true), (dolphin.m_Level, Progression.GetStarsForLevel(0), Progression.GetCurrentLevel(), Progression.GetSeaAnimal(AnimalType.Shark).m_Unlock));
 			Assert.InRange(dolphin.m_Energy, 0.7f, 0.8f);
+			// A gain right after the load, the animal's data not shown yet, tells the one new level.
+			dolphin.GainExp((int)(ProgressionManager.mExperienceChart[3] - ProgressionManager.mExperienceChart[2]) + 200);
+			Assert.Equal(5, dolphin.m_Level);
+			Assert.Equal(new[] { "5" }, LevelUps());
+		}
+
+		static string[] LevelUps()
+		{
+			return Spil.Instance.StandInTracked.FindAll(e => e.name == "levelUp").ConvertAll(e => (string)e.parameters["level"]).ToArray();
 		}
 	}
 }

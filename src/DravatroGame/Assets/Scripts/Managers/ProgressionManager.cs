@@ -147,11 +147,12 @@ public class ProgressionManager : Singleton<ProgressionManager>
 					if ( m_Exp >= mExperienceChart[ui] )
 					{
 						++m_Level;
-                        SpilGames.Unity.Spil.Instance.TrackLevelUpEvent( m_Level.ToString(), m_Data.name );
+                        if ( m_Exp - _exp < mExperienceChart[ui] )
+                            SpilGames.Unity.Spil.Instance.TrackLevelUpEvent( m_Level.ToString(), Data.name );
 					}
 				}
 	
-				m_Data.SetCurrentLevel( m_Level );
+				Data.SetCurrentLevel( m_Level );
 
 				ReportProgression();
 			}
@@ -162,7 +163,7 @@ public class ProgressionManager : Singleton<ProgressionManager>
 		{
 			if( i_Level <= mExperienceChart.Length )
 			{
-				m_Exp = (int)mExperienceChart[i_Level-1];
+				m_Exp = i_Level > 1 ? (int)mExperienceChart[i_Level-2] : 0;
 				m_Level = i_Level;
 				if ( m_Data != null )
 				{
