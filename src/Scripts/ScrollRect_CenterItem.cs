@@ -73,6 +73,7 @@ public class ScrollRect_CenterItem : MonoBehaviour
 			{
 				m_BeingDrag = false;
 				m_CenterItem = true;
+				m_PID = new PID(m_PID.pFactor,m_PID.iFactor,m_PID.dFactor);
 				
 				m_FinalPos = m_Content.position + (m_ScrollRect.transform.position - m_Panels[GetCurrentItem()].position);
 			}
@@ -108,7 +109,7 @@ public class ScrollRect_CenterItem : MonoBehaviour
 	public int GetCurrentItem()
 	{
 		float PanelPartition = 1f/m_Panels.Count;
-		float percentTemp = m_LastPos.x/PanelPartition;
+		float percentTemp = (m_Horizontal ? m_LastPos.x : 1f - m_LastPos.y)/PanelPartition;
 		int current = (int)percentTemp;
 		if(current>m_Panels.Count-1)
 		{
