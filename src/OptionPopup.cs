@@ -75,6 +75,7 @@ public class OptionPopup : Window
 		{
 			SpilGames.Unity.Spil.Instance.OnAdAvailable -= OnAdAvailable;     
 			SpilGames.Unity.Spil.Instance.OnAdNotAvailable -= OnAdNotAvailable;
+			SpilGames.Unity.Spil.Instance.OnAdFinished -= MoreGamesFinished;
 		}
 		MessageManager.Broadcast("ValidParkLevelUp"); 
 	}

@@ -293,7 +293,7 @@ public class ProfileManager : Singleton<ProfileManager>
 		m_GoldAnim.ChangeTo( m_Gold );
 		m_TrainerGender = Gender.Boy;
 		
-		mLastDailyWon = ServerTime.UtcNow;
+		mLastDailyWon = ServerTime.Now;
 		m_FacebookRewardGiven = false;
 		m_FriendsInvited = new List<string>();
 	}

@@ -28,6 +28,7 @@ public class ApplicationManager : Singleton<ApplicationManager>
         AndroidJavaClass l_Class = new AndroidJavaClass("com.galdavo.MainActivity");
         AndroidJavaObject l_Instance = l_Class.CallStatic<AndroidJavaObject>("GetInstance");
         l_Instance.Call("EnableLogging", false);
+        l_Instance.Dispose();
         l_Class.Dispose();
 #endif
         // AOT Nullable Load 

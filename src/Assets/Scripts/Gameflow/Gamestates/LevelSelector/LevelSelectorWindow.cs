@@ -223,7 +223,7 @@ public class LevelSelectorWindow : Window
     {
         RemoveTitle();
 
-        LevelSelectorWindow.m_LastLevelPlayed = ProgressionManager.m_CurrentLevel;
+        LevelSelectorWindow.m_LastLevelPlayed = level;
 
         ProgressionManager.m_CurrentLevel = level;
         ProgressionManager.m_CurrentTheme = DataManager.Instance.LevelProgressionDatas.GetLevelData(level).m_Theme;

@@ -179,7 +179,7 @@ public class SelectAnimalPanel : MonoBehaviour
 				m_LockGlow.SetActive( true );
 				m_Animator.SetTrigger( m_AnimatorOn );
 				m_LockName.fontMaterial = m_MatActive;
-				m_UnlockName.fontMaterial = m_MatInactive;
+				m_UnlockName.fontMaterial = m_MatActive;
 			}
 			else
 			{
