@@ -47,6 +47,14 @@ namespace Game.Tests
 			m_Server.SetSaveValue(UserID, "sent_save", DateTime.UtcNow.AddHours(-1).Ticks.ToString());
 			NewSession(true, false);
 			Assert.Equal(777, Profile.Gold);
+
+			// Quit once logged in, while the save is still on its way: the save stays as it was.
+			Application.Quit();
+			Engine.Reset();
+			StartGame();
+			Assert.True(Engine.RunUntil(() => Singleton<LoginManager>.Instance.m_IsLoggedIn, 5f));
+			NewSession(true);
+			Assert.Equal(777, Profile.Gold);
 		}
 
 		[Fact]
@@ -84,6 +92,39 @@ namespace Game.Tests
 		}
 
 		[Fact]
+		public void Facebook_FetchesThePlayerAndFriends_AnsweringEachOnce_AndTriesAgainAUserItCouldNotFetch()
+		{
+			BootGame();
+			Singleton<LoginManager>.Instance.ConnectFacebook();
+			Assert.True(Engine.RunUntil(() => Singleton<LoginManager>.Instance.IsFacebookConnected(), 5f));
+			FacebookManager facebook = Singleton<FacebookManager>.Instance;
+			int player = 0, friends = 0;
+			for (int i = 1; i <= 2; i++)
+			{
+				facebook.FetchAllFBInfos((r, e) => player++, (r, e) => friends++);
+				Run(1f);
+				Assert.Equal((i, i), (player, friends));
+			}
+			Assert.Equal(FB.StandInFirstName, facebook.CurrentUser.m_FirstName);
+
+			FacebookUser fetched = null;
+			facebook.FetchUser("1000002", u => fetched = u);
+			Run(0.5f);
+			Assert.Equal(string.Empty, fetched.m_FacebookID);
+			string me = FB.StandInUserId;
+			FB.StandInUserId = "1000002";
+			try { facebook.FetchUser("1000002", u => fetched = u); Run(0.5f); } finally { FB.StandInUserId = me; }
+			Assert.Equal("1000002", fetched.m_FacebookID);
+
+			Singleton<LoginManager>.Instance.DisconnectFacebook();
+			Run(1f);
+			FacebookManager.CBRESULT result = FacebookManager.CBRESULT.CB_SUCCESS;
+			facebook.FetchAllFBInfos((r, e) => { player++; result = r; }, null);
+			Run(0.5f);
+			Assert.Equal((3, FacebookManager.CBRESULT.CB_FAILED), (player, result));
+		}
+
+		[Fact]
 		public void VisitingAnotherSave_ReloadsTheModulesThatFollowIt_AndReturningRestoresThem()
 		{
 			BootGame();
@@ -101,6 +142,27 @@ namespace Game.Tests
 			saves.RestorePersonalSave();
 			Assert.Equal(SaveServerManager.DataType.User, saves.GetCurrentMode());
 			Assert.Equal(42, value);
+
+			saves.SwitchSave(new Dictionary<string, object>());
+			Assert.Equal(0, value);
+			saves.RestorePersonalSave();
+			Assert.Equal(42, value);
+		}
+
+		[Fact]
+		public void ARequestAnsweredAfterTheTimeout_IsAnsweredOnce_AsFailed()
+		{
+			BootGame();
+			Run(2f);
+			List<bool> answers = new List<bool>();
+			Singleton<ServerController>.Instance.Add_ServerInfo((ok, info) => answers.Add(ok), Singleton<ServerManager>.Instance.ServerAPI);
+			Engine.Step(Frame);
+			// One frame of 16 s: the request sent in the frame before answers after the 15 s the controller waits for it.
+			float maxDelta = Time.maximumDeltaTime;
+			Time.maximumDeltaTime = 20f;
+			try { Engine.Step(16f); } finally { Time.maximumDeltaTime = maxDelta; }
+			Run(1f);
+			Assert.Equal(new[] { false }, answers);
 		}
 
 		[Fact]

@@ -31,6 +31,7 @@ public class ServerController : Singleton<ServerController>
 				}
 				else if(Time.time - m_TimeStarted > 15.0f)
 				{
+					Singleton<ServerManager>.Instance.StopAllCoroutines();
 					m_OperationList[0].Failure(null);
 					m_TimeStarted = Time.time;
 				}
@@ -42,7 +43,8 @@ public class ServerController : Singleton<ServerController>
 	{
 		foreach(var v in m_OperationList)
 		{
-			v.Execute();
+			if(!m_OperationStarted || v != m_OperationList[0])
+				v.Execute();
 		}
 
 		if(Singleton<ServerManager>.Exists() && Singleton<LoginManager>.Exists())
@@ -441,7 +443,7 @@ public class ServerController : Singleton<ServerController>
 		{
 			++m_NbSuccesses;
 
-			if(m_NbSuccesses == 2)
+			if(m_NbSuccesses == 2 && !IsFinished())
 			{
 				ServerLoadingWindow.NextStep();
 
@@ -454,7 +456,7 @@ public class ServerController : Singleton<ServerController>
 
 		public override void Failure(ServerResponse i_Response)
 		{
-			if(m_Callback != null)
+			if(m_Callback != null && !IsFinished())
 				m_Callback(false);
 
 			Finish();

@@ -75,7 +75,7 @@ public class FacebookManager : Singleton<FacebookManager>
 
         public FB_LoginOP(FBCallback i_EndCallback)
         {
-            m_EndCallback = i_EndCallback;
+            m_EndCallback = i_EndCallback ?? delegate { };
         }
 
         public override void Execute()
@@ -204,11 +204,17 @@ public class FacebookManager : Singleton<FacebookManager>
         {
             if (!Singleton<LoginManager>.Instance.IsFacebookConnected())
             {
+                if (m_EndCallback != null)
+                    m_EndCallback(CBRESULT.CB_FAILED, "ERROR: User not connected");
+
                 Finish();
             }
             else if (Singleton<FacebookManager>.Instance.m_AllUsersFetched.ContainsKey("me"))
             { 
                 m_User = Singleton<FacebookManager>.Instance.m_AllUsersFetched["me"];
+
+                if (m_EndCallback != null)
+                    m_EndCallback(CBRESULT.CB_SUCCESS, string.Empty);
 
                 Finish();
             }
@@ -224,12 +230,12 @@ public class FacebookManager : Singleton<FacebookManager>
             FetchMyFBInfos(i_Result, m_User);
             m_Fetch++;
 
-            if (Singleton<FacebookManager>.Instance.m_AllUsersFetched.ContainsKey("me") == false)
+            if (i_Result.Error == null && Singleton<FacebookManager>.Instance.m_AllUsersFetched.ContainsKey("me") == false)
             {
                 Singleton<FacebookManager>.Instance.m_AllUsersFetched.Add("me", m_User);
             }
 
-            if(Singleton<FacebookManager>.Instance.m_AllUsersFetched.ContainsKey(m_User.m_FacebookID) == false)
+            if(i_Result.Error == null && Singleton<FacebookManager>.Instance.m_AllUsersFetched.ContainsKey(m_User.m_FacebookID) == false)
             {
                 Singleton<FacebookManager>.Instance.m_AllUsersFetched.Add(m_User.m_FacebookID, m_User);
             }
@@ -300,7 +306,7 @@ public class FacebookManager : Singleton<FacebookManager>
             FetchFBInfos(i_Result, m_User);
             m_FinishCallback(m_User);
 
-            if (Singleton<FacebookManager>.Instance.m_AllUsersFetched.ContainsKey(m_FacebookID) == false)
+            if (i_Result.Error == null && Singleton<FacebookManager>.Instance.m_AllUsersFetched.ContainsKey(m_FacebookID) == false)
             {
                 Singleton<FacebookManager>.Instance.m_AllUsersFetched.Add(m_FacebookID, m_User);
             }
@@ -414,7 +420,6 @@ public class FacebookManager : Singleton<FacebookManager>
             m_Result = i_Result;
             m_FriendPicLoaded = -1;
             LoadFriendPic();
-            Finish();
         }
 
         private void LoadFriendPic()
@@ -456,7 +461,7 @@ public class FacebookManager : Singleton<FacebookManager>
         {
             if (m_EndCallback != null)
             {
-                m_EndCallback(string.IsNullOrEmpty(ao_Result.Error) ? CBRESULT.CB_SUCCESS : CBRESULT.CB_FAILED, ao_Result.Error);
+                m_EndCallback(string.IsNullOrEmpty(ao_Result.Error) ? (ao_Result.Cancelled ? CBRESULT.CB_CANCELLED : CBRESULT.CB_SUCCESS) : CBRESULT.CB_FAILED, ao_Result.Error);
             }
             Finish();
         }
@@ -482,7 +487,7 @@ public class FacebookManager : Singleton<FacebookManager>
         {
             if (m_EndCallback != null)
             {
-                m_EndCallback(string.IsNullOrEmpty(ao_Result.Error) ? CBRESULT.CB_SUCCESS : CBRESULT.CB_FAILED, ao_Result.Error);
+                m_EndCallback(string.IsNullOrEmpty(ao_Result.Error) ? (ao_Result.Cancelled ? CBRESULT.CB_CANCELLED : CBRESULT.CB_SUCCESS) : CBRESULT.CB_FAILED, ao_Result.Error);
             }
             Finish();
         }
@@ -581,6 +586,7 @@ public class FacebookManager : Singleton<FacebookManager>
         i_Callback();
 
         i_PictureCallback(www.texture);
+        www.Dispose();
     }
 
     #region Interfaces
@@ -793,7 +799,7 @@ public class FacebookManager : Singleton<FacebookManager>
         {
             if (m_OperationList.Count > 0)
             {
-                if (!m_OperationList[0].IsFinished())
+                if (m_OperationStarted && !m_OperationList[0].IsFinished())
                 {
                     m_OperationList.RemoveAt(0);
                     m_OperationStarted = false;

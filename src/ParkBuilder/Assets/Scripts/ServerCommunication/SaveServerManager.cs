@@ -157,7 +157,7 @@ public class SaveServerManager : Singleton<SaveServerManager>
 		{
 			if(reg.Value.m_SwitchReaction == SwitchReaction.ReloadSave)
 			{
-				ReadSaveGame(reg.Value);
+				ReadData(reg.Value);
 			}
 		}
 	}
@@ -179,7 +179,7 @@ public class SaveServerManager : Singleton<SaveServerManager>
 		{
 			if(reg.Value.m_SwitchReaction == SwitchReaction.ReloadSave)
 			{
-				ReadSaveGame(reg.Value);
+				ReadData(reg.Value);
 			}
 		}
 	}
@@ -540,7 +540,7 @@ public class SaveServerManager : Singleton<SaveServerManager>
 
 	const float m_ServerWaitTime = 300;
 	bool m_LoggedIn = false;
-	bool m_DontSave = false;
+	bool m_DontSave = true;
 	bool m_GameLoaded = false;
 	bool m_ExitingVistingPark = false;
 	float m_Timer = 0;
