@@ -1,4 +1,7 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
+using DravatroSerialization;
 using UnityEngine;
 using Xunit;
 using Device = Galdavo.Plugins.CoreFunctionalities;
@@ -117,6 +120,22 @@ namespace Game.Tests
 				Assert.True(Engine.RunUntil(() => m_Server.GetPushTokens().Length == 1, 2f));
 				Assert.DoesNotContain("<", m_Server.GetPushTokens()[0]);
 				NewSession(true);
+				Run(1f);
+				Assert.Single(m_Server.GetPushTokens());
+
+				// The local save as the versions before the confirming token wrote it: the current token alone.
+				Application.Quit();
+				Engine.Reset();
+				string file = Path.Combine(m_DataPath, "SaveGame.dat");
+				Dictionary<string, string> saves = null;
+				using (BinaryReader r = new BinaryReader(File.OpenRead(file))) DravatroSerializer<Dictionary<string, string>, string, string>.Read(r, ref saves);
+				string token = null;
+				using (BinaryReader r = new BinaryReader(new MemoryStream(Convert.FromBase64String(saves["CoreFunctionalities"])))) DravatroSerializer<string>.Read(r, ref token);
+				MemoryStream old = new MemoryStream();
+				using (BinaryWriter w = new BinaryWriter(old)) DravatroSerializer<string>.Write(w, token);
+				saves["CoreFunctionalities"] = Convert.ToBase64String(old.ToArray());
+				using (BinaryWriter w = new BinaryWriter(File.Create(file))) DravatroSerializer<Dictionary<string, string>, string, string>.Write(w, saves);
+				BootGame();
 				Run(1f);
 				Assert.Single(m_Server.GetPushTokens());
 			}

@@ -79,7 +79,7 @@ public class CoreFunctionalities : Singleton<CoreFunctionalities>
 	private void LoadGame(System.IO.BinaryReader ao_InputStream)
 	{
 		DravatroSerialization.DravatroSerializer<string>.Read(ao_InputStream, ref m_CurrentPushNotificationToken); 
-		if(ao_InputStream.BaseStream.CanRead)
+		if(ao_InputStream.BaseStream.Position < ao_InputStream.BaseStream.Length)
 		{
 			DravatroSerialization.DravatroSerializer<string>.Read(ao_InputStream, ref m_ConfirmingPushNotificationToken);
 		}

@@ -42,7 +42,7 @@ public class ServerRequestManager : Singleton<ServerRequestManager>
 		Dictionary<string, string> l_Headers = new Dictionary<string, string>();
 		l_Headers.Add("content-type", "application/json");
 		byte[] l_Body = Encoding.UTF8.GetBytes(JsonConvert.SerializeObject(i_Data ?? new Dictionary<string, object>()));
-		WWW l_Request = new WWW(i_ServerAddress.TrimEnd('/') + "/" + i_Action, l_Body, l_Headers);
+		using WWW l_Request = new WWW(i_ServerAddress.TrimEnd('/') + "/" + i_Action, l_Body, l_Headers);
 
 		yield return l_Request;
 
