@@ -28,12 +28,10 @@ public class WaterJet : PropBase
 	{
 		get
 		{
-			bool flag = this.timelineObject != null;
-			if (flag)
+			if (this.timelineObject != null)
 			{
 				object obj = this.timelineObject.RetrieveValue("JetStrength");
-				bool flag2 = obj != null && obj.GetType() == typeof(float);
-				if (flag2)
+				if (obj != null && obj.GetType() == typeof(float))
 				{
 					return (float)obj;
 				}
@@ -51,12 +49,10 @@ public class WaterJet : PropBase
 	{
 		get
 		{
-			bool flag = this.timelineObject != null;
-			if (flag)
+			if (this.timelineObject != null)
 			{
 				object obj = this.timelineObject.RetrieveValue("MaximumHeight");
-				bool flag2 = obj != null && obj.GetType() == typeof(float);
-				if (flag2)
+				if (obj != null && obj.GetType() == typeof(float))
 				{
 					return (float)obj;
 				}
@@ -85,8 +81,7 @@ public class WaterJet : PropBase
 
 	public void OnDisable()
 	{
-		bool flag = this.character != null;
-		if (flag)
+		if (this.character != null)
 		{
 			this.character.EnableGravity(true);
 			this.character = null;
@@ -96,8 +91,7 @@ public class WaterJet : PropBase
 	public override void WaveCompleted()
 	{
 		base.WaveCompleted();
-		bool pushPlayer = this.m_PushPlayer;
-		if (pushPlayer)
+		if (this.m_PushPlayer)
 		{
 			this.character = Singleton<PropsManager>.Instance.m_CurrentCharacter;
 			this.character.EnableGravity(true);
@@ -122,17 +116,14 @@ public class WaterJet : PropBase
 	public override void Update()
 	{
 		this.timerStartWater -= Time.deltaTime;
-		bool flag = this.InSpawningPhase && this.m_SpawnCurve != null;
-		if (flag)
+		if (this.InSpawningPhase && this.m_SpawnCurve != null)
 		{
 			Vector3 position = base.transform.position;
 			position.y = this.m_StartSpawnPosition.y + this.m_SpawnCurve.Evaluate(this.m_CurveTimer) * 10f;
 			base.transform.position = position;
-			bool flag2 = this.m_SpawnCurve.Evaluate(this.m_CurveTimer) == this.m_SpawnCurve.keys[this.m_SpawnCurve.keys.Length - 1].value;
-			if (flag2)
+			if (this.m_SpawnCurve.Evaluate(this.m_CurveTimer) == this.m_SpawnCurve.keys[this.m_SpawnCurve.keys.Length - 1].value)
 			{
-				bool flag3 = this.m_RigidBody != null && !this.m_IsAlwaysKinematic;
-				if (flag3)
+				if (this.m_RigidBody != null && !this.m_IsAlwaysKinematic)
 				{
 					this.m_RigidBody.isKinematic = false;
 				}
@@ -146,33 +137,28 @@ public class WaterJet : PropBase
 	public override void FixedUpdate()
 	{
 		base.FixedUpdate();
-		bool flag = !this.InSpawningPhase && this.m_ParticleSystem.isPlaying && this.character != null;
-		if (flag)
+		if (!this.InSpawningPhase && this.m_ParticleSystem.isPlaying && this.character != null)
 		{
 			this.character.EnableGravity(false);
 			this.character.AddForce(this.JetStrength * base.transform.up, ForceMode.Force, false, 1f);
-			bool flag2 = this.m_TimerMoveSound <= 0f;
-			if (flag2)
+			if (this.m_TimerMoveSound <= 0f)
 			{
 				Singleton<RenneVan.AudioManager>.Instance.Stop(RenneVan.AudioID_Global.sw_water_canon);
 				Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.sw_water_canon, null);
 				this.m_TimerMoveSound = 0.2f;
 			}
 		}
-		bool flag3 = this.character == null && this.m_PushPlayer;
-		if (flag3)
+		if (this.character == null && this.m_PushPlayer)
 		{
 			this.character = Singleton<PropsManager>.Instance.m_CurrentCharacter;
 			this.character.EnableGravity(true);
 			this.character = null;
 			this.m_PushPlayer = false;
 		}
-		bool flag4 = this.m_MaxCollideTime > 0f;
-		if (flag4)
+		if (this.m_MaxCollideTime > 0f)
 		{
 			this.m_MaxCollideTime -= Time.deltaTime;
-			bool flag5 = this.m_MaxCollideTime <= 0f && this.m_PushPlayer;
-			if (flag5)
+			if (this.m_MaxCollideTime <= 0f && this.m_PushPlayer)
 			{
 				this.character = Singleton<PropsManager>.Instance.m_CurrentCharacter;
 				this.character.EnableGravity(true);
@@ -187,8 +173,7 @@ public class WaterJet : PropBase
 	{
 		base.OnTriggerEnter(collider);
 		MinigameCharacter componentInParent = collider.gameObject.GetComponentInParent<MinigameCharacter>();
-		bool flag = componentInParent != null;
-		if (flag)
+		if (componentInParent != null)
 		{
 			this.m_MaxCollideTime = 1.5f;
 			this.character = componentInParent;
@@ -199,8 +184,7 @@ public class WaterJet : PropBase
 	public override void OnTriggerExit(Collider collider)
 	{
 		base.OnTriggerExit(collider);
-		bool flag = this.character == null;
-		if (!flag)
+		if (this.character != null)
 		{
 			this.character.EnableGravity(true);
 			this.character = null;
