@@ -30,10 +30,10 @@ public class WaterJet : PropBase
 		{
 			if (this.timelineObject != null)
 			{
-				object obj = this.timelineObject.RetrieveValue("JetStrength");
-				if (obj != null && obj.GetType() == typeof(float))
+				object levelValue = this.timelineObject.RetrieveValue("JetStrength");
+				if (levelValue != null && levelValue.GetType() == typeof(float))
 				{
-					return (float)obj;
+					return (float)levelValue;
 				}
 			}
 			return this.jetStrength;
@@ -51,10 +51,10 @@ public class WaterJet : PropBase
 		{
 			if (this.timelineObject != null)
 			{
-				object obj = this.timelineObject.RetrieveValue("MaximumHeight");
-				if (obj != null && obj.GetType() == typeof(float))
+				object levelValue = this.timelineObject.RetrieveValue("MaximumHeight");
+				if (levelValue != null && levelValue.GetType() == typeof(float))
 				{
-					return (float)obj;
+					return (float)levelValue;
 				}
 			}
 			return this.maximumHeight;
@@ -69,12 +69,12 @@ public class WaterJet : PropBase
 	{
 		base.Start();
 		this.m_Collider = base.GetComponent<BoxCollider>();
-		float num = (4f + this.MaximumHeight - this.m_Collider.size.y) / 2f;
+		float centerShift = (4f + this.MaximumHeight - this.m_Collider.size.y) / 2f;
 		Vector3 size = this.m_Collider.size;
 		size.y = 4f + this.MaximumHeight;
 		this.m_Collider.size = size;
 		Vector3 center = this.m_Collider.center;
-		center.y += num;
+		center.y += centerShift;
 		this.m_Collider.center = center;
 		this.m_ParticleSystem.startSpeed = -10f + (4f + this.MaximumHeight) * 9f;
 	}
@@ -172,11 +172,11 @@ public class WaterJet : PropBase
 	public override void OnTriggerEnter(Collider collider)
 	{
 		base.OnTriggerEnter(collider);
-		MinigameCharacter componentInParent = collider.gameObject.GetComponentInParent<MinigameCharacter>();
-		if (componentInParent != null)
+		MinigameCharacter enteringCharacter = collider.gameObject.GetComponentInParent<MinigameCharacter>();
+		if (enteringCharacter != null)
 		{
 			this.m_MaxCollideTime = 1.5f;
-			this.character = componentInParent;
+			this.character = enteringCharacter;
 			this.m_PushPlayer = true;
 		}
 	}
