@@ -68,7 +68,7 @@ public class WaterJet : PropBase
 	public override void Start()
 	{
 		base.Start();
-		this.m_Collider = base.GetComponent<BoxCollider>();
+		this.m_Collider = this.GetComponent<BoxCollider>();
 		float centerShift = (4f + this.MaximumHeight - this.m_Collider.size.y) / 2f;
 		Vector3 size = this.m_Collider.size;
 		size.y = 4f + this.MaximumHeight;
@@ -107,7 +107,7 @@ public class WaterJet : PropBase
 
 	public override IEnumerator ScaleAndDestroy(float timeDestroy, bool pool = false)
 	{
-		base.StartCoroutine(base.ScaleAndDestroy(timeDestroy, false));
+		this.StartCoroutine(base.ScaleAndDestroy(timeDestroy, false));
 		this.m_ParticleSystem.Stop();
 		yield return null;
 		yield break;
@@ -118,9 +118,9 @@ public class WaterJet : PropBase
 		this.timerStartWater -= Time.deltaTime;
 		if (this.InSpawningPhase && this.m_SpawnCurve != null)
 		{
-			Vector3 position = base.transform.position;
+			Vector3 position = this.transform.position;
 			position.y = this.m_StartSpawnPosition.y + this.m_SpawnCurve.Evaluate(this.m_CurveTimer) * 10f;
-			base.transform.position = position;
+			this.transform.position = position;
 			if (this.m_SpawnCurve.Evaluate(this.m_CurveTimer) == this.m_SpawnCurve.keys[this.m_SpawnCurve.keys.Length - 1].value)
 			{
 				if (this.m_RigidBody != null && !this.m_IsAlwaysKinematic)
@@ -128,7 +128,7 @@ public class WaterJet : PropBase
 					this.m_RigidBody.isKinematic = false;
 				}
 				this.InSpawningPhase = false;
-				this.m_ObjectWantedPosition = base.transform.position;
+				this.m_ObjectWantedPosition = this.transform.position;
 			}
 		}
 		this.m_CurveTimer += Time.deltaTime;
@@ -140,7 +140,7 @@ public class WaterJet : PropBase
 		if (!this.InSpawningPhase && this.m_ParticleSystem.isPlaying && this.character != null)
 		{
 			this.character.EnableGravity(false);
-			this.character.AddForce(this.JetStrength * base.transform.up, ForceMode.Force, false, 1f);
+			this.character.AddForce(this.JetStrength * this.transform.up, ForceMode.Force, false, 1f);
 			if (this.m_TimerMoveSound <= 0f)
 			{
 				Singleton<RenneVan.AudioManager>.Instance.Stop(RenneVan.AudioID_Global.sw_water_canon);
