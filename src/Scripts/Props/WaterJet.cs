@@ -110,7 +110,6 @@ public class WaterJet : PropBase
 		this.StartCoroutine(base.ScaleAndDestroy(timeDestroy, false));
 		this.m_ParticleSystem.Stop();
 		yield return null;
-		yield break;
 	}
 
 	public override void Update()
