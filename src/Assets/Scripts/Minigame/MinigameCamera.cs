@@ -55,22 +55,22 @@ public class MinigameCamera : Singleton<MinigameCamera>
 	{
 		base.Awake ();
 
-		m_StateMachine.AddState(0);
-		m_StateMachine.AddCallback(0, DRAVATRO_StateMachine.StateMachine.CallbackType.FIXED_UPDATE , LateUpdateNormal);
+		m_StateMachine.AddState((int)States.Normal);
+		m_StateMachine.AddCallback((int)States.Normal, DRAVATRO_StateMachine.StateMachine.CallbackType.FIXED_UPDATE , LateUpdateNormal);
 
-		m_StateMachine.AddState(6);
-		m_StateMachine.AddCallback(6, DRAVATRO_StateMachine.StateMachine.CallbackType.LATE_UPDATE , LateUpdateKiss);
+		m_StateMachine.AddState((int)States.Kiss);
+		m_StateMachine.AddCallback((int)States.Kiss, DRAVATRO_StateMachine.StateMachine.CallbackType.LATE_UPDATE , LateUpdateKiss);
 
-		m_StateMachine.AddState(5);
-		m_StateMachine.AddCallback(5, DRAVATRO_StateMachine.StateMachine.CallbackType.FIXED_UPDATE , LateUpdateEndLevelOverview);
+		m_StateMachine.AddState((int)States.EndLevelOverview);
+		m_StateMachine.AddCallback((int)States.EndLevelOverview, DRAVATRO_StateMachine.StateMachine.CallbackType.FIXED_UPDATE , LateUpdateEndLevelOverview);
 
-		m_StateMachine.AddState(1);
-		m_StateMachine.AddCallback(1, DRAVATRO_StateMachine.StateMachine.CallbackType.LATE_UPDATE , LateUpdateObject);
+		m_StateMachine.AddState((int)States.Object);
+		m_StateMachine.AddCallback((int)States.Object, DRAVATRO_StateMachine.StateMachine.CallbackType.LATE_UPDATE , LateUpdateObject);
 
-		m_StateMachine.AddState(2);
-		m_StateMachine.AddCallback(2, DRAVATRO_StateMachine.StateMachine.CallbackType.LATE_UPDATE , LateUpdateGlobal);
+		m_StateMachine.AddState((int)States.Global);
+		m_StateMachine.AddCallback((int)States.Global, DRAVATRO_StateMachine.StateMachine.CallbackType.LATE_UPDATE , LateUpdateGlobal);
 
-		m_StateMachine.AddState(4);
+		m_StateMachine.AddState((int)States.Animation);
 		m_StateMachine.SetState((int)States.Animation);
 
 		m_ThisCamera = GetComponent<Camera>();
