@@ -427,7 +427,7 @@ public class MinigameCharacter : MonoBehaviour
         fx_Water_Trail = Singleton<MinigameFXManager>.Instance.Instantiate(m_WaterTrailPrefab, m_WaterTrailParent.position, true).GetComponent<Animator>();
         fx_Water_Trail.transform.parent = m_WaterTrailParent.transform;
 
-        m_TrailSpecialAnimation = (GameObject)Instantiate(m_TrailSpecialAnimationPrefab, m_TrailSpecialAnimationParent.transform.position, Quaternion.identity);
+        m_TrailSpecialAnimation = Instantiate(m_TrailSpecialAnimationPrefab, m_TrailSpecialAnimationParent.transform.position, Quaternion.identity);
         m_TrailSpecialAnimation.SetActive(false);
         m_TrailSpecialAnimation.transform.parent = null;
         m_TrailSpecialAnimation.transform.position = new Vector3(0, PropsManager.m_SurfacePosition - 1.15f, transform.position.z);

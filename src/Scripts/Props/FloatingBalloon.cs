@@ -52,7 +52,7 @@ public class FloatingBalloon : PropBase
 		visualList [selectedVisual].SetActive (true);
 
 		if (PathSource != string.Empty) {
-			m_Path = ((GameObject)Instantiate (Resources.Load (PathSource) as GameObject, m_EndSpawnPosition, Quaternion.identity)).GetComponent<PropPath> ();
+			m_Path = Instantiate (Resources.Load (PathSource) as GameObject, m_EndSpawnPosition, Quaternion.identity).GetComponent<PropPath> ();
 		}
 	}
 

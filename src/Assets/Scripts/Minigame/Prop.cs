@@ -43,7 +43,7 @@ public class Prop
         GameObject l_Prefab = prefabObject.linkedObject.Load<GameObject>();
         if (i_Instantiate)
         {
-            instantiatedObject = (GameObject)UnityEngine.Object.Instantiate(l_Prefab, spawnPosition, Quaternion.identity);
+            instantiatedObject = UnityEngine.Object.Instantiate(l_Prefab, spawnPosition, Quaternion.identity);
         }
         return l_Prefab;
     }

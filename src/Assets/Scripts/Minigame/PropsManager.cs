@@ -243,7 +243,7 @@ public class PropsManager : Singleton<PropsManager>
                 m_LevelData = DataManager.Instance.LevelProgressionDatas.GetLevel(ProgressionManager.m_CurrentLevel).Load<LevelData>();
             }
 
-            GameObject level = (GameObject)Instantiate(m_LevelData.levelPrefab, Vector3.right * 3.75f, Quaternion.identity);
+            GameObject level = Instantiate(m_LevelData.levelPrefab, Vector3.right * 3.75f, Quaternion.identity);
             m_CurrentLevel = level;
             SetTimeline(level.GetComponentInChildren<TimelineContainer>());
             Spil.Instance.TrackLevelStartEvent(level.name.Replace("(Clone)", string.Empty), false);
@@ -542,7 +542,7 @@ public class PropsManager : Singleton<PropsManager>
         GestureObject gesture = m_Timeline.m_Timeline.m_Sequences[m_SequanceIndex].gestures[m_GestureIndex];
 
         MinigameCamera.Instance.ChangeState(MinigameCamera.States.Object, 0.3f, -1f, true);
-        MinigameGestures instantiatedGesture = Instantiate(gesture.data.m_GesturePrefab, Vector3.zero + Vector3.left + Vector3.down, Quaternion.identity) as MinigameGestures;
+        MinigameGestures instantiatedGesture = Instantiate(gesture.data.m_GesturePrefab, Vector3.zero + Vector3.left + Vector3.down, Quaternion.identity);
         MinigameCamera.Instance.m_PositionZoom = instantiatedGesture.transform;
         MinigameCamera.Instance.AddBlackBars();
     }
@@ -692,7 +692,7 @@ public class PropsManager : Singleton<PropsManager>
                 GameObject tempObj = addedProp.m_Data.linkedObject.Load<GameObject>();
                 Vector3 spawnedPosition = (Vector3)prop.RetrieveValue("added" + data.customShowObject[prop.customIndex].m_AddedProps.IndexOf(addedProp));
 
-                GameObject tempObjInstatiated = Instantiate(tempObj, propScript.transform.position + spawnedPosition - Vector3.up * 10, Quaternion.identity) as GameObject;
+                GameObject tempObjInstatiated = Instantiate(tempObj, propScript.transform.position + spawnedPosition - Vector3.up * 10, Quaternion.identity);
                 PropBase tempPropInstatiated = tempObjInstatiated.GetComponent<PropBase>();
                 tempPropInstatiated.m_IsPartOfAnotherProp = true;
 
@@ -863,7 +863,7 @@ public class PropsManager : Singleton<PropsManager>
             yield return null;
         }
 
-        m_SpectatorChangeRef = (int)Mathf.Clamp(numberOfSpectators, -10, 10);
+        m_SpectatorChangeRef = Mathf.Clamp(numberOfSpectators, -10, 10);
 
         if (changeSpectators)
         {

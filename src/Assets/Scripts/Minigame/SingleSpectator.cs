@@ -26,7 +26,7 @@ public class SingleSpectator : MonoBehaviour
             return false;
         }
 
-        m_Spectator = (GameObject)Instantiate(spectatorPrefab, transform.position, transform.rotation);
+        m_Spectator = Instantiate(spectatorPrefab, transform.position, transform.rotation);
         m_Spectator.transform.SetParent(transform);
         if (i_Fx)
         {
