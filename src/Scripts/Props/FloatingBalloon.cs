@@ -82,9 +82,9 @@ public class FloatingBalloon : PropBase
 		base.OnTriggerEnter (collider);
 
 		MinigameCharacter m_CharacterSeaAnimal = collider.gameObject.GetComponentInParent<MinigameCharacter> ();
-		PropBase m_Character = collider.gameObject.GetComponentInParent<PropBase> ();
+		PropBase m_OtherProp = collider.gameObject.GetComponentInParent<PropBase> ();
 
-		if (m_CharacterSeaAnimal != null || m_Character != null) {
+		if (m_CharacterSeaAnimal != null || m_OtherProp != null) {
 			
 			if (!collider.isTrigger) {
 				MinigameFXManager.Instance.Instantiate(MinigameFXManager.Instance.fx_BaloonHit, visualList[selectedVisual].transform.position);

@@ -354,16 +354,16 @@ public class PropsManager : Singleton<PropsManager>
     }
     public bool AddPropQuantity()
     {
-        bool val = false;
+        bool added = false;
         PropUnlockDatas.Data data = DataManager.Instance.PropUnlockDatas.GetData(ProgressionManager.m_CurrentLevel);
 
         if (data != null)
         {
             DataManager.Instance.m_CustomQtyRef[data.m_Data.name] += data.m_Quantity;
-            val = true;
+            added = true;
             SaveServerManager.Instance.SaveSpecific(typeof(DataManager).ToString());
         }
-        return val;
+        return added;
     }
 
     public override void OnDestroy()
