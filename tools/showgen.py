@@ -134,7 +134,6 @@ def win(n, group, fields, kids, popup=True):
     w('Windows/' + n, go(n, comps, kids, rect={}))
 win('ShowHudWindow', 'Menu', {'m_BtnPause': 'BtnPause', 'm_IconsParent': 'Icons'},
     [btn('BtnPause', 'OnClick_Pause'), go('Icons', rect={})], popup=False)
-w('Windows/ShowHudWindow', dict(json.load(open(R + 'Windows/ShowHudWindow.json'))))
 win('StartShowPopup', 'Popup', {'m_LabelTitle': 'Title:TMPro.TextMeshProUGUI'}, [txt('Title')])
 win('StarResultWindow', 'Popup', {'m_LabelTitle': 'Title:TMPro.TextMeshProUGUI', 'm_Stars': ['Stars/Star0', 'Stars/Star1', 'Stars/Star2']},
     [txt('Title'), go('Stars', children=[go('Star%d' % i, ['UnityEngine.UI.Image'], rect={}) for i in range(3)], rect={}), btn('BtnContinue', 'OnClick_Continue')])
