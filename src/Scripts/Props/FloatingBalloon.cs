@@ -52,7 +52,7 @@ public class FloatingBalloon : PropBase
 		visualList [selectedVisual].SetActive (true);
 
 		if (PathSource != string.Empty) {
-			m_Path = ((GameObject)Instantiate (Resources.Load (PathSource) as GameObject, m_EndSpawnPosition, Quaternion.identity)).GetComponent<PropPath> ();
+			m_Path = Instantiate (Resources.Load (PathSource) as GameObject, m_EndSpawnPosition, Quaternion.identity).GetComponent<PropPath> ();
 		}
 	}
 
@@ -82,9 +82,9 @@ public class FloatingBalloon : PropBase
 		base.OnTriggerEnter (collider);
 
 		MinigameCharacter m_CharacterSeaAnimal = collider.gameObject.GetComponentInParent<MinigameCharacter> ();
-		PropBase m_Character = collider.gameObject.GetComponentInParent<PropBase> ();
+		PropBase m_OtherProp = collider.gameObject.GetComponentInParent<PropBase> ();
 
-		if (m_CharacterSeaAnimal != null || m_Character != null) {
+		if (m_CharacterSeaAnimal != null || m_OtherProp != null) {
 			
 			if (!collider.isTrigger) {
 				MinigameFXManager.Instance.Instantiate(MinigameFXManager.Instance.fx_BaloonHit, visualList[selectedVisual].transform.position);

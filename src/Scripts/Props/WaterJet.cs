@@ -28,14 +28,12 @@ public class WaterJet : PropBase
 	{
 		get
 		{
-			bool flag = this.timelineObject != null;
-			if (flag)
+			if (this.timelineObject != null)
 			{
-				object obj = this.timelineObject.RetrieveValue("JetStrength");
-				bool flag2 = obj != null && obj.GetType() == typeof(float);
-				if (flag2)
+				object levelValue = this.timelineObject.RetrieveValue("JetStrength");
+				if (levelValue != null && levelValue.GetType() == typeof(float))
 				{
-					return (float)obj;
+					return (float)levelValue;
 				}
 			}
 			return this.jetStrength;
@@ -51,14 +49,12 @@ public class WaterJet : PropBase
 	{
 		get
 		{
-			bool flag = this.timelineObject != null;
-			if (flag)
+			if (this.timelineObject != null)
 			{
-				object obj = this.timelineObject.RetrieveValue("MaximumHeight");
-				bool flag2 = obj != null && obj.GetType() == typeof(float);
-				if (flag2)
+				object levelValue = this.timelineObject.RetrieveValue("MaximumHeight");
+				if (levelValue != null && levelValue.GetType() == typeof(float))
 				{
-					return (float)obj;
+					return (float)levelValue;
 				}
 			}
 			return this.maximumHeight;
@@ -72,21 +68,20 @@ public class WaterJet : PropBase
 	public override void Start()
 	{
 		base.Start();
-		this.m_Collider = base.GetComponent<BoxCollider>();
-		float num = (4f + this.MaximumHeight - this.m_Collider.size.y) / 2f;
+		this.m_Collider = this.GetComponent<BoxCollider>();
+		float centerShift = (4f + this.MaximumHeight - this.m_Collider.size.y) / 2f;
 		Vector3 size = this.m_Collider.size;
 		size.y = 4f + this.MaximumHeight;
 		this.m_Collider.size = size;
 		Vector3 center = this.m_Collider.center;
-		center.y += num;
+		center.y += centerShift;
 		this.m_Collider.center = center;
 		this.m_ParticleSystem.startSpeed = -10f + (4f + this.MaximumHeight) * 9f;
 	}
 
 	public void OnDisable()
 	{
-		bool flag = this.character != null;
-		if (flag)
+		if (this.character != null)
 		{
 			this.character.EnableGravity(true);
 			this.character = null;
@@ -96,8 +91,7 @@ public class WaterJet : PropBase
 	public override void WaveCompleted()
 	{
 		base.WaveCompleted();
-		bool pushPlayer = this.m_PushPlayer;
-		if (pushPlayer)
+		if (this.m_PushPlayer)
 		{
 			this.character = Singleton<PropsManager>.Instance.m_CurrentCharacter;
 			this.character.EnableGravity(true);
@@ -113,31 +107,27 @@ public class WaterJet : PropBase
 
 	public override IEnumerator ScaleAndDestroy(float timeDestroy, bool pool = false)
 	{
-		base.StartCoroutine(base.ScaleAndDestroy(timeDestroy, false));
+		this.StartCoroutine(base.ScaleAndDestroy(timeDestroy, false));
 		this.m_ParticleSystem.Stop();
 		yield return null;
-		yield break;
 	}
 
 	public override void Update()
 	{
 		this.timerStartWater -= Time.deltaTime;
-		bool flag = this.InSpawningPhase && this.m_SpawnCurve != null;
-		if (flag)
+		if (this.InSpawningPhase && this.m_SpawnCurve != null)
 		{
-			Vector3 position = base.transform.position;
+			Vector3 position = this.transform.position;
 			position.y = this.m_StartSpawnPosition.y + this.m_SpawnCurve.Evaluate(this.m_CurveTimer) * 10f;
-			base.transform.position = position;
-			bool flag2 = this.m_SpawnCurve.Evaluate(this.m_CurveTimer) == this.m_SpawnCurve.keys[this.m_SpawnCurve.keys.Length - 1].value;
-			if (flag2)
+			this.transform.position = position;
+			if (this.m_SpawnCurve.Evaluate(this.m_CurveTimer) == this.m_SpawnCurve.keys[this.m_SpawnCurve.keys.Length - 1].value)
 			{
-				bool flag3 = this.m_RigidBody != null && !this.m_IsAlwaysKinematic;
-				if (flag3)
+				if (this.m_RigidBody != null && !this.m_IsAlwaysKinematic)
 				{
 					this.m_RigidBody.isKinematic = false;
 				}
 				this.InSpawningPhase = false;
-				this.m_ObjectWantedPosition = base.transform.position;
+				this.m_ObjectWantedPosition = this.transform.position;
 			}
 		}
 		this.m_CurveTimer += Time.deltaTime;
@@ -146,33 +136,28 @@ public class WaterJet : PropBase
 	public override void FixedUpdate()
 	{
 		base.FixedUpdate();
-		bool flag = !this.InSpawningPhase && this.m_ParticleSystem.isPlaying && this.character != null;
-		if (flag)
+		if (!this.InSpawningPhase && this.m_ParticleSystem.isPlaying && this.character != null)
 		{
 			this.character.EnableGravity(false);
-			this.character.AddForce(this.JetStrength * base.transform.up, ForceMode.Force, false, 1f);
-			bool flag2 = this.m_TimerMoveSound <= 0f;
-			if (flag2)
+			this.character.AddForce(this.JetStrength * this.transform.up, ForceMode.Force, false, 1f);
+			if (this.m_TimerMoveSound <= 0f)
 			{
 				Singleton<RenneVan.AudioManager>.Instance.Stop(RenneVan.AudioID_Global.sw_water_canon);
 				Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.sw_water_canon, null);
 				this.m_TimerMoveSound = 0.2f;
 			}
 		}
-		bool flag3 = this.character == null && this.m_PushPlayer;
-		if (flag3)
+		if (this.character == null && this.m_PushPlayer)
 		{
 			this.character = Singleton<PropsManager>.Instance.m_CurrentCharacter;
 			this.character.EnableGravity(true);
 			this.character = null;
 			this.m_PushPlayer = false;
 		}
-		bool flag4 = this.m_MaxCollideTime > 0f;
-		if (flag4)
+		if (this.m_MaxCollideTime > 0f)
 		{
 			this.m_MaxCollideTime -= Time.deltaTime;
-			bool flag5 = this.m_MaxCollideTime <= 0f && this.m_PushPlayer;
-			if (flag5)
+			if (this.m_MaxCollideTime <= 0f && this.m_PushPlayer)
 			{
 				this.character = Singleton<PropsManager>.Instance.m_CurrentCharacter;
 				this.character.EnableGravity(true);
@@ -186,12 +171,11 @@ public class WaterJet : PropBase
 	public override void OnTriggerEnter(Collider collider)
 	{
 		base.OnTriggerEnter(collider);
-		MinigameCharacter componentInParent = collider.gameObject.GetComponentInParent<MinigameCharacter>();
-		bool flag = componentInParent != null;
-		if (flag)
+		MinigameCharacter enteringCharacter = collider.gameObject.GetComponentInParent<MinigameCharacter>();
+		if (enteringCharacter != null)
 		{
 			this.m_MaxCollideTime = 1.5f;
-			this.character = componentInParent;
+			this.character = enteringCharacter;
 			this.m_PushPlayer = true;
 		}
 	}
@@ -199,8 +183,7 @@ public class WaterJet : PropBase
 	public override void OnTriggerExit(Collider collider)
 	{
 		base.OnTriggerExit(collider);
-		bool flag = this.character == null;
-		if (!flag)
+		if (this.character != null)
 		{
 			this.character.EnableGravity(true);
 			this.character = null;
