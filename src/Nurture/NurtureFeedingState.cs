@@ -92,7 +92,7 @@ namespace Nurture
 
         public IEnumerator DelayDeactivateFish()
         {
-            while(m_System.m_Context.m_Character.m_SM.CurrentState != 3)
+            while(m_System.m_Context.m_Character.m_SM.CurrentState != (int)NurtureCharacter.States.FEED)
                 yield return null;
 
             yield return new WaitForSeconds(0.3f);

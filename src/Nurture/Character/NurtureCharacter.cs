@@ -175,47 +175,47 @@ namespace Nurture
 		}
 		private void InitSM()
 		{
-			this.m_States[0] = new CharacterIdleState(base.gameObject);
-			this.m_States[1] = new CharacterPokingState(base.gameObject);
-			this.m_States[2] = new CharacterRubbingState(base.gameObject);
-			this.m_States[3] = new CharacterFeedingState(base.gameObject);
-			this.m_States[4] = new CharacterMovingState(base.gameObject);
-			this.m_States[5] = new CharacterHappyState(base.gameObject);
-			this.m_States[6] = new CharacterMinigameBallState(base.gameObject);
-			this.m_States[7] = new CharacterMinigameHuntState(base.gameObject);
-			this.m_SM.AddState(0);
-			this.m_SM.AddState(1);
-			this.m_SM.AddState(2);
-			this.m_SM.AddState(3);
-			this.m_SM.AddState(4);
-			this.m_SM.AddState(5);
-			this.m_SM.AddState(6);
-			this.m_SM.AddState(7);
-			this.m_SM.AddCallback(0, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[0].OnEnter));
-			this.m_SM.AddCallback(0, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[0].OnUpdate));
-			this.m_SM.AddCallback(0, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[0].OnExit));
-			this.m_SM.AddCallback(1, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[1].OnEnter));
-			this.m_SM.AddCallback(1, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[1].OnUpdate));
-			this.m_SM.AddCallback(1, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[1].OnExit));
-			this.m_SM.AddCallback(2, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[2].OnEnter));
-			this.m_SM.AddCallback(2, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[2].OnUpdate));
-			this.m_SM.AddCallback(2, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[2].OnExit));
-			this.m_SM.AddCallback(4, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[4].OnEnter));
-			this.m_SM.AddCallback(4, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[4].OnUpdate));
-			this.m_SM.AddCallback(4, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[4].OnExit));
-			this.m_SM.AddCallback(3, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[3].OnEnter));
-			this.m_SM.AddCallback(3, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[3].OnUpdate));
-			this.m_SM.AddCallback(3, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[3].OnExit));
-			this.m_SM.AddCallback(5, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[5].OnEnter));
-			this.m_SM.AddCallback(5, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[5].OnUpdate));
-			this.m_SM.AddCallback(5, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[5].OnExit));
-			this.m_SM.AddCallback(6, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[6].OnEnter));
-			this.m_SM.AddCallback(6, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[6].OnUpdate));
-			this.m_SM.AddCallback(6, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[6].OnExit));
-			this.m_SM.AddCallback(7, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[7].OnEnter));
-			this.m_SM.AddCallback(7, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[7].OnUpdate));
-			this.m_SM.AddCallback(7, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[7].OnExit));
-			this.m_SM.SetState(0);
+			this.m_States[(int)States.IDLE] = new CharacterIdleState(base.gameObject);
+			this.m_States[(int)States.POKE] = new CharacterPokingState(base.gameObject);
+			this.m_States[(int)States.RUB] = new CharacterRubbingState(base.gameObject);
+			this.m_States[(int)States.FEED] = new CharacterFeedingState(base.gameObject);
+			this.m_States[(int)States.MOVE] = new CharacterMovingState(base.gameObject);
+			this.m_States[(int)States.HAPPY] = new CharacterHappyState(base.gameObject);
+			this.m_States[(int)States.MINIGAME_BALL] = new CharacterMinigameBallState(base.gameObject);
+			this.m_States[(int)States.MINIGAME_HUNT] = new CharacterMinigameHuntState(base.gameObject);
+			this.m_SM.AddState((int)States.IDLE);
+			this.m_SM.AddState((int)States.POKE);
+			this.m_SM.AddState((int)States.RUB);
+			this.m_SM.AddState((int)States.FEED);
+			this.m_SM.AddState((int)States.MOVE);
+			this.m_SM.AddState((int)States.HAPPY);
+			this.m_SM.AddState((int)States.MINIGAME_BALL);
+			this.m_SM.AddState((int)States.MINIGAME_HUNT);
+			this.m_SM.AddCallback((int)States.IDLE, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.IDLE].OnEnter));
+			this.m_SM.AddCallback((int)States.IDLE, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.IDLE].OnUpdate));
+			this.m_SM.AddCallback((int)States.IDLE, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.IDLE].OnExit));
+			this.m_SM.AddCallback((int)States.POKE, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.POKE].OnEnter));
+			this.m_SM.AddCallback((int)States.POKE, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.POKE].OnUpdate));
+			this.m_SM.AddCallback((int)States.POKE, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.POKE].OnExit));
+			this.m_SM.AddCallback((int)States.RUB, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.RUB].OnEnter));
+			this.m_SM.AddCallback((int)States.RUB, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.RUB].OnUpdate));
+			this.m_SM.AddCallback((int)States.RUB, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.RUB].OnExit));
+			this.m_SM.AddCallback((int)States.MOVE, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.MOVE].OnEnter));
+			this.m_SM.AddCallback((int)States.MOVE, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.MOVE].OnUpdate));
+			this.m_SM.AddCallback((int)States.MOVE, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.MOVE].OnExit));
+			this.m_SM.AddCallback((int)States.FEED, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.FEED].OnEnter));
+			this.m_SM.AddCallback((int)States.FEED, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.FEED].OnUpdate));
+			this.m_SM.AddCallback((int)States.FEED, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.FEED].OnExit));
+			this.m_SM.AddCallback((int)States.HAPPY, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.HAPPY].OnEnter));
+			this.m_SM.AddCallback((int)States.HAPPY, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.HAPPY].OnUpdate));
+			this.m_SM.AddCallback((int)States.HAPPY, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.HAPPY].OnExit));
+			this.m_SM.AddCallback((int)States.MINIGAME_BALL, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.MINIGAME_BALL].OnEnter));
+			this.m_SM.AddCallback((int)States.MINIGAME_BALL, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.MINIGAME_BALL].OnUpdate));
+			this.m_SM.AddCallback((int)States.MINIGAME_BALL, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.MINIGAME_BALL].OnExit));
+			this.m_SM.AddCallback((int)States.MINIGAME_HUNT, DRAVATRO_StateMachine.StateMachine.CallbackType.LOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.MINIGAME_HUNT].OnEnter));
+			this.m_SM.AddCallback((int)States.MINIGAME_HUNT, DRAVATRO_StateMachine.StateMachine.CallbackType.UPDATE, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.MINIGAME_HUNT].OnUpdate));
+			this.m_SM.AddCallback((int)States.MINIGAME_HUNT, DRAVATRO_StateMachine.StateMachine.CallbackType.UNLOAD, new DRAVATRO_StateMachine.StateMachine.StateMachineCallback(this.m_States[(int)States.MINIGAME_HUNT].OnExit));
+			this.m_SM.SetState((int)States.IDLE);
 		}
 		public State GetState(int i_State)
 		{
@@ -265,10 +265,10 @@ namespace Nurture
 				return;
 			}
 			this.m_LastGoalPosition = i_GoalPosition;
-			((CharacterMovingState)this.m_States[4]).GoalPosition = i_GoalPosition;
+			((CharacterMovingState)this.m_States[(int)States.MOVE]).GoalPosition = i_GoalPosition;
 			this.m_TrailFX.SetActive(true);
 			this.m_Animator.speed = 1f;
-			if (this.m_SM.CurrentState == 0)
+			if (this.m_SM.CurrentState == (int)States.IDLE)
 			{
 				this.m_Animator.SetTrigger("Turning");
 				this.m_TrailFX.SetActive(false);
@@ -277,11 +277,11 @@ namespace Nurture
 			}
 			else
 			{
-				((CharacterMovingState)this.m_States[4]).SetPosition();
+				((CharacterMovingState)this.m_States[(int)States.MOVE]).SetPosition();
 			}
 			this.m_IsMoving = true;
-			this.m_SM.SetState(4);
-			this.m_CurrentIdleState = 4;
+			this.m_SM.SetState((int)States.MOVE);
+			this.m_CurrentIdleState = (int)States.MOVE;
 		}
 		public void OnSwimStarted()
 		{
@@ -296,8 +296,8 @@ namespace Nurture
 		}
 		public void OnMoveEnd(UnityEngine.Vector3 i_GoalPosition)
 		{
-			this.m_SM.SetState(0);
-			this.m_CurrentIdleState = 0;
+			this.m_SM.SetState((int)States.IDLE);
+			this.m_CurrentIdleState = (int)States.IDLE;
 			UnityEngine.ParticleSystem[] componentsInChildren = this.m_TrailFX.GetComponentsInChildren<UnityEngine.ParticleSystem>();
 			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
@@ -319,9 +319,9 @@ namespace Nurture
 			if (!this.LockControl)
 			{
 				UnityEngine.Vector3 worldPosition = i_Data.pointerCurrentRaycast.worldPosition;
-				((CharacterPokingState)this.m_States[1]).m_TouchPosition = worldPosition;
-				this.m_SM.SetState(1);
-				if (this.m_CurrentIdleState == 0)
+				((CharacterPokingState)this.m_States[(int)States.POKE]).m_TouchPosition = worldPosition;
+				this.m_SM.SetState((int)States.POKE);
+				if (this.m_CurrentIdleState == (int)States.IDLE)
 				{
 					base.StartCoroutine(this.PlayIdleSound(true));
 				}
@@ -336,31 +336,31 @@ namespace Nurture
 		}
 		public void OnPokeEnd()
 		{
-			if (this.m_SM.CurrentState == 1)
+			if (this.m_SM.CurrentState == (int)States.POKE)
 			{
-				((CharacterMovingState)this.m_States[4]).m_KeepLastDirection = true;
-				((CharacterMovingState)this.m_States[4]).GoalPosition = this.m_LastGoalPosition;
+				((CharacterMovingState)this.m_States[(int)States.MOVE]).m_KeepLastDirection = true;
+				((CharacterMovingState)this.m_States[(int)States.MOVE]).GoalPosition = this.m_LastGoalPosition;
 				this.m_SM.SetState(this.m_CurrentIdleState);
 				Singleton<TutorialManager>.Instance.ActionCompleted(TutorialAction.Nurturing_Poke, 0f);
 			}
 		}
 		public void OnDiveOut()
 		{
-			if (this.m_SM.CurrentState == 7)
+			if (this.m_SM.CurrentState == (int)States.MINIGAME_HUNT)
 			{
-				((CharacterMinigameHuntState)this.m_States[7]).SpawnObject();
+				((CharacterMinigameHuntState)this.m_States[(int)States.MINIGAME_HUNT]).SpawnObject();
 			}
 		}
 		public void OnDiveResultEnd()
 		{
-			if (this.m_SM.CurrentState == 7)
+			if (this.m_SM.CurrentState == (int)States.MINIGAME_HUNT)
 			{
-				((CharacterMinigameHuntState)this.m_States[7]).RemoveObject();
+				((CharacterMinigameHuntState)this.m_States[(int)States.MINIGAME_HUNT]).RemoveObject();
 			}
 		}
 		public float GetDirection()
 		{
-			return ((CharacterMovingState)this.m_States[4]).GetDirection();
+			return ((CharacterMovingState)this.m_States[(int)States.MOVE]).GetDirection();
 		}
 		private void OnRubStart(UnityEngine.EventSystems.PointerEventData i_Data)
 		{
@@ -376,8 +376,8 @@ namespace Nurture
 			{
 				Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.nu_gratify_animals_prog, null);
 				UnityEngine.Vector3 worldPosition = i_Data.pointerCurrentRaycast.worldPosition;
-				((CharacterRubbingState)this.m_States[2]).m_TouchPosition = worldPosition;
-				this.m_SM.SetState(2);
+				((CharacterRubbingState)this.m_States[(int)States.RUB]).m_TouchPosition = worldPosition;
+				this.m_SM.SetState((int)States.RUB);
 				if (this.m_OnRub != null)
 				{
 					this.m_OnRub();
@@ -391,7 +391,7 @@ namespace Nurture
 		private void OnRubExecute(UnityEngine.EventSystems.PointerEventData i_Data)
 		{
 			UnityEngine.Vector3 worldPosition = i_Data.pointerCurrentRaycast.worldPosition;
-			((CharacterRubbingState)this.m_States[2]).m_TouchPosition = worldPosition;
+			((CharacterRubbingState)this.m_States[(int)States.RUB]).m_TouchPosition = worldPosition;
 			if (this.m_TimerTailSound < 0f)
 			{
 				Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.nu_animal_water_tail_move, null);
@@ -401,18 +401,18 @@ namespace Nurture
 		}
 		private void OnRubEnd(UnityEngine.EventSystems.PointerEventData i_Data)
 		{
-			if (this.m_SM.CurrentState == 2)
+			if (this.m_SM.CurrentState == (int)States.RUB)
 			{
 				Singleton<RenneVan.AudioManager>.Instance.Stop(RenneVan.AudioID_Global.nu_gratify_animals_prog);
 				this.m_CurrentSpeed = 0f;
 				this.m_Animator.SetFloat("Speed", this.m_CurrentSpeed);
 				this.m_Animator.SetBool("Swimming", false);
-				this.m_SM.SetState(0);
+				this.m_SM.SetState((int)States.IDLE);
 			}
 		}
 		public void OnRubAnimationEnd()
 		{
-			if (this.m_SM.CurrentState != 5)
+			if (this.m_SM.CurrentState != (int)States.HAPPY)
 			{
 				if (ProgressionManager.m_CurrentAnimalType == AnimalType.Mermaid)
 				{
@@ -427,12 +427,12 @@ namespace Nurture
 		}
 		public void OnHappyStart()
 		{
-			if (this.m_SM.CurrentState == 5)
+			if (this.m_SM.CurrentState == (int)States.HAPPY)
 			{
 				return;
 			}
 			this.m_Animator.SetFloat("Speed", 0f);
-			this.m_SM.SetState(5);
+			this.m_SM.SetState((int)States.HAPPY);
 			Singleton<TutorialManager>.Instance.ActionCompleted(TutorialAction.Nurturing_Rub, 0f);
 			if (ProgressionManager.m_CurrentAnimalType != AnimalType.Mermaid && ProgressionManager.m_CurrentAnimalType != AnimalType.Mermaid2)
 			{
@@ -442,14 +442,14 @@ namespace Nurture
 		}
 		public void OnHappyEnd()
 		{
-			if (this.m_SM.CurrentState == 5)
+			if (this.m_SM.CurrentState == (int)States.HAPPY)
 			{
 				this.m_SM.SetState(this.m_CurrentIdleState);
 			}
 		}
 		public void StartFeed()
 		{
-			((CharacterMovingState)this.m_States[4]).ForceEndMovement();
+			((CharacterMovingState)this.m_States[(int)States.MOVE]).ForceEndMovement();
 			base.StartCoroutine(this.WaitForRotation());
 		}
 		public System.Collections.IEnumerator WaitForRotation()
@@ -473,36 +473,36 @@ namespace Nurture
 		}
 		public void OnFeedStart()
 		{
-			this.m_CurrentIdleState = 0;
+			this.m_CurrentIdleState = (int)States.IDLE;
 			this.m_CurrentSpeed = 0f;
 			if (!this.LockControl)
 			{
 				Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.nu_eating_nurtur_section, null);
-				this.m_SM.SetState(3);
+				this.m_SM.SetState((int)States.FEED);
 			}
 		}
 		public void OnMinigameBallStart()
 		{
 			if (!this.LockControl)
 			{
-				this.m_SM.SetState(6);
+				this.m_SM.SetState((int)States.MINIGAME_BALL);
 			}
 		}
 		public void OnMinigameHuntStart()
 		{
 			if (!this.LockControl)
 			{
-				this.m_SM.SetState(7);
+				this.m_SM.SetState((int)States.MINIGAME_HUNT);
 			}
 		}
 		public void OnMinigameEnd()
 		{
-			this.m_SM.SetState(0);
+			this.m_SM.SetState((int)States.IDLE);
 			Singleton<NurtureSystem>.Instance.m_Camera.SetIdleCam();
 		}
 		public void OnFeedEnd()
 		{
-			if (this.m_SM.CurrentState == 3)
+			if (this.m_SM.CurrentState == (int)States.FEED)
 			{
 				this.m_SM.SetState(this.m_CurrentIdleState);
 				Singleton<AchievementManager>.Instance.SetAchievement(AchievementManager.AchievementType.FeedAnimal, 1);
@@ -677,7 +677,7 @@ namespace Nurture
 		}
 		public void PlayHiddenItemFx()
 		{
-			((CharacterMinigameHuntState)this.m_States[7]).PlayHiddenItemFx();
+			((CharacterMinigameHuntState)this.m_States[(int)States.MINIGAME_HUNT]).PlayHiddenItemFx();
 		}
 		public void PlaySplashOutFx()
 		{
@@ -689,14 +689,14 @@ namespace Nurture
 		}
 		public void OnSwimEnd()
 		{
-			if (this.m_SM.CurrentState != 7 && this.m_SM.CurrentState != 6)
+			if (this.m_SM.CurrentState != (int)States.MINIGAME_HUNT && this.m_SM.CurrentState != (int)States.MINIGAME_BALL)
 			{
 				this.LockControl = false;
 			}
 		}
 		public void OnApplicationFocus(bool i_Focus)
 		{
-			if (!i_Focus && this.m_SM.CurrentState == 2)
+			if (!i_Focus && this.m_SM.CurrentState == (int)States.RUB)
 			{
 				this.OnRubEnd(null);
 			}
