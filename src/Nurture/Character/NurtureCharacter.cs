@@ -225,15 +225,13 @@ namespace Nurture
 		{
 			if (this.m_ObjectToLook != null)
 			{
-				float num = this.FacingRotationSpeed / this.RotationSpeed * 60f * UnityEngine.Time.deltaTime;
-				this.SmoothFace(this.m_ObjectToLook.position, num);
+				this.SmoothFace(this.m_ObjectToLook.position, this.FacingRotationSpeed / this.RotationSpeed * 60f * UnityEngine.Time.deltaTime);
 			}
 		}
 		public void SmoothFace(UnityEngine.Vector3 positionToLook, float factor = 1f)
 		{
 			UnityEngine.Vector3 direction = positionToLook - base.transform.position;
-			float speed = this.RotationSpeed;
-			UnityEngine.Vector3 newDirection = UnityEngine.Vector3.RotateTowards(base.transform.forward, direction, speed * factor, 0f);
+			UnityEngine.Vector3 newDirection = UnityEngine.Vector3.RotateTowards(base.transform.forward, direction, this.RotationSpeed * factor, 0f);
 			base.transform.rotation = UnityEngine.Quaternion.LookRotation(newDirection);
 		}
 		public void Accelerate()
@@ -301,8 +299,7 @@ namespace Nurture
 			UnityEngine.ParticleSystem[] componentsInChildren = this.m_TrailFX.GetComponentsInChildren<UnityEngine.ParticleSystem>();
 			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
-				UnityEngine.ParticleSystem particleSystem = componentsInChildren[i];
-				particleSystem.Stop();
+				componentsInChildren[i].Stop();
 				Singleton<TutorialManager>.Instance.ActionCompleted(TutorialAction.Nurturing_Move, 0f);
 			}
 		}
@@ -318,8 +315,7 @@ namespace Nurture
 			}
 			if (!this.LockControl)
 			{
-				UnityEngine.Vector3 worldPosition = i_Data.pointerCurrentRaycast.worldPosition;
-				((CharacterPokingState)this.m_States[(int)States.POKE]).m_TouchPosition = worldPosition;
+				((CharacterPokingState)this.m_States[(int)States.POKE]).m_TouchPosition = i_Data.pointerCurrentRaycast.worldPosition;
 				this.m_SM.SetState((int)States.POKE);
 				if (this.m_CurrentIdleState == (int)States.IDLE)
 				{
@@ -375,8 +371,7 @@ namespace Nurture
 			if (!this.LockControl)
 			{
 				Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.nu_gratify_animals_prog, null);
-				UnityEngine.Vector3 worldPosition = i_Data.pointerCurrentRaycast.worldPosition;
-				((CharacterRubbingState)this.m_States[(int)States.RUB]).m_TouchPosition = worldPosition;
+				((CharacterRubbingState)this.m_States[(int)States.RUB]).m_TouchPosition = i_Data.pointerCurrentRaycast.worldPosition;
 				this.m_SM.SetState((int)States.RUB);
 				if (this.m_OnRub != null)
 				{
@@ -390,8 +385,7 @@ namespace Nurture
 		}
 		private void OnRubExecute(UnityEngine.EventSystems.PointerEventData i_Data)
 		{
-			UnityEngine.Vector3 worldPosition = i_Data.pointerCurrentRaycast.worldPosition;
-			((CharacterRubbingState)this.m_States[(int)States.RUB]).m_TouchPosition = worldPosition;
+			((CharacterRubbingState)this.m_States[(int)States.RUB]).m_TouchPosition = i_Data.pointerCurrentRaycast.worldPosition;
 			if (this.m_TimerTailSound < 0f)
 			{
 				Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.nu_animal_water_tail_move, null);
@@ -669,10 +663,10 @@ namespace Nurture
 		}
 		public void PlaySplashInFx()
 		{
-			UnityEngine.Transform transform = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(this.m_SplashInFX).transform;
-			transform.position = base.transform.position;
-			transform.localScale = UnityEngine.Vector3.one;
-			transform.rotation = UnityEngine.Quaternion.identity;
+			UnityEngine.Transform splash = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(this.m_SplashInFX).transform;
+			splash.position = base.transform.position;
+			splash.localScale = UnityEngine.Vector3.one;
+			splash.rotation = UnityEngine.Quaternion.identity;
 			Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.sw_an_water_in, null);
 		}
 		public void PlayHiddenItemFx()
@@ -681,10 +675,10 @@ namespace Nurture
 		}
 		public void PlaySplashOutFx()
 		{
-			UnityEngine.Transform transform = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(this.m_SplashOutFX).transform;
-			transform.position = base.transform.position;
-			transform.localScale = UnityEngine.Vector3.one;
-			transform.rotation = UnityEngine.Quaternion.identity;
+			UnityEngine.Transform splash = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(this.m_SplashOutFX).transform;
+			splash.position = base.transform.position;
+			splash.localScale = UnityEngine.Vector3.one;
+			splash.rotation = UnityEngine.Quaternion.identity;
 			Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.sw_an_water_out, null);
 		}
 		public void OnSwimEnd()
