@@ -139,11 +139,11 @@ namespace Nurture
 			m_OriginPos = m_RectTransform.anchoredPosition;
 			m_StartPos3D = m_RectTransform.anchoredPosition3D;
 			m_WaterFX_GO = Object.Instantiate(m_WaterFX_GO_original);
-			Transform transform = m_WaterFX_GO.transform;
-			transform.SetParent(base.transform);
-			transform.localScale = Vector3.one;
-			transform.localPosition = Vector3.zero;
-			transform.localRotation = Quaternion.identity;
+			Transform waterFX = m_WaterFX_GO.transform;
+			waterFX.SetParent(base.transform);
+			waterFX.localScale = Vector3.one;
+			waterFX.localPosition = Vector3.zero;
+			waterFX.localRotation = Quaternion.identity;
 			m_SM.AddState(0);
 			m_SM.AddState(1);
 			m_SM.AddState(2);
@@ -304,11 +304,11 @@ namespace Nurture
 				Object.Destroy(m_FxObjAppear);
 			}
 			m_FxObjAppear = Object.Instantiate(m_ObjAppearGO);
-			Transform transform = m_FxObjAppear.transform;
-			transform.SetParent(base.transform);
-			transform.localScale = Vector3.one;
-			transform.localPosition = Vector3.zero;
-			transform.localRotation = Quaternion.identity;
+			Transform fxObjAppear = m_FxObjAppear.transform;
+			fxObjAppear.SetParent(base.transform);
+			fxObjAppear.localScale = Vector3.one;
+			fxObjAppear.localPosition = Vector3.zero;
+			fxObjAppear.localRotation = Quaternion.identity;
 		}
 
 		private void OnSelectionUpdate()

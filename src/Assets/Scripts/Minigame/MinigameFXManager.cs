@@ -46,20 +46,20 @@ public class MinigameFXManager : Singleton<MinigameFXManager>
 
 	public GameObject Instantiate(GameObject obj, Vector3 position, bool persistant = false)
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
+		GameObject fx = (GameObject)UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
 		if (!persistant)
 		{
-			UnityEngine.Object.Destroy(gameObject, 3f);
+			UnityEngine.Object.Destroy(fx, 3f);
 		}
-		return gameObject;
+		return fx;
 	}
 
 	public GameObject InstantiateOnWaterLevel(GameObject obj, Vector3 position)
 	{
 		position.y = PropsManager.m_SurfacePosition;
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
-		UnityEngine.Object.Destroy(gameObject, 3f);
-		return gameObject;
+		GameObject fx = (GameObject)UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
+		UnityEngine.Object.Destroy(fx, 3f);
+		return fx;
 	}
 
 	public GameObject InstantiateWithParticleStop(GameObject obj, Vector3 position, float delay)

@@ -78,9 +78,9 @@ public class MovementController : MonoBehaviour
 	private void Start()
 	{
 		SeaAnimalData data = Singleton<ProgressionManager>.Instance.GetSeaAnimal(ProgressionManager.m_CurrentAnimalType).Data;
-		GameObject gameObject = data.linkedObject.Instantiate();
-		gameObject.transform.rotation = Quaternion.Euler(new Vector3(0f, 90f, 0f));
-		m_Character = gameObject.GetComponent<MinigameCharacter>();
+		GameObject animal = data.linkedObject.Instantiate();
+		animal.transform.rotation = Quaternion.Euler(new Vector3(0f, 90f, 0f));
+		m_Character = animal.GetComponent<MinigameCharacter>();
 		m_Character.transform.position = m_PositionSpawn.position;
 		m_Character.SetData(data);
 		data.ForceMinimumLevel(false);
