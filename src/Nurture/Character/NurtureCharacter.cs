@@ -175,14 +175,14 @@ namespace Nurture
 		}
 		private void InitSM()
 		{
-			this.m_States[(int)States.IDLE] = new CharacterIdleState(base.gameObject);
-			this.m_States[(int)States.POKE] = new CharacterPokingState(base.gameObject);
-			this.m_States[(int)States.RUB] = new CharacterRubbingState(base.gameObject);
-			this.m_States[(int)States.FEED] = new CharacterFeedingState(base.gameObject);
-			this.m_States[(int)States.MOVE] = new CharacterMovingState(base.gameObject);
-			this.m_States[(int)States.HAPPY] = new CharacterHappyState(base.gameObject);
-			this.m_States[(int)States.MINIGAME_BALL] = new CharacterMinigameBallState(base.gameObject);
-			this.m_States[(int)States.MINIGAME_HUNT] = new CharacterMinigameHuntState(base.gameObject);
+			this.m_States[(int)States.IDLE] = new CharacterIdleState(gameObject);
+			this.m_States[(int)States.POKE] = new CharacterPokingState(gameObject);
+			this.m_States[(int)States.RUB] = new CharacterRubbingState(gameObject);
+			this.m_States[(int)States.FEED] = new CharacterFeedingState(gameObject);
+			this.m_States[(int)States.MOVE] = new CharacterMovingState(gameObject);
+			this.m_States[(int)States.HAPPY] = new CharacterHappyState(gameObject);
+			this.m_States[(int)States.MINIGAME_BALL] = new CharacterMinigameBallState(gameObject);
+			this.m_States[(int)States.MINIGAME_HUNT] = new CharacterMinigameHuntState(gameObject);
 			this.m_SM.AddState((int)States.IDLE);
 			this.m_SM.AddState((int)States.POKE);
 			this.m_SM.AddState((int)States.RUB);
@@ -230,9 +230,9 @@ namespace Nurture
 		}
 		public void SmoothFace(UnityEngine.Vector3 positionToLook, float factor = 1f)
 		{
-			UnityEngine.Vector3 direction = positionToLook - base.transform.position;
-			UnityEngine.Vector3 newDirection = UnityEngine.Vector3.RotateTowards(base.transform.forward, direction, this.RotationSpeed * factor, 0f);
-			base.transform.rotation = UnityEngine.Quaternion.LookRotation(newDirection);
+			UnityEngine.Vector3 direction = positionToLook - transform.position;
+			UnityEngine.Vector3 newDirection = UnityEngine.Vector3.RotateTowards(transform.forward, direction, this.RotationSpeed * factor, 0f);
+			transform.rotation = UnityEngine.Quaternion.LookRotation(newDirection);
 		}
 		public void Accelerate()
 		{
@@ -319,7 +319,7 @@ namespace Nurture
 				this.m_SM.SetState((int)States.POKE);
 				if (this.m_CurrentIdleState == (int)States.IDLE)
 				{
-					base.StartCoroutine(this.PlayIdleSound(true));
+					StartCoroutine(this.PlayIdleSound(true));
 				}
 				if (this.m_OnPoke != null)
 				{
@@ -430,7 +430,7 @@ namespace Nurture
 			Singleton<TutorialManager>.Instance.ActionCompleted(TutorialAction.Nurturing_Rub, 0f);
 			if (ProgressionManager.m_CurrentAnimalType != AnimalType.Mermaid && ProgressionManager.m_CurrentAnimalType != AnimalType.Mermaid2)
 			{
-				base.StartCoroutine(this.PlayIdleSound(false));
+				StartCoroutine(this.PlayIdleSound(false));
 			}
 			this.LockControl = false;
 		}
@@ -444,11 +444,11 @@ namespace Nurture
 		public void StartFeed()
 		{
 			((CharacterMovingState)this.m_States[(int)States.MOVE]).ForceEndMovement();
-			base.StartCoroutine(this.WaitForRotation());
+			StartCoroutine(this.WaitForRotation());
 		}
 		public System.Collections.IEnumerator WaitForRotation()
 		{
-			while (UnityEngine.Vector3.Angle(base.transform.rotation.eulerAngles, this.m_FacingCameraAngle) > 0.5f)
+			while (UnityEngine.Vector3.Angle(transform.rotation.eulerAngles, this.m_FacingCameraAngle) > 0.5f)
 			{
 				yield return null;
 				this.LockControl = true;
@@ -461,7 +461,7 @@ namespace Nurture
 		{
 			if (ProgressionManager.m_CurrentAnimalType == AnimalType.Mermaid || ProgressionManager.m_CurrentAnimalType == AnimalType.Mermaid2)
 			{
-				base.StartCoroutine(this.PlayIdleSound(false));
+				StartCoroutine(this.PlayIdleSound(false));
 			}
 			this.m_Animator.speed = 1f;
 		}
@@ -664,7 +664,7 @@ namespace Nurture
 		public void PlaySplashInFx()
 		{
 			UnityEngine.Transform splash = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(this.m_SplashInFX).transform;
-			splash.position = base.transform.position;
+			splash.position = transform.position;
 			splash.localScale = UnityEngine.Vector3.one;
 			splash.rotation = UnityEngine.Quaternion.identity;
 			Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.sw_an_water_in, null);
@@ -676,7 +676,7 @@ namespace Nurture
 		public void PlaySplashOutFx()
 		{
 			UnityEngine.Transform splash = UnityEngine.Object.Instantiate<UnityEngine.GameObject>(this.m_SplashOutFX).transform;
-			splash.position = base.transform.position;
+			splash.position = transform.position;
 			splash.localScale = UnityEngine.Vector3.one;
 			splash.rotation = UnityEngine.Quaternion.identity;
 			Singleton<RenneVan.AudioManager>.Instance.Play(RenneVan.AudioID_Global.sw_an_water_out, null);

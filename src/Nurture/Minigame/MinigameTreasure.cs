@@ -140,7 +140,7 @@ namespace Nurture
 			m_StartPos3D = m_RectTransform.anchoredPosition3D;
 			m_WaterFX_GO = Object.Instantiate(m_WaterFX_GO_original);
 			Transform waterFX = m_WaterFX_GO.transform;
-			waterFX.SetParent(base.transform);
+			waterFX.SetParent(transform);
 			waterFX.localScale = Vector3.one;
 			waterFX.localPosition = Vector3.zero;
 			waterFX.localRotation = Quaternion.identity;
@@ -305,7 +305,7 @@ namespace Nurture
 			}
 			m_FxObjAppear = Object.Instantiate(m_ObjAppearGO);
 			Transform fxObjAppear = m_FxObjAppear.transform;
-			fxObjAppear.SetParent(base.transform);
+			fxObjAppear.SetParent(transform);
 			fxObjAppear.localScale = Vector3.one;
 			fxObjAppear.localPosition = Vector3.zero;
 			fxObjAppear.localRotation = Quaternion.identity;

@@ -65,7 +65,7 @@ public class MinigameFXManager : Singleton<MinigameFXManager>
 	public GameObject InstantiateWithParticleStop(GameObject obj, Vector3 position, float delay)
 	{
 		GameObject go = (GameObject)UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
-		base.StartCoroutine(ParticleStopDelay(go, delay));
+		StartCoroutine(ParticleStopDelay(go, delay));
 		return go;
 	}
 

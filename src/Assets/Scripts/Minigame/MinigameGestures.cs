@@ -48,12 +48,12 @@ public class MinigameGestures : MonoBehaviour
 
 	public IEnumerator ScaleAndDestroy()
 	{
-		while (base.transform.localScale.magnitude > 0.1f)
+		while (transform.localScale.magnitude > 0.1f)
 		{
-			base.transform.localScale *= 0.8f;
+			transform.localScale *= 0.8f;
 			yield return null;
 		}
-		UnityEngine.Object.Destroy(base.gameObject);
+		UnityEngine.Object.Destroy(gameObject);
 		CoinGesture[] array = m_Coins;
 		foreach (CoinGesture obj in array)
 		{

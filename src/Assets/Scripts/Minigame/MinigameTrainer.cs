@@ -15,7 +15,7 @@ public class MinigameTrainer : MonoBehaviour
 
 	public void Awake()
 	{
-		_transform = base.transform;
+		_transform = transform;
 	}
 
 	public void StartTrainer()
@@ -73,6 +73,6 @@ public class MinigameTrainer : MonoBehaviour
 
 	public void RemoveTrainer(float mTimer)
 	{
-		UnityEngine.Object.Destroy(base.gameObject, mTimer);
+		UnityEngine.Object.Destroy(gameObject, mTimer);
 	}
 }
