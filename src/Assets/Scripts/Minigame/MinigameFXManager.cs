@@ -46,7 +46,7 @@ public class MinigameFXManager : Singleton<MinigameFXManager>
 
 	public GameObject Instantiate(GameObject obj, Vector3 position, bool persistant = false)
 	{
-		GameObject fx = (GameObject)UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
+		GameObject fx = UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
 		if (!persistant)
 		{
 			UnityEngine.Object.Destroy(fx, 3f);
@@ -57,14 +57,14 @@ public class MinigameFXManager : Singleton<MinigameFXManager>
 	public GameObject InstantiateOnWaterLevel(GameObject obj, Vector3 position)
 	{
 		position.y = PropsManager.m_SurfacePosition;
-		GameObject fx = (GameObject)UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
+		GameObject fx = UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
 		UnityEngine.Object.Destroy(fx, 3f);
 		return fx;
 	}
 
 	public GameObject InstantiateWithParticleStop(GameObject obj, Vector3 position, float delay)
 	{
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
+		GameObject go = UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
 		StartCoroutine(ParticleStopDelay(go, delay));
 		return go;
 	}
