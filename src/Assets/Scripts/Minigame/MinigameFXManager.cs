@@ -74,26 +74,22 @@ public class MinigameFXManager : Singleton<MinigameFXManager>
 		yield return new WaitForSeconds(delay);
 		ParticleSystem[] parentSystems = go.GetComponents<ParticleSystem>();
 		ParticleSystem[] childSystems = go.GetComponentsInChildren<ParticleSystem>();
-		ParticleSystem[] array = parentSystems;
-		foreach (ParticleSystem obj in array)
+		foreach (ParticleSystem system in parentSystems)
 		{
-			obj.Stop();
+			system.Stop();
 		}
-		array = childSystems;
-		foreach (ParticleSystem obj2 in array)
+		foreach (ParticleSystem system in childSystems)
 		{
-			obj2.Stop();
+			system.Stop();
 		}
 		yield return new WaitForSeconds(2f);
-		array = parentSystems;
-		foreach (ParticleSystem particleSystem in array)
+		foreach (ParticleSystem system in parentSystems)
 		{
-			UnityEngine.Object.Destroy(particleSystem.gameObject);
+			UnityEngine.Object.Destroy(system.gameObject);
 		}
-		array = childSystems;
-		foreach (ParticleSystem particleSystem2 in array)
+		foreach (ParticleSystem system in childSystems)
 		{
-			UnityEngine.Object.Destroy(particleSystem2.gameObject);
+			UnityEngine.Object.Destroy(system.gameObject);
 		}
 		UnityEngine.Object.Destroy(go);
 	}

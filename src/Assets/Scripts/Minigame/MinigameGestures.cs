@@ -54,10 +54,9 @@ public class MinigameGestures : MonoBehaviour
 			yield return null;
 		}
 		UnityEngine.Object.Destroy(gameObject);
-		CoinGesture[] array = m_Coins;
-		foreach (CoinGesture obj in array)
+		foreach (CoinGesture coin in m_Coins)
 		{
-			UnityEngine.Object.Destroy(obj);
+			UnityEngine.Object.Destroy(coin);
 		}
 	}
 
