@@ -147,9 +147,9 @@ namespace Nurture
             }
         }
 
-        public void HomeDisable(bool _enable)
+        public void HomeDisable(bool _disable)
         {
-            m_HomeBtn.disabled = _enable;
+            m_HomeBtn.disabled = _disable;
         }
 
         private void SetFillValue(float i_Value)

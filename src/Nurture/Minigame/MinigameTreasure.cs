@@ -324,8 +324,8 @@ namespace Nurture
 			}
 			float t = m_TweenTimeDone / m_TweenTimeToDo;
 			m_RectTransform.anchoredPosition3D = Vector3.Lerp(m_StartTweenPos, m_TargetPos, t);
-			float num = Mathf.Lerp(m_StartTweenScale, m_TargetScale, t);
-			m_RectTransform.localScale = new Vector3(num, num, 1f);
+			float scale = Mathf.Lerp(m_StartTweenScale, m_TargetScale, t);
+			m_RectTransform.localScale = new Vector3(scale, scale, 1f);
 			if (t >= 1f)
 			{
 				m_InAnim = false;

@@ -54,16 +54,16 @@ public class MinigameTrainer : MonoBehaviour
 	{
 		if (m_EyeTarget != null)
 		{
-			float num = 0f;
-			float num2 = 0f;
-			float num3 = m_EyeTarget.transform.position.x - _transform.position.x;
-			float num4 = m_EyeTarget.transform.position.y - _transform.position.y;
-			num = num3 / mDist_EyeTargetFull;
-			num2 = num4 / mDist_EyeTargetFull;
-			num = Mathf.Clamp(num, -1f, 1f);
-			num2 = Mathf.Clamp(num2, -1f, 1f);
-			m_Animator.SetFloat("HeadTrackHeight", num2);
-			m_Animator.SetFloat("HeadTrackSides", num);
+			float sides = 0f;
+			float height = 0f;
+			float distanceX = m_EyeTarget.transform.position.x - _transform.position.x;
+			float distanceY = m_EyeTarget.transform.position.y - _transform.position.y;
+			sides = distanceX / mDist_EyeTargetFull;
+			height = distanceY / mDist_EyeTargetFull;
+			sides = Mathf.Clamp(sides, -1f, 1f);
+			height = Mathf.Clamp(height, -1f, 1f);
+			m_Animator.SetFloat("HeadTrackHeight", height);
+			m_Animator.SetFloat("HeadTrackSides", sides);
 		}
 		else if (Singleton<PropsManager>.Instance.m_CurrentCharacter != null)
 		{
