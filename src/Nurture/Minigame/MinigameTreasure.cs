@@ -144,15 +144,15 @@ namespace Nurture
 			waterFX.localScale = Vector3.one;
 			waterFX.localPosition = Vector3.zero;
 			waterFX.localRotation = Quaternion.identity;
-			m_SM.AddState(0);
-			m_SM.AddState(1);
-			m_SM.AddState(2);
-			m_SM.AddCallback(0, StateMachine.CallbackType.LOAD, OnSelectionEnter);
-			m_SM.AddCallback(0, StateMachine.CallbackType.UPDATE, OnSelectionUpdate);
-			m_SM.AddCallback(1, StateMachine.CallbackType.LOAD, OnWaitEnter);
-			m_SM.AddCallback(1, StateMachine.CallbackType.UPDATE, OnWaitUpdate);
-			m_SM.AddCallback(2, StateMachine.CallbackType.LOAD, OnHuntEnter);
-			m_SM.AddCallback(2, StateMachine.CallbackType.UPDATE, OnHuntUpdate);
+			m_SM.AddState((int)State.Selection);
+			m_SM.AddState((int)State.Wait);
+			m_SM.AddState((int)State.Hunt);
+			m_SM.AddCallback((int)State.Selection, StateMachine.CallbackType.LOAD, OnSelectionEnter);
+			m_SM.AddCallback((int)State.Selection, StateMachine.CallbackType.UPDATE, OnSelectionUpdate);
+			m_SM.AddCallback((int)State.Wait, StateMachine.CallbackType.LOAD, OnWaitEnter);
+			m_SM.AddCallback((int)State.Wait, StateMachine.CallbackType.UPDATE, OnWaitUpdate);
+			m_SM.AddCallback((int)State.Hunt, StateMachine.CallbackType.LOAD, OnHuntEnter);
+			m_SM.AddCallback((int)State.Hunt, StateMachine.CallbackType.UPDATE, OnHuntUpdate);
 		}
 
 		private void Update()
@@ -188,7 +188,7 @@ namespace Nurture
 			m_WaterFX_GO.SetActive(false);
 			m_Window = _Window;
 			m_RectTransform.localScale = Vector3.one;
-			m_SM.SetState(0);
+			m_SM.SetState((int)State.Selection);
 			Invoke("SetTreasureActive", 0.25f);
 		}
 
@@ -202,13 +202,13 @@ namespace Nurture
 		{
 			switch (m_SM.CurrentState)
 			{
-			case 0:
+			case (int)State.Selection:
 				if (!m_InAnim)
 				{
 					m_Window.OnClick_Treasure(m_Index);
 				}
 				break;
-			case 2:
+			case (int)State.Hunt:
 				if (!m_TreasureCheck)
 				{
 					m_Window.OnClick_Dive(m_Index);
