@@ -139,20 +139,20 @@ namespace Nurture
 			m_OriginPos = m_RectTransform.anchoredPosition;
 			m_StartPos3D = m_RectTransform.anchoredPosition3D;
 			m_WaterFX_GO = Object.Instantiate(m_WaterFX_GO_original);
-			Transform transform = m_WaterFX_GO.transform;
-			transform.SetParent(base.transform);
-			transform.localScale = Vector3.one;
-			transform.localPosition = Vector3.zero;
-			transform.localRotation = Quaternion.identity;
-			m_SM.AddState(0);
-			m_SM.AddState(1);
-			m_SM.AddState(2);
-			m_SM.AddCallback(0, StateMachine.CallbackType.LOAD, OnSelectionEnter);
-			m_SM.AddCallback(0, StateMachine.CallbackType.UPDATE, OnSelectionUpdate);
-			m_SM.AddCallback(1, StateMachine.CallbackType.LOAD, OnWaitEnter);
-			m_SM.AddCallback(1, StateMachine.CallbackType.UPDATE, OnWaitUpdate);
-			m_SM.AddCallback(2, StateMachine.CallbackType.LOAD, OnHuntEnter);
-			m_SM.AddCallback(2, StateMachine.CallbackType.UPDATE, OnHuntUpdate);
+			Transform waterFX = m_WaterFX_GO.transform;
+			waterFX.SetParent(transform);
+			waterFX.localScale = Vector3.one;
+			waterFX.localPosition = Vector3.zero;
+			waterFX.localRotation = Quaternion.identity;
+			m_SM.AddState((int)State.Selection);
+			m_SM.AddState((int)State.Wait);
+			m_SM.AddState((int)State.Hunt);
+			m_SM.AddCallback((int)State.Selection, StateMachine.CallbackType.LOAD, OnSelectionEnter);
+			m_SM.AddCallback((int)State.Selection, StateMachine.CallbackType.UPDATE, OnSelectionUpdate);
+			m_SM.AddCallback((int)State.Wait, StateMachine.CallbackType.LOAD, OnWaitEnter);
+			m_SM.AddCallback((int)State.Wait, StateMachine.CallbackType.UPDATE, OnWaitUpdate);
+			m_SM.AddCallback((int)State.Hunt, StateMachine.CallbackType.LOAD, OnHuntEnter);
+			m_SM.AddCallback((int)State.Hunt, StateMachine.CallbackType.UPDATE, OnHuntUpdate);
 		}
 
 		private void Update()
@@ -188,7 +188,7 @@ namespace Nurture
 			m_WaterFX_GO.SetActive(false);
 			m_Window = _Window;
 			m_RectTransform.localScale = Vector3.one;
-			m_SM.SetState(0);
+			m_SM.SetState((int)State.Selection);
 			Invoke("SetTreasureActive", 0.25f);
 		}
 
@@ -202,13 +202,13 @@ namespace Nurture
 		{
 			switch (m_SM.CurrentState)
 			{
-			case 0:
+			case (int)State.Selection:
 				if (!m_InAnim)
 				{
 					m_Window.OnClick_Treasure(m_Index);
 				}
 				break;
-			case 2:
+			case (int)State.Hunt:
 				if (!m_TreasureCheck)
 				{
 					m_Window.OnClick_Dive(m_Index);
@@ -304,11 +304,11 @@ namespace Nurture
 				Object.Destroy(m_FxObjAppear);
 			}
 			m_FxObjAppear = Object.Instantiate(m_ObjAppearGO);
-			Transform transform = m_FxObjAppear.transform;
-			transform.SetParent(base.transform);
-			transform.localScale = Vector3.one;
-			transform.localPosition = Vector3.zero;
-			transform.localRotation = Quaternion.identity;
+			Transform fxObjAppear = m_FxObjAppear.transform;
+			fxObjAppear.SetParent(transform);
+			fxObjAppear.localScale = Vector3.one;
+			fxObjAppear.localPosition = Vector3.zero;
+			fxObjAppear.localRotation = Quaternion.identity;
 		}
 
 		private void OnSelectionUpdate()
@@ -324,8 +324,8 @@ namespace Nurture
 			}
 			float t = m_TweenTimeDone / m_TweenTimeToDo;
 			m_RectTransform.anchoredPosition3D = Vector3.Lerp(m_StartTweenPos, m_TargetPos, t);
-			float num = Mathf.Lerp(m_StartTweenScale, m_TargetScale, t);
-			m_RectTransform.localScale = new Vector3(num, num, 1f);
+			float scale = Mathf.Lerp(m_StartTweenScale, m_TargetScale, t);
+			m_RectTransform.localScale = new Vector3(scale, scale, 1f);
 			if (t >= 1f)
 			{
 				m_InAnim = false;

@@ -48,16 +48,15 @@ public class MinigameGestures : MonoBehaviour
 
 	public IEnumerator ScaleAndDestroy()
 	{
-		while (base.transform.localScale.magnitude > 0.1f)
+		while (transform.localScale.magnitude > 0.1f)
 		{
-			base.transform.localScale *= 0.8f;
+			transform.localScale *= 0.8f;
 			yield return null;
 		}
-		UnityEngine.Object.Destroy(base.gameObject);
-		CoinGesture[] array = m_Coins;
-		foreach (CoinGesture obj in array)
+		UnityEngine.Object.Destroy(gameObject);
+		foreach (CoinGesture coin in m_Coins)
 		{
-			UnityEngine.Object.Destroy(obj);
+			UnityEngine.Object.Destroy(coin);
 		}
 	}
 

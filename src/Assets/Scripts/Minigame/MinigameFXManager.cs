@@ -46,26 +46,26 @@ public class MinigameFXManager : Singleton<MinigameFXManager>
 
 	public GameObject Instantiate(GameObject obj, Vector3 position, bool persistant = false)
 	{
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
+		GameObject fx = UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
 		if (!persistant)
 		{
-			UnityEngine.Object.Destroy(gameObject, 3f);
+			UnityEngine.Object.Destroy(fx, 3f);
 		}
-		return gameObject;
+		return fx;
 	}
 
 	public GameObject InstantiateOnWaterLevel(GameObject obj, Vector3 position)
 	{
 		position.y = PropsManager.m_SurfacePosition;
-		GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
-		UnityEngine.Object.Destroy(gameObject, 3f);
-		return gameObject;
+		GameObject fx = UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
+		UnityEngine.Object.Destroy(fx, 3f);
+		return fx;
 	}
 
 	public GameObject InstantiateWithParticleStop(GameObject obj, Vector3 position, float delay)
 	{
-		GameObject go = (GameObject)UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
-		base.StartCoroutine(ParticleStopDelay(go, delay));
+		GameObject go = UnityEngine.Object.Instantiate(obj, position, Quaternion.identity);
+		StartCoroutine(ParticleStopDelay(go, delay));
 		return go;
 	}
 
@@ -74,26 +74,22 @@ public class MinigameFXManager : Singleton<MinigameFXManager>
 		yield return new WaitForSeconds(delay);
 		ParticleSystem[] parentSystems = go.GetComponents<ParticleSystem>();
 		ParticleSystem[] childSystems = go.GetComponentsInChildren<ParticleSystem>();
-		ParticleSystem[] array = parentSystems;
-		foreach (ParticleSystem obj in array)
+		foreach (ParticleSystem system in parentSystems)
 		{
-			obj.Stop();
+			system.Stop();
 		}
-		array = childSystems;
-		foreach (ParticleSystem obj2 in array)
+		foreach (ParticleSystem system in childSystems)
 		{
-			obj2.Stop();
+			system.Stop();
 		}
 		yield return new WaitForSeconds(2f);
-		array = parentSystems;
-		foreach (ParticleSystem particleSystem in array)
+		foreach (ParticleSystem system in parentSystems)
 		{
-			UnityEngine.Object.Destroy(particleSystem.gameObject);
+			UnityEngine.Object.Destroy(system.gameObject);
 		}
-		array = childSystems;
-		foreach (ParticleSystem particleSystem2 in array)
+		foreach (ParticleSystem system in childSystems)
 		{
-			UnityEngine.Object.Destroy(particleSystem2.gameObject);
+			UnityEngine.Object.Destroy(system.gameObject);
 		}
 		UnityEngine.Object.Destroy(go);
 	}
