@@ -210,14 +210,12 @@ public class DailyRewardPopup : Window {
 
 	void ChooseOptions() {
 		List<Transform> _freePos = new List<Transform>();
-		Transform[] positions = m_Positions;
-		foreach (Transform _pos in positions) {
+		foreach (Transform _pos in m_Positions) {
 			_freePos.Add(_pos);
 			m_FinalOptions.Add(null);
 		}
 		List<DailyRewardElement> _forceList = new List<DailyRewardElement>();
-		DailyRewardElement[] elements = m_Elements;
-		foreach (DailyRewardElement _e in elements) {
+		foreach (DailyRewardElement _e in m_Elements) {
 			if (!m_Choises.Contains(_e.Option)) {
 				_e.ElementOut();
 				continue;
@@ -332,8 +330,7 @@ public class DailyRewardPopup : Window {
 	void EnableWheel() {
 		m_Wheel.FinishAngle = mForceAngle;
 		m_Wheel.WheelEnabled = true;
-		DailyRewardElement[] elements = m_Elements;
-		foreach (DailyRewardElement _e in elements) {
+		foreach (DailyRewardElement _e in m_Elements) {
 			_e.Follow(follow: true);
 		}
 	}
@@ -353,8 +350,7 @@ public class DailyRewardPopup : Window {
 		float _dif = 100000f;
 		float _distance = 0f;
 		int _index = 0;
-		Transform[] positions = m_Positions;
-		foreach (Transform _pos in positions) {
+		foreach (Transform _pos in m_Positions) {
 			_distance = Vector3.Distance(_pos.position, m_Top.position);
 			if (_distance < _dif) {
 				_dif = _distance;
