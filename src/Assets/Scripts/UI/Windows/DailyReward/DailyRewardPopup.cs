@@ -149,53 +149,53 @@ public class DailyRewardPopup : Window {
 			}
 			else if (_optionsA[j].m_RewardType != RewardType.None) {
 				_optionsB.Add(_optionsA[j]);
-				for (int i2 = 0; i2 < _optionsA[j].m_Weight_toList; i2++) {
+				for (int i = 0; i < _optionsA[j].m_Weight_toList; i++) {
 					_optionsEForce.Add(_optionsA[j]);
 				}
 			}
 		}
-		int _number = 0;
-		int _count2 = 0;
-		int _count = 0;
-		int _count3 = 0;
-		_number = m_Positions.Length;
+		int _goldCount = 0;
+		int _tokensCount = 0;
+		int _foodCount = 0;
+		int _rewardCount = 0;
+		_goldCount = m_Positions.Length;
 		m_Choises = new List<DailyRewardOption>();
-		for (int n = 0; n < _number; n++) {
+		for (int n = 0; n < _goldCount; n++) {
 			DailyRewardOption _option = _optionsCForce[UnityEngine.Random.Range(0, _optionsCForce.Count)];
 			m_Choises.Add(_option);
-			_optionsCForce.RemoveAll((DailyRewardOption DailyRewardOption) => DailyRewardOption.m_Count == _option.m_Count);
+			_optionsCForce.RemoveAll((DailyRewardOption _other) => _other.m_Count == _option.m_Count);
 		}
-		for (int num = 0; num < _count2; num++) {
-			DailyRewardOption _option2 = _optionsDForce[UnityEngine.Random.Range(0, _optionsDForce.Count)];
-			m_Choises.Add(_option2);
-			_optionsDForce.RemoveAll((DailyRewardOption DailyRewardOption) => DailyRewardOption.m_Count == _option2.m_Count);
+		for (int i = 0; i < _tokensCount; i++) {
+			DailyRewardOption _option = _optionsDForce[UnityEngine.Random.Range(0, _optionsDForce.Count)];
+			m_Choises.Add(_option);
+			_optionsDForce.RemoveAll((DailyRewardOption _other) => _other.m_Count == _option.m_Count);
 		}
-		for (int num2 = 0; num2 < _count; num2++) {
-			DailyRewardOption _option3 = _optionsFoodForce[UnityEngine.Random.Range(0, _optionsFoodForce.Count)];
-			m_Choises.Add(_option3);
-			_optionsFoodForce.RemoveAll((DailyRewardOption DailyRewardOption) => DailyRewardOption.m_Count == _option3.m_Count);
+		for (int i = 0; i < _foodCount; i++) {
+			DailyRewardOption _option = _optionsFoodForce[UnityEngine.Random.Range(0, _optionsFoodForce.Count)];
+			m_Choises.Add(_option);
+			_optionsFoodForce.RemoveAll((DailyRewardOption _other) => _other.m_Count == _option.m_Count);
 		}
-		for (int num3 = 0; num3 < _count3; num3++) {
-			DailyRewardOption _option4 = _optionsEForce[UnityEngine.Random.Range(0, _optionsEForce.Count)];
-			m_Choises.Add(_option4);
-			_optionsEForce.RemoveAll((DailyRewardOption DailyRewardOption) => DailyRewardOption.m_RewardType == _option4.m_RewardType);
+		for (int i = 0; i < _rewardCount; i++) {
+			DailyRewardOption _option = _optionsEForce[UnityEngine.Random.Range(0, _optionsEForce.Count)];
+			m_Choises.Add(_option);
+			_optionsEForce.RemoveAll((DailyRewardOption _other) => _other.m_RewardType == _option.m_RewardType);
 		}
 		List<int> _elementPos = new List<int>();
-		for (int num4 = 0; num4 < m_Elements.Length; num4++) {
-			_elementPos.Add(num4);
+		for (int i = 0; i < m_Elements.Length; i++) {
+			_elementPos.Add(i);
 		}
-		for (int num5 = 0; num5 < m_Positions.Length; num5++) {
+		for (int i = 0; i < m_Positions.Length; i++) {
 			int rand = UnityEngine.Random.Range(0, _elementPos.Count);
-			m_Elements[_elementPos[rand]].SetOption(m_Choises[num5]);
-			_optionsA.Remove(m_Choises[num5]);
+			m_Elements[_elementPos[rand]].SetOption(m_Choises[i]);
+			_optionsA.Remove(m_Choises[i]);
 			_elementPos.RemoveAt(rand);
 		}
-		for (int num6 = m_Choises.Count; num6 < m_Elements.Length; num6++) {
-			int rand2 = UnityEngine.Random.Range(0, _optionsA.Count);
-			int rand3 = UnityEngine.Random.Range(0, _elementPos.Count);
-			m_Elements[_elementPos[rand3]].SetOption(_optionsA[rand2]);
-			_optionsA.RemoveAt(rand2);
-			_elementPos.RemoveAt(rand3);
+		for (int i = m_Choises.Count; i < m_Elements.Length; i++) {
+			int randOption = UnityEngine.Random.Range(0, _optionsA.Count);
+			int randPos = UnityEngine.Random.Range(0, _elementPos.Count);
+			m_Elements[_elementPos[randPos]].SetOption(_optionsA[randOption]);
+			_optionsA.RemoveAt(randOption);
+			_elementPos.RemoveAt(randPos);
 		}
 		Invoke("ChooseOptions", m_TimeChooseOption);
 		Singleton<TutorialManager>.Instance.ShowDailySpin();
@@ -221,11 +221,11 @@ public class DailyRewardPopup : Window {
 				continue;
 			}
 			Transform _closest = GetClose(_freePos, _e);
-			int _pos2 = GetPosTransform(_closest);
+			int _posIndex = GetPosTransform(_closest);
 			_e.ElementMove(_closest.position, 0.5f);
 			_e.SetFollowObj(_closest);
 			_freePos.Remove(_closest);
-			m_FinalOptions[_pos2] = _e.Option;
+			m_FinalOptions[_posIndex] = _e.Option;
 			for (int j = 0; j < _e.Option.m_Weight_toGet; j++) {
 				_forceList.Add(_e);
 			}
@@ -280,9 +280,9 @@ public class DailyRewardPopup : Window {
 			if (m_Win.m_Count >= 1000) {
 				m_CountReward.text = m_Win.m_Count / 1000f + "k";
 			}
-			Vector2 _pos4 = m_IconReward.GetComponent<RectTransform>().anchoredPosition;
-			_pos4.x = mIconLeftPos;
-			m_IconReward.GetComponent<RectTransform>().anchoredPosition = _pos4;
+			Vector2 _leftPos = m_IconReward.GetComponent<RectTransform>().anchoredPosition;
+			_leftPos.x = mIconLeftPos;
+			m_IconReward.GetComponent<RectTransform>().anchoredPosition = _leftPos;
 			return;
 		}
 		if (m_Win.m_RewardType == RewardType.None) {
@@ -299,9 +299,9 @@ public class DailyRewardPopup : Window {
 			break;
 		}
 		m_CountReward.text = string.Empty;
-		Vector2 _pos2 = m_IconReward.GetComponent<RectTransform>().anchoredPosition;
-		_pos2.x = 0f;
-		m_IconReward.GetComponent<RectTransform>().anchoredPosition = _pos2;
+		Vector2 _centerPos = m_IconReward.GetComponent<RectTransform>().anchoredPosition;
+		_centerPos.x = 0f;
+		m_IconReward.GetComponent<RectTransform>().anchoredPosition = _centerPos;
 	}
 
 	int GetPosTransform(Transform trans) {
@@ -346,7 +346,7 @@ public class DailyRewardPopup : Window {
 	}
 
 	int GetResult() {
-		int _count = -1;
+		int _topIndex = -1;
 		float _dif = 100000f;
 		float _distance = 0f;
 		int _index = 0;
@@ -354,11 +354,11 @@ public class DailyRewardPopup : Window {
 			_distance = Vector3.Distance(_pos.position, m_Top.position);
 			if (_distance < _dif) {
 				_dif = _distance;
-				_count = _index;
+				_topIndex = _index;
 			}
 			_index++;
 		}
-		return _count;
+		return _topIndex;
 	}
 
 	public void OnClick_Collect() {
