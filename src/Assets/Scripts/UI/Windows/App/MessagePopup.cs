@@ -49,40 +49,40 @@ public class MessagePopup : Window {
 	}
 
 	public override bool OnBackButton() {
-		Close(closeAll: false);
+		Close(false);
 		return true;
 	}
 
 	public void OnClick_Resume() {
 		m_SelectOption = false;
-		Close(closeAll: false);
+		Close(false);
 	}
 
 	public void OnClick_Option() {
 		m_SelectOption = true;
-		Close(closeAll: false);
+		Close(false);
 	}
 
 	public void SetInfoPopup(string _Title, string _message) {
 		m_TitleLabel.text = _Title;
 		m_MessageLabel.text = _message;
-		m_ObjWithOption.SetActive(value: false);
-		m_ObjWithNurturing.SetActive(value: false);
+		m_ObjWithOption.SetActive(false);
+		m_ObjWithNurturing.SetActive(false);
 	}
 
 	public void SetInfoPopup(string _Title, string _message, string _option) {
 		m_TitleLabel.text = _Title;
 		m_Option_MessageLabel.text = _message;
 		m_Option_BtnLabel.text = _option;
-		m_ObjNoOption.SetActive(value: false);
-		m_ObjWithNurturing.SetActive(value: false);
+		m_ObjNoOption.SetActive(false);
+		m_ObjWithNurturing.SetActive(false);
 	}
 
 	public void SetInfoPopup(string _Title, string _message, string _option, bool _nurturing) {
 		m_TitleLabel.text = _Title;
 		m_Nurturing_MessageLabel.text = _message;
-		m_ObjNoOption.SetActive(value: false);
-		m_ObjWithOption.SetActive(value: false);
+		m_ObjNoOption.SetActive(false);
+		m_ObjWithOption.SetActive(false);
 	}
 
 	public static bool LoadPopup(LoadedCallback ao_Callback) {

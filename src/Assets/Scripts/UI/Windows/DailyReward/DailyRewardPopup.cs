@@ -100,9 +100,9 @@ public class DailyRewardPopup : Window {
 
 	protected override void Awake() {
 		base.Awake();
-		m_SpinObj.SetActive(value: true);
-		m_RewardObj.SetActive(value: false);
-		m_SpinAgainObj.SetActive(value: false);
+		m_SpinObj.SetActive(true);
+		m_RewardObj.SetActive(false);
+		m_SpinAgainObj.SetActive(false);
 	}
 
 	protected override void Start() {
@@ -204,7 +204,7 @@ public class DailyRewardPopup : Window {
 	protected override void Update() {
 		base.Update();
 		if (!Singleton<LoginManager>.Instance.m_IsLoggedIn) {
-			Close(closeAll: false);
+			Close(false);
 		}
 	}
 
@@ -331,17 +331,17 @@ public class DailyRewardPopup : Window {
 		m_Wheel.FinishAngle = mForceAngle;
 		m_Wheel.WheelEnabled = true;
 		foreach (DailyRewardElement _e in m_Elements) {
-			_e.Follow(follow: true);
+			_e.Follow(true);
 		}
 	}
 
 	public void WheelDone() {
 		int _pos = GetResult();
-		m_SelectObjs[_pos].SetActive(value: true);
+		m_SelectObjs[_pos].SetActive(true);
 		m_Win = m_FinalOptions[_pos];
 		ShowReward();
-		m_SpinObj.SetActive(value: false);
-		m_RewardObj.SetActive(value: true);
+		m_SpinObj.SetActive(false);
+		m_RewardObj.SetActive(true);
 		Singleton<AudioManager>.Instance.Play(AudioID_Global.ui_dr_spin_result);
 	}
 
@@ -383,31 +383,31 @@ public class DailyRewardPopup : Window {
 			}
 			break;
 		}
-		m_RewardObj.SetActive(value: false);
-		m_SpinAgainObj.SetActive(value: true);
+		m_RewardObj.SetActive(false);
+		m_SpinAgainObj.SetActive(true);
 		if (Singleton<ProfileManager>.Instance.DailyRetryCost != 0) {
-			m_BtnSpinAgain.gameObject.SetActive(value: true);
-			m_BtnVideo.gameObject.SetActive(value: false);
+			m_BtnSpinAgain.gameObject.SetActive(true);
+			m_BtnVideo.gameObject.SetActive(false);
 			m_RetryCost.text = (Singleton<ProfileManager>.Instance.DailyRetryCost * mDailyCostMultiplier).ToString();
 			if (0 < Singleton<ProfileManager>.Instance.DailyRetryCost * mDailyCostMultiplier) {
 				m_BtnSpinAgain.disabled = true;
 			}
 		}
 		else {
-			m_BtnSpinAgain.gameObject.SetActive(value: false);
-			m_BtnVideo.gameObject.SetActive(value: true);
+			m_BtnSpinAgain.gameObject.SetActive(false);
+			m_BtnVideo.gameObject.SetActive(true);
 		}
 		Singleton<SaveServerManager>.Instance.SendSaveToServer();
 	}
 
 	public void OnClick_Exit() {
 		Singleton<ProfileManager>.Instance.DailyRetryCost = 0;
-		Close(closeAll: false);
+		Close(false);
 	}
 
 	public void OnClick_SpinAgain() {
 		if (Singleton<ProfileManager>.Instance.DailyRetryCost != 0) {
-			SpinAgain(pay: true);
+			SpinAgain(true);
 		}
 		else {
 			UnlockByVideoPopup.LoadPopup(UnlockByVideoPopupLoad);
@@ -426,8 +426,8 @@ public class DailyRewardPopup : Window {
 	void OnMessageVideoNotAvailableLoad(MessagePopup i_Popup) {
 		i_Popup.SetInfoPopup(Singleton<LocalizationManager>.Instance.GetString(LocID.id_AdsPopup_Unavailable_Title), Singleton<LocalizationManager>.Instance.GetString(LocID.id_AdsPopup_Unavailable_Message));
 		Singleton<ProfileManager>.Instance.DailyRetryCost++;
-		m_BtnSpinAgain.gameObject.SetActive(value: true);
-		m_BtnVideo.gameObject.SetActive(value: false);
+		m_BtnSpinAgain.gameObject.SetActive(true);
+		m_BtnVideo.gameObject.SetActive(false);
 		m_RetryCost.text = (Singleton<ProfileManager>.Instance.DailyRetryCost * mDailyCostMultiplier).ToString();
 		if (0 < Singleton<ProfileManager>.Instance.DailyRetryCost * mDailyCostMultiplier) {
 			m_BtnSpinAgain.disabled = true;
@@ -435,7 +435,7 @@ public class DailyRewardPopup : Window {
 	}
 
 	void VideoReward() {
-		SpinAgain(pay: false);
+		SpinAgain(false);
 	}
 
 	public void OnResourceFullLoad(ConfirmationPopup i_Popup) {
@@ -450,7 +450,7 @@ public class DailyRewardPopup : Window {
 			return;
 		}
 		Singleton<ProfileManager>.Instance.DailyRetryCost++;
-		Close(closeAll: false);
+		Close(false);
 		Singleton<WindowManager>.Instance.AddWindow(WindowID.ID.DailyRewardPopup);
 		DailyRewardPopup _dailyPopup = Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.DailyRewardPopup) as DailyRewardPopup;
 		_dailyPopup.mBankFullShown = mBankFullShown;
@@ -458,7 +458,7 @@ public class DailyRewardPopup : Window {
 
 	void SpinAgain() {
 		Singleton<ProfileManager>.Instance.DailyRetryCost++;
-		Close(closeAll: false);
+		Close(false);
 		Singleton<WindowManager>.Instance.AddWindow(WindowID.ID.DailyRewardPopup);
 		DailyRewardPopup _dailyPopup = Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.DailyRewardPopup) as DailyRewardPopup;
 		_dailyPopup.mBankFullShown = mBankFullShown;

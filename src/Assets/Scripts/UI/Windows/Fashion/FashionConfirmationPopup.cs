@@ -45,12 +45,12 @@ public class FashionConfirmationPopup : Window {
 
 	public void OnClick_Accept() {
 		callbackEnd = callback_Accept;
-		Close(closeAll: false);
+		Close(false);
 	}
 
 	public void OnClick_Cancel() {
 		callbackEnd = callback_Cancel;
-		Close(closeAll: false);
+		Close(false);
 	}
 
 	public static bool LoadPopup(LoadedCallback ao_Callback) {
