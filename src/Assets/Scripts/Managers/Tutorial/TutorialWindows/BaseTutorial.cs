@@ -80,13 +80,13 @@ public class BaseTutorial
 
 	protected void PauseTutorial()
 	{
-		m_SM.SetState(-1);
+		m_SM.SetState((int)Base_State.Deactivated);
 		m_Timer = -1;
 	}
 
 	protected void PauseTutorialTemp( float i_Time, int i_NextState  )
 	{
-		m_SM.SetState(-1);
+		m_SM.SetState((int)Base_State.Deactivated);
 		m_Timer	= i_Time;
 		m_Next	= i_NextState;
 	}
