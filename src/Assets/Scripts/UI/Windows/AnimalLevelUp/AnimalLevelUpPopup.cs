@@ -92,9 +92,9 @@ public class AnimalLevelUpPopup : Window
     {
         Close(false);
 
-        MinigameHuntWindow lWindow1 = WindowManager.Instance.GetWindow (WindowID.ID.MinigameHuntWindow) as MinigameHuntWindow;
-        MinigameBallWindow lWindow2 = WindowManager.Instance.GetWindow (WindowID.ID.MinigameBallWindow) as MinigameBallWindow;
-        if (lWindow1 == null && lWindow2 == null)
+        MinigameHuntWindow lHuntWindow = WindowManager.Instance.GetWindow (WindowID.ID.MinigameHuntWindow) as MinigameHuntWindow;
+        MinigameBallWindow lBallWindow = WindowManager.Instance.GetWindow (WindowID.ID.MinigameBallWindow) as MinigameBallWindow;
+        if (lHuntWindow == null && lBallWindow == null)
         {
             WindowManager.Instance.AddWindow(WindowID.ID.ResultPopup);
         }
