@@ -148,12 +148,7 @@ namespace Nurture
 
         int SortDatas(FashionDatas.Data x, FashionDatas.Data y)
         {
-            int order1 = x.m_Order;
-            int order2 = y.m_Order;
-
-            int ret = order1 - order2;
-
-            return ret;
+            return x.m_Order - y.m_Order;
 
         }
 
