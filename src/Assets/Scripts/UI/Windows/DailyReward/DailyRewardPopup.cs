@@ -100,9 +100,9 @@ public class DailyRewardPopup : Window {
 
 	protected override void Awake() {
 		base.Awake();
-		m_SpinObj.SetActive(value: true);
-		m_RewardObj.SetActive(value: false);
-		m_SpinAgainObj.SetActive(value: false);
+		m_SpinObj.SetActive(true);
+		m_RewardObj.SetActive(false);
+		m_SpinAgainObj.SetActive(false);
 	}
 
 	protected override void Start() {
@@ -149,53 +149,53 @@ public class DailyRewardPopup : Window {
 			}
 			else if (_optionsA[j].m_RewardType != RewardType.None) {
 				_optionsB.Add(_optionsA[j]);
-				for (int i2 = 0; i2 < _optionsA[j].m_Weight_toList; i2++) {
+				for (int i = 0; i < _optionsA[j].m_Weight_toList; i++) {
 					_optionsEForce.Add(_optionsA[j]);
 				}
 			}
 		}
-		int _number = 0;
-		int _count2 = 0;
-		int _count = 0;
-		int _count3 = 0;
-		_number = m_Positions.Length;
+		int _goldCount = 0;
+		int _tokensCount = 0;
+		int _foodCount = 0;
+		int _rewardCount = 0;
+		_goldCount = m_Positions.Length;
 		m_Choises = new List<DailyRewardOption>();
-		for (int n = 0; n < _number; n++) {
+		for (int n = 0; n < _goldCount; n++) {
 			DailyRewardOption _option = _optionsCForce[UnityEngine.Random.Range(0, _optionsCForce.Count)];
 			m_Choises.Add(_option);
-			_optionsCForce.RemoveAll((DailyRewardOption DailyRewardOption) => DailyRewardOption.m_Count == _option.m_Count);
+			_optionsCForce.RemoveAll((DailyRewardOption _other) => _other.m_Count == _option.m_Count);
 		}
-		for (int num = 0; num < _count2; num++) {
-			DailyRewardOption _option2 = _optionsDForce[UnityEngine.Random.Range(0, _optionsDForce.Count)];
-			m_Choises.Add(_option2);
-			_optionsDForce.RemoveAll((DailyRewardOption DailyRewardOption) => DailyRewardOption.m_Count == _option2.m_Count);
+		for (int i = 0; i < _tokensCount; i++) {
+			DailyRewardOption _option = _optionsDForce[UnityEngine.Random.Range(0, _optionsDForce.Count)];
+			m_Choises.Add(_option);
+			_optionsDForce.RemoveAll((DailyRewardOption _other) => _other.m_Count == _option.m_Count);
 		}
-		for (int num2 = 0; num2 < _count; num2++) {
-			DailyRewardOption _option3 = _optionsFoodForce[UnityEngine.Random.Range(0, _optionsFoodForce.Count)];
-			m_Choises.Add(_option3);
-			_optionsFoodForce.RemoveAll((DailyRewardOption DailyRewardOption) => DailyRewardOption.m_Count == _option3.m_Count);
+		for (int i = 0; i < _foodCount; i++) {
+			DailyRewardOption _option = _optionsFoodForce[UnityEngine.Random.Range(0, _optionsFoodForce.Count)];
+			m_Choises.Add(_option);
+			_optionsFoodForce.RemoveAll((DailyRewardOption _other) => _other.m_Count == _option.m_Count);
 		}
-		for (int num3 = 0; num3 < _count3; num3++) {
-			DailyRewardOption _option4 = _optionsEForce[UnityEngine.Random.Range(0, _optionsEForce.Count)];
-			m_Choises.Add(_option4);
-			_optionsEForce.RemoveAll((DailyRewardOption DailyRewardOption) => DailyRewardOption.m_RewardType == _option4.m_RewardType);
+		for (int i = 0; i < _rewardCount; i++) {
+			DailyRewardOption _option = _optionsEForce[UnityEngine.Random.Range(0, _optionsEForce.Count)];
+			m_Choises.Add(_option);
+			_optionsEForce.RemoveAll((DailyRewardOption _other) => _other.m_RewardType == _option.m_RewardType);
 		}
 		List<int> _elementPos = new List<int>();
-		for (int num4 = 0; num4 < m_Elements.Length; num4++) {
-			_elementPos.Add(num4);
+		for (int i = 0; i < m_Elements.Length; i++) {
+			_elementPos.Add(i);
 		}
-		for (int num5 = 0; num5 < m_Positions.Length; num5++) {
+		for (int i = 0; i < m_Positions.Length; i++) {
 			int rand = UnityEngine.Random.Range(0, _elementPos.Count);
-			m_Elements[_elementPos[rand]].SetOption(m_Choises[num5]);
-			_optionsA.Remove(m_Choises[num5]);
+			m_Elements[_elementPos[rand]].SetOption(m_Choises[i]);
+			_optionsA.Remove(m_Choises[i]);
 			_elementPos.RemoveAt(rand);
 		}
-		for (int num6 = m_Choises.Count; num6 < m_Elements.Length; num6++) {
-			int rand2 = UnityEngine.Random.Range(0, _optionsA.Count);
-			int rand3 = UnityEngine.Random.Range(0, _elementPos.Count);
-			m_Elements[_elementPos[rand3]].SetOption(_optionsA[rand2]);
-			_optionsA.RemoveAt(rand2);
-			_elementPos.RemoveAt(rand3);
+		for (int i = m_Choises.Count; i < m_Elements.Length; i++) {
+			int randOption = UnityEngine.Random.Range(0, _optionsA.Count);
+			int randPos = UnityEngine.Random.Range(0, _elementPos.Count);
+			m_Elements[_elementPos[randPos]].SetOption(_optionsA[randOption]);
+			_optionsA.RemoveAt(randOption);
+			_elementPos.RemoveAt(randPos);
 		}
 		Invoke("ChooseOptions", m_TimeChooseOption);
 		Singleton<TutorialManager>.Instance.ShowDailySpin();
@@ -204,30 +204,28 @@ public class DailyRewardPopup : Window {
 	protected override void Update() {
 		base.Update();
 		if (!Singleton<LoginManager>.Instance.m_IsLoggedIn) {
-			Close(closeAll: false);
+			Close(false);
 		}
 	}
 
 	void ChooseOptions() {
 		List<Transform> _freePos = new List<Transform>();
-		Transform[] positions = m_Positions;
-		foreach (Transform _pos in positions) {
+		foreach (Transform _pos in m_Positions) {
 			_freePos.Add(_pos);
 			m_FinalOptions.Add(null);
 		}
 		List<DailyRewardElement> _forceList = new List<DailyRewardElement>();
-		DailyRewardElement[] elements = m_Elements;
-		foreach (DailyRewardElement _e in elements) {
+		foreach (DailyRewardElement _e in m_Elements) {
 			if (!m_Choises.Contains(_e.Option)) {
 				_e.ElementOut();
 				continue;
 			}
 			Transform _closest = GetClose(_freePos, _e);
-			int _pos2 = GetPosTransform(_closest);
+			int _posIndex = GetPosTransform(_closest);
 			_e.ElementMove(_closest.position, 0.5f);
 			_e.SetFollowObj(_closest);
 			_freePos.Remove(_closest);
-			m_FinalOptions[_pos2] = _e.Option;
+			m_FinalOptions[_posIndex] = _e.Option;
 			for (int j = 0; j < _e.Option.m_Weight_toGet; j++) {
 				_forceList.Add(_e);
 			}
@@ -282,9 +280,9 @@ public class DailyRewardPopup : Window {
 			if (m_Win.m_Count >= 1000) {
 				m_CountReward.text = m_Win.m_Count / 1000f + "k";
 			}
-			Vector2 _pos4 = m_IconReward.GetComponent<RectTransform>().anchoredPosition;
-			_pos4.x = mIconLeftPos;
-			m_IconReward.GetComponent<RectTransform>().anchoredPosition = _pos4;
+			Vector2 _leftPos = m_IconReward.GetComponent<RectTransform>().anchoredPosition;
+			_leftPos.x = mIconLeftPos;
+			m_IconReward.GetComponent<RectTransform>().anchoredPosition = _leftPos;
 			return;
 		}
 		if (m_Win.m_RewardType == RewardType.None) {
@@ -301,9 +299,9 @@ public class DailyRewardPopup : Window {
 			break;
 		}
 		m_CountReward.text = string.Empty;
-		Vector2 _pos2 = m_IconReward.GetComponent<RectTransform>().anchoredPosition;
-		_pos2.x = 0f;
-		m_IconReward.GetComponent<RectTransform>().anchoredPosition = _pos2;
+		Vector2 _centerPos = m_IconReward.GetComponent<RectTransform>().anchoredPosition;
+		_centerPos.x = 0f;
+		m_IconReward.GetComponent<RectTransform>().anchoredPosition = _centerPos;
 	}
 
 	int GetPosTransform(Transform trans) {
@@ -332,37 +330,35 @@ public class DailyRewardPopup : Window {
 	void EnableWheel() {
 		m_Wheel.FinishAngle = mForceAngle;
 		m_Wheel.WheelEnabled = true;
-		DailyRewardElement[] elements = m_Elements;
-		foreach (DailyRewardElement _e in elements) {
-			_e.Follow(follow: true);
+		foreach (DailyRewardElement _e in m_Elements) {
+			_e.Follow(true);
 		}
 	}
 
 	public void WheelDone() {
 		int _pos = GetResult();
-		m_SelectObjs[_pos].SetActive(value: true);
+		m_SelectObjs[_pos].SetActive(true);
 		m_Win = m_FinalOptions[_pos];
 		ShowReward();
-		m_SpinObj.SetActive(value: false);
-		m_RewardObj.SetActive(value: true);
+		m_SpinObj.SetActive(false);
+		m_RewardObj.SetActive(true);
 		Singleton<AudioManager>.Instance.Play(AudioID_Global.ui_dr_spin_result);
 	}
 
 	int GetResult() {
-		int _count = -1;
+		int _topIndex = -1;
 		float _dif = 100000f;
 		float _distance = 0f;
 		int _index = 0;
-		Transform[] positions = m_Positions;
-		foreach (Transform _pos in positions) {
+		foreach (Transform _pos in m_Positions) {
 			_distance = Vector3.Distance(_pos.position, m_Top.position);
 			if (_distance < _dif) {
 				_dif = _distance;
-				_count = _index;
+				_topIndex = _index;
 			}
 			_index++;
 		}
-		return _count;
+		return _topIndex;
 	}
 
 	public void OnClick_Collect() {
@@ -387,31 +383,31 @@ public class DailyRewardPopup : Window {
 			}
 			break;
 		}
-		m_RewardObj.SetActive(value: false);
-		m_SpinAgainObj.SetActive(value: true);
+		m_RewardObj.SetActive(false);
+		m_SpinAgainObj.SetActive(true);
 		if (Singleton<ProfileManager>.Instance.DailyRetryCost != 0) {
-			m_BtnSpinAgain.gameObject.SetActive(value: true);
-			m_BtnVideo.gameObject.SetActive(value: false);
+			m_BtnSpinAgain.gameObject.SetActive(true);
+			m_BtnVideo.gameObject.SetActive(false);
 			m_RetryCost.text = (Singleton<ProfileManager>.Instance.DailyRetryCost * mDailyCostMultiplier).ToString();
 			if (0 < Singleton<ProfileManager>.Instance.DailyRetryCost * mDailyCostMultiplier) {
 				m_BtnSpinAgain.disabled = true;
 			}
 		}
 		else {
-			m_BtnSpinAgain.gameObject.SetActive(value: false);
-			m_BtnVideo.gameObject.SetActive(value: true);
+			m_BtnSpinAgain.gameObject.SetActive(false);
+			m_BtnVideo.gameObject.SetActive(true);
 		}
 		Singleton<SaveServerManager>.Instance.SendSaveToServer();
 	}
 
 	public void OnClick_Exit() {
 		Singleton<ProfileManager>.Instance.DailyRetryCost = 0;
-		Close(closeAll: false);
+		Close(false);
 	}
 
 	public void OnClick_SpinAgain() {
 		if (Singleton<ProfileManager>.Instance.DailyRetryCost != 0) {
-			SpinAgain(pay: true);
+			SpinAgain(true);
 		}
 		else {
 			UnlockByVideoPopup.LoadPopup(UnlockByVideoPopupLoad);
@@ -430,8 +426,8 @@ public class DailyRewardPopup : Window {
 	void OnMessageVideoNotAvailableLoad(MessagePopup i_Popup) {
 		i_Popup.SetInfoPopup(Singleton<LocalizationManager>.Instance.GetString(LocID.id_AdsPopup_Unavailable_Title), Singleton<LocalizationManager>.Instance.GetString(LocID.id_AdsPopup_Unavailable_Message));
 		Singleton<ProfileManager>.Instance.DailyRetryCost++;
-		m_BtnSpinAgain.gameObject.SetActive(value: true);
-		m_BtnVideo.gameObject.SetActive(value: false);
+		m_BtnSpinAgain.gameObject.SetActive(true);
+		m_BtnVideo.gameObject.SetActive(false);
 		m_RetryCost.text = (Singleton<ProfileManager>.Instance.DailyRetryCost * mDailyCostMultiplier).ToString();
 		if (0 < Singleton<ProfileManager>.Instance.DailyRetryCost * mDailyCostMultiplier) {
 			m_BtnSpinAgain.disabled = true;
@@ -439,7 +435,7 @@ public class DailyRewardPopup : Window {
 	}
 
 	void VideoReward() {
-		SpinAgain(pay: false);
+		SpinAgain(false);
 	}
 
 	public void OnResourceFullLoad(ConfirmationPopup i_Popup) {
@@ -454,7 +450,7 @@ public class DailyRewardPopup : Window {
 			return;
 		}
 		Singleton<ProfileManager>.Instance.DailyRetryCost++;
-		Close(closeAll: false);
+		Close(false);
 		Singleton<WindowManager>.Instance.AddWindow(WindowID.ID.DailyRewardPopup);
 		DailyRewardPopup _dailyPopup = Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.DailyRewardPopup) as DailyRewardPopup;
 		_dailyPopup.mBankFullShown = mBankFullShown;
@@ -462,7 +458,7 @@ public class DailyRewardPopup : Window {
 
 	void SpinAgain() {
 		Singleton<ProfileManager>.Instance.DailyRetryCost++;
-		Close(closeAll: false);
+		Close(false);
 		Singleton<WindowManager>.Instance.AddWindow(WindowID.ID.DailyRewardPopup);
 		DailyRewardPopup _dailyPopup = Singleton<WindowManager>.Instance.GetWindow(WindowID.ID.DailyRewardPopup) as DailyRewardPopup;
 		_dailyPopup.mBankFullShown = mBankFullShown;
