@@ -1,6 +1,6 @@
 // Stand-in of the game's save/login server (the real one is not part of the project): an HTTP server on 127.0.0.1 that
 // answers the game's ApiClient (HMAC-signed: logins by device id or Facebook, linking, logout, saves) and its
-// ServerRequestManager actions under /actions, as the lead's protocol fixes them. Users and saves are kept in memory;
+// ServerRequestManager actions under /actions. Users and saves are kept in memory;
 // tests can read and change them.
 using System;
 using System.Collections.Generic;
