@@ -130,9 +130,7 @@ public class SaveServerManager : Singleton<SaveServerManager>
 	
 	public void SendSaveToServer()
 	{
-		bool send = Singleton<LoginManager>.Instance.m_IsLoggedIn && !m_ExitingVistingPark && !m_DontSave;
-
-		if(send)
+		if(Singleton<LoginManager>.Instance.m_IsLoggedIn && !m_ExitingVistingPark && !m_DontSave)
 		{
 			m_UserSave[SAVE_DATE] = ServerTime.UtcNow.Ticks.ToString();
 			m_UserSave[LAST_DEVICE] = ServerRequestManager.GetSafeDeviceID();

@@ -319,9 +319,7 @@ public class ServerController : Singleton<ServerController>
 
 		public override bool Available()
 		{
-			bool timeSinceLastIsGreaterThanOne = Time.realtimeSinceStartup - m_LastSaveGameOperation > 1.0f;
-
-			return timeSinceLastIsGreaterThanOne;
+			return Time.realtimeSinceStartup - m_LastSaveGameOperation > 1.0f;
 		}
 
 		public override void Execute()
