@@ -16,9 +16,7 @@ public class CameraDepth : MonoBehaviour {
 		if (curCam.depthTextureMode == DepthTextureMode.None) 
 		{
 			curCam.depthTextureMode = DepthTextureMode.Depth;
-			RenderTexture renderTex;
-			renderTex = new RenderTexture(Screen.width / 4, Screen.height / 4, 0, RenderTextureFormat.Depth);
-			curCam.targetTexture = renderTex;
+			curCam.targetTexture = new RenderTexture(Screen.width / 4, Screen.height / 4, 0, RenderTextureFormat.Depth);
 		}
 	}
 }

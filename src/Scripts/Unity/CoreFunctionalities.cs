@@ -537,8 +537,7 @@ public class CoreFunctionalities : Singleton<CoreFunctionalities>
 	private bool CoreFunctionalitites_FetchImage(string ao_ImgURL)
 	{
 		InitJava();
-		bool lb_Return =  m_AndroidClass.CallStatic<bool>("CoreFunctionalitites_FetchImage", ao_ImgURL);
-		return lb_Return;
+		return m_AndroidClass.CallStatic<bool>("CoreFunctionalitites_FetchImage", ao_ImgURL);
 	}
 
 	private bool CoreFunctionalitites_SaveImageToAlbum(string ao_ImgFilename)
