@@ -88,7 +88,7 @@ public class PoolManager : Singleton<PoolManager>
 
 	private GameObject NewObject(Pool i_Pool)
 	{
-		GameObject l_Object = (GameObject)Instantiate(i_Pool.m_Prefab, i_Pool.m_Parent);
+		GameObject l_Object = Instantiate(i_Pool.m_Prefab, i_Pool.m_Parent);
 		l_Object.SetActive(false);
 		return l_Object;
 	}
