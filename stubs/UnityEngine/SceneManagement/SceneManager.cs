@@ -1,7 +1,7 @@
 // Stand-in of Unity (UnityEngine.SceneManagement): scenes have no files here. Loading a scene (at the end of the frame, or two
 // frames later for an async load) destroys the root objects that are not kept (DontDestroyOnLoad), makes the new scene active
 // and raises sceneLoaded; the host fills the scene's roots from that event, which is Unity's part. A scene that a loaded asset bundle
-// holds is filled from the bundle before sceneLoaded (see Network.cs).
+// holds is filled from the bundle before sceneLoaded (see WWW.cs).
 using System;
 using System.Collections.Generic;
 using UnityEngine.Events;
