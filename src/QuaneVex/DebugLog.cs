@@ -16,7 +16,7 @@ namespace QuaneVex {
 
         [Conditional("DRAVATRO_CHEATMENUS")]
         public static void Log(string i_Log) {
-            if (DebugLog.m_Logs.Count >= 30) {
+            if (DebugLog.m_Logs.Count >= m_MaxLog) {
                 LinkedListNode<string> last = DebugLog.m_Logs.Last;
                 DebugLog.m_Logs.RemoveLast();
                 last.Value = i_Log;
@@ -28,7 +28,7 @@ namespace QuaneVex {
 
         [Conditional("DRAVATRO_CHEATMENUS")]
         public static void LogError(string i_Log) {
-            if (DebugLog.m_Logs.Count >= 30) {
+            if (DebugLog.m_Logs.Count >= m_MaxLog) {
                 LinkedListNode<string> last = DebugLog.m_Logs.Last;
                 DebugLog.m_Logs.RemoveLast();
                 last.Value = i_Log;
@@ -40,7 +40,7 @@ namespace QuaneVex {
 
         [Conditional("DRAVATRO_CHEATMENUS")]
         public static void LogWarning(string i_Log) {
-            if (DebugLog.m_Logs.Count >= 30) {
+            if (DebugLog.m_Logs.Count >= m_MaxLog) {
                 LinkedListNode<string> last = DebugLog.m_Logs.Last;
                 DebugLog.m_Logs.RemoveLast();
                 last.Value = i_Log;
