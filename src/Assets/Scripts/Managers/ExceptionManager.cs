@@ -6,7 +6,7 @@ public class ExceptionManager : Singleton<ExceptionManager> {
 
     public override void Awake() {
         CrashReporting.Init(this.mUPID, string.Empty, string.Empty);
-        Singleton<ExceptionManager>.m_DontDestroyOnLoad = true;
+        m_DontDestroyOnLoad = true;
         base.Awake();
     }
 
