@@ -38,7 +38,7 @@ namespace RenneVan
                 case AudioType.Resource:
                     if (null != m_Resource)
                     {
-                        m_controller = (AudioController)Instantiate(m_Resource);
+                        m_controller = Instantiate(m_Resource);
                         m_controller.transform.parent = transform;
                         m_RessourcesLoaded = true;
                     }
