@@ -45,7 +45,7 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			IsQuitting = true;
-			foreach (Object o in Engine.FindObjects(typeof(MonoBehaviour), true)) Engine.CallMessage(o, "OnApplicationQuit", null, out bool f);
+			foreach (Object o in Engine.FindObjects(typeof(MonoBehaviour), true)) Engine.CallMessage(o, "OnApplicationQuit", null, out _);
 		}
 	}
 

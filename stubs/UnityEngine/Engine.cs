@@ -58,7 +58,7 @@ namespace UnityEngine
 			if (!c.m_Awoken)
 			{
 				c.m_Awoken = true;
-				if (c is MonoBehaviour) CallMessage(c, "Awake", null, out bool f);
+				if (c is MonoBehaviour) CallMessage(c, "Awake", null, out _);
 				else c.EngineAwake();
 			}
 			if (c.m_Destroyed || !c.m_GameObject.activeInHierarchy) return;
@@ -69,14 +69,14 @@ namespace UnityEngine
 		{
 			if (b is MonoBehaviour mb)
 			{
-				CallMessage(mb, "OnEnable", null, out bool f);
+				CallMessage(mb, "OnEnable", null, out _);
 				if (!mb.m_Started && !ms_PendingStart.Contains(mb)) ms_PendingStart.Add(mb);
 			}
 		}
 
 		static void Disable(Behaviour b)
 		{
-			if (b is MonoBehaviour) CallMessage(b, "OnDisable", null, out bool f);
+			if (b is MonoBehaviour) CallMessage(b, "OnDisable", null, out _);
 		}
 
 		/// <summary>Called after activeSelf or the parent of go changed, with the activeInHierarchy it had before.</summary>
@@ -152,7 +152,7 @@ namespace UnityEngine
 				if (i_Active && mb.m_Enabled && mb.m_Awoken) Disable(mb);
 				mb.StopAllCoroutines();
 				mb.CancelInvoke();
-				if (mb.m_Awoken) CallMessage(mb, "OnDestroy", null, out bool f);
+				if (mb.m_Awoken) CallMessage(mb, "OnDestroy", null, out _);
 				ms_Behaviours.Remove(mb);
 				ms_PendingStart.Remove(mb);
 			}
@@ -213,7 +213,7 @@ namespace UnityEngine
 		static void CallAll(string name)
 		{
 			foreach (MonoBehaviour mb in ms_Behaviours.ToArray())
-				if (!mb.m_Destroyed && mb.m_Started && mb.m_Enabled && mb.m_GameObject.activeInHierarchy) CallMessage(mb, name, null, out bool f);
+				if (!mb.m_Destroyed && mb.m_Started && mb.m_Enabled && mb.m_GameObject.activeInHierarchy) CallMessage(mb, name, null, out _);
 		}
 		#endregion
 
@@ -278,7 +278,7 @@ namespace UnityEngine
 					if (mb.m_Destroyed || mb.m_Started) continue;
 					if (!mb.m_Enabled || !mb.m_GameObject.activeInHierarchy) continue;
 					mb.m_Started = true;
-					CallMessage(mb, "Start", null, out bool f);
+					CallMessage(mb, "Start", null, out _);
 				}
 			}
 		}
@@ -293,7 +293,7 @@ namespace UnityEngine
 				{
 					if (e.m_Time > Time.time || !mb.m_Invokes.Contains(e)) continue;
 					if (e.m_Repeat > 0f) e.m_Time += e.m_Repeat; else mb.m_Invokes.Remove(e);
-					if (mb.m_Enabled && mb.m_GameObject.activeInHierarchy || e.m_Repeat <= 0f) CallMessage(mb, e.m_Method, null, out bool f);
+					if (mb.m_Enabled && mb.m_GameObject.activeInHierarchy || e.m_Repeat <= 0f) CallMessage(mb, e.m_Method, null, out _);
 				}
 				if (mb.m_Invokes.Count == 0) ms_Invokers.Remove(mb);
 			}
