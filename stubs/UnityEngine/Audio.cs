@@ -44,8 +44,7 @@ namespace UnityEngine
 		internal override void EngineTick(float i_DeltaTime, float i_Unscaled)
 		{
 			if (!m_Playing || m_Paused || clip == null) return;
-			float dt = i_Unscaled * Mathf.Abs(pitch);
-			m_Time += dt;
+			m_Time += i_Unscaled * Mathf.Abs(pitch);
 			if (m_Time < clip.length) return;
 			if (loop && clip.length > 0f) m_Time %= clip.length;
 			else { m_Playing = false; m_Time = 0f; }
