@@ -5,7 +5,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;
-using System.Runtime.Serialization;
+using System.Runtime.CompilerServices;
 
 namespace UnityEngine
 {
@@ -189,10 +189,5 @@ namespace UnityEngine
 			}
 			return v;
 		}
-	}
-
-	static class RuntimeHelpers
-	{
-		internal static object GetUninitializedObject(Type t) { return System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t); }
 	}
 }
